@@ -1,0 +1,8 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class BgController : UIController
+{
+    public BgController() : base(UIType.BgView, UILayer.Forward, UIDepth.Forward)
+    { }
+}

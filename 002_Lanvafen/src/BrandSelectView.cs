@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component; GetComponentInParent uses it to find the popup root.
+/// </summary>
+public class BrandSelectView : MonoBehaviour {
+
+}

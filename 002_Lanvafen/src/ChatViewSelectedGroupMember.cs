@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ChatViewSelectedGroupMember : MonoBehaviour
+{
+    public string userID;
+}

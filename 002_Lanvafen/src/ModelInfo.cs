@@ -1,0 +1,7 @@
+/// <summary>
+/// Declares no members, so instances carry no data at all.
+/// </summary>
+public class ModelInfo
+{
+    
+}
