@@ -91,7 +91,7 @@ public class AddTagPanel : MonoBehaviour
         // the field.
         APIHelper.AddTag(value, delegate(TagItem r, HTTPStatus s)
         {
-            if (s == HTTPStatus.SUCCESS)
+            if (s == HTTPStatus.OK)
             {
                 GameObject go = AddTag(value);
                 UIClickListener.Get(go).ClickHandler += OnTagClick;
@@ -106,7 +106,7 @@ public class AddTagPanel : MonoBehaviour
     {
         APIHelper.GetTags(delegate(List<TagItem> r, HTTPStatus s)
         {
-            if (s == HTTPStatus.SUCCESS)
+            if (s == HTTPStatus.OK)
             {
                 // Only the first tagLimit server tags are shown; any others are dropped.
                 int count = r.Count >= tagLimit ? tagLimit : r.Count;

@@ -1,7 +1,5 @@
-using Assets.Scripts.ModelController;
 using System;
 using UnityEngine;
-using XM;
 
 class AssetInstantiateTest : ITest
 {

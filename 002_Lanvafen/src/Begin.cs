@@ -35,14 +35,3 @@ public class Begin : MonoBehaviour {
 		}
 	}
 }
-
-
-[Serializable]
-public class linedata
-{
-	public string wallid;
-	public float endpointx;
-	public float endpointy;
-	public float wallheight;
-	public List<eliminatewall> excludewall = new List<eliminatewall>();
-}

@@ -1,5 +1,3 @@
-using I2.Loc;
-using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 
 /// <summary>

@@ -6,18 +6,6 @@ using System.Collections.Generic;
 
 
 /// <summary>
-/// 切换视角后调用，参数：新视角
-/// </summary>
-/// <param name="lastView">前一个视角</param>
-/// <param name="currentView">现在的视角</param>
-public delegate void SwitchCameraView(CameraView lastView, CameraView currentView);
-/// <summary>
-/// 相机拖动后调用，参数：拖动偏移
-/// </summary>
-/// <param name="offset">拖动偏移</param>
-public delegate void DragOffset(Vector2 offset);
-
-/// <summary>
 /// 相机系统. 
 /// </summary>
 public class CameraControl : MonoBehaviour
@@ -341,8 +329,8 @@ public class CameraControl : MonoBehaviour
     private void OnSwitchCameraView(CameraView lastView, CameraView currentView)
     {
         Camera currentCamera;
-        // CameraView.First marks the first switch, when no prior view exists.
-        if (lastView == global::CameraView.First) //窗体打开第一次进入运行
+        // CameraView.None marks the first switch, when no prior view exists.
+        if (lastView == global::CameraView.None) //窗体打开第一次进入运行
         {
             viewObject = transform.Find(currentView.ToString());
             // On first entry there is no previous camera to ease from, so the switch completes at

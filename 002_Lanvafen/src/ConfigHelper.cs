@@ -13,7 +13,7 @@ public class ConfigHelper
 	/// </summary>
 	static List<KeyValuePair> localConfig = Lanvafen.Http.StorageHelper.Read<List<KeyValuePair>>("localconfig");
 	static Config webConfig = Lanvafen.Http.StorageHelper.Read<Config>("webconfig");
-	static CategoryConfig categoryConfig = Lanvafen.Http.StorageHelper.Read<CategoryConfig>("categoryconfig");
+	static CategoryConfig categoryConfig = Lanvafen.Http.StorageHelper.Read<CategoryConfig>("categoryconfig", null);
 	static List<City> citys = Lanvafen.Http.StorageHelper.Read<List<City>>("citys");
 	static bool syncDone;
 

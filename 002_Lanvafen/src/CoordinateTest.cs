@@ -1,7 +1,5 @@
 using UnityEngine;
-using XM;
 using WELDAREX.Extand;
-using XM.FastShadowReceiver;
 
 /// <summary>
 /// Keeps an axis gizmo readable: handles turn toward the camera and the scale follows camera

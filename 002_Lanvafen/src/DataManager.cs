@@ -80,7 +80,7 @@ public class DataManager
         List<Wall> walls = HousePlanHelper.AllWallSurfaces();
         WallParameter info = new WallParameter();
         info.id = walls[i].Id;
-        info.type = (Lanvafen.MelvoVio.WallType)walls[i].Type;
+        info.type = (WallType)walls[i].Type;
         info.angle = walls[i].Angle;
         info.position = ExWall.GetPos(walls[i]);
         info.length = ExWall.GetLength(walls[i]);
@@ -230,7 +230,7 @@ public class DataManager
     /// <summary>
     /// Compares against Id, not Name. Returns null when nothing matches.
     /// </summary>
-    internal static Room FindRoom(string name)
+    internal static Lanvafen.MelvoVio.Models.Room FindRoom(string name)
     {
         foreach (var item in CurPlan.Rooms)
         {
@@ -390,7 +390,7 @@ public class DataManager
                                     return;
                                 }
                                 string copyRoomID = string.Empty;
-                                Room r = plan.Rooms.Find(rm => rm.Name == copyRoomName);
+                                Lanvafen.MelvoVio.Models.Room r = plan.Rooms.Find(rm => rm.Name == copyRoomName);
                                 // When the sample plan has no room with that name, an empty source
                                 // id is passed on.
                                 if (r != null)

@@ -19,7 +19,7 @@ public class DecorateControlView : MonoBehaviour, IPointerDownHandler, IPointerC
 
     GoodsControlView objectPlane;
     TextureControlView texturePlane;
-    LightingControlView lightingPlane;
+    LightingControlUI lightingPlane;
     object[] args;
     float angleValue;
 
@@ -78,7 +78,7 @@ public class DecorateControlView : MonoBehaviour, IPointerDownHandler, IPointerC
         {
             if (behaviourTarget == BehaviourTarget.Light)
             {
-                lightingPlane = GUIManager.Load("UI/Prefabs/Control/LightingControlView", args) as LightingControlView;
+                lightingPlane = GUIManager.Load("UI/Prefabs/Control/LightingControlView", args) as LightingControlUI;
                 lightingPlane.OnLightingBehaviour += ObjectBehaviourHandle;
                 lightingPlane.Visible(true);
             }

@@ -1,4 +1,3 @@
-using Assets.Scripts.ModelController;
 using System.Timers;
 using UnityEngine;
 

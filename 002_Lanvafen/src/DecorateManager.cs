@@ -1,4 +1,3 @@
-using ArEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -437,7 +436,7 @@ public class DecorateManager
 	internal string VirtualLight(string roomid)
 	{
 		Lanvafen.MelvoVio.Models.GoodsItem goodsItem = new Lanvafen.MelvoVio.Models.GoodsItem();
-		goodsItem.Id = -1001L;
+		goodsItem.Id = -1001;
 		goodsItem.Layer = "DD";
 		goodsItem.ResType = 11;
 		goodsItem.Bundle = "Re:Perfab/pointlight/point";

@@ -560,7 +560,7 @@ public class DecoratePlan
         WriteConfig(decorateItem, "save");
     }
 
-    public void UpdateDoorway1(int type, DoorWay doorway)
+    public void UpdateDoorway1(int type, DoorWay doorway = null)
     {
         switch (type)
         {
@@ -963,7 +963,7 @@ public class DecoratePlan
                             item.itemtype == ItemType.im_window ||
                             (item.itemtype == ItemType.it_wallpaper &&
                              (item.itemdir == ditem.itemdir || item.itemwf == ditem.itemwf)) ||
-                            item.itemtype == ItemType.it_texture ||
+                            item.itemtype == ItemType.it_floortile ||
                             item.itemtype == ItemType.it_hungceiling)
                         {
                             RemoveAItem(item, true);

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Spring3.Common;
 using DG.Tweening;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio;

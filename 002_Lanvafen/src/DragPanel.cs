@@ -87,7 +87,7 @@ public class DragPanel
             else
             {
                 delta += new Vector3(eventData.delta.x, eventData.delta.y,0);
-                if (direction == Direction.Horizontal)
+                if (direction == Direction.Honrizontal)
                 {
                     if (delta.x < 10f || delta.y > delta.x)
                     {

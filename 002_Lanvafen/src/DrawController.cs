@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;
-using Lanvafen.Http.RequestParam;
 /// <summary>
 /// Wires the drawing toggles and the draggable shape and widget icons; resident, so it is kept
 /// rather than rebuilt.

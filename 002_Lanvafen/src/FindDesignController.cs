@@ -166,7 +166,7 @@ public class FindDesignController : UIController {
             roomTypeName = roomType.Name;
         }
         APIHelper.GetDesignWorks(0, styleId, minArea, maxArea, houseType, roomTypeName, (view as FindDesignView).input.TextContent, page, designCount * 2, 0, (list, status) => {
-            if (status == HTTPStatus.Success) {
+            if (status == HTTPStatus.OK) {
                 if (list.Count == 0) {
                     (view as FindDesignView).noneResult.SetActive(true);
                 }

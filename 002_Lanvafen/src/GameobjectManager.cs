@@ -8,7 +8,6 @@ using Lanvafen.MelvoVio.Models;
 using House;
 using House.Wall;
 
-using I2.Loc;
 using UnityEngine;
 
 using WELDAREX.Extand;

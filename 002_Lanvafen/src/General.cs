@@ -4,7 +4,6 @@ using UnityEngine;
 /// <summary>
 /// 二次元公用单例类
 /// </summary>
-public delegate void GlobleCallBack();
 public                 class General:MonoBehaviour
 {
     public GlobleCallBack callback;

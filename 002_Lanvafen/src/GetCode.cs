@@ -31,7 +31,7 @@ public class GetCode : MonoBehaviour
         {
             return;
         }
-        APIHelper.ApplyAuthCode(phoneNum, 0, delegate(Empty empty, HTTPStatus status)
+        APIHelper.ApplyAuthCode(phoneNum, 0, delegate(Lanvafen.MelvoVio.Models.Empty empty, HTTPStatus status)
         {
             if (status == HTTPStatus.OK)
             {

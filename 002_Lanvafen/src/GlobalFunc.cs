@@ -69,7 +69,7 @@ public class GlobalFunc {
         }
     }
 
-    public static void NewPlan(HousePlanInfo info, HousePlan plan, bool go3d) {
+    public static void NewPlan(HousePlanInfo info = null, HousePlan plan = null, bool go3d = false) {
         bool playDraw = false;
         if (plan != null) {
             HousePlanHelper.Create(info, plan);

@@ -141,7 +141,7 @@ public class GoodBasicInfoPanel : MonoBehaviour
         {
             APIHelper.GetOwnGoodsDetail(EditModelManager.instance.modelID, (r, s) =>
             {
-                if (s == Lanvafen.Http.HTTPStatus.Success)
+                if (s == Lanvafen.Http.HTTPStatus.OK)
                 {
                     nameInputField.text = r.Name;
                     lengthInputField.text = r.Length.ToString();
@@ -301,7 +301,7 @@ public class GoodBasicInfoPanel : MonoBehaviour
     {
         APIHelper.GetOwnBrands((r, s) =>
         {
-            if (s == Lanvafen.Http.HTTPStatus.Success)
+            if (s == Lanvafen.Http.HTTPStatus.OK)
             {
                 myBrands = r;
                 // Handlers are bound once to every pooled row, including hidden ones, because the

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Lanvafen.MelvoVio.Models;
-using Vectrosity;
 
 public class GoodDropdown : BaseDropdown
 {

@@ -1,24 +1,20 @@
 using UnityEngine;
 
-public class Helper
+public static class Helper
 {
-    public Helper()
-    {
-    }
-
-    public void Debug(string s)
+    public static void Debug(string s)
     {
         UnityEngine.Debug.Log(s);
     }
     
     //将Vector2转为Vector3，Y值可以自己设定
-    public static Vector3 Vec2ToVec3(Vector2 vec, float y)
+    public static Vector3 Vec2ToVec3(this Vector2 vec, float y)
     {
         return new Vector3(vec.x, y, vec.y);
     }
 
     //将Vector3转为Vector2
-    public static Vector2 Vec3ToVec2(Vector3 vec)
+    public static Vector2 Vec3ToVec2(this Vector3 vec)
     {
         return new Vector2(vec.x, vec.z);
     }

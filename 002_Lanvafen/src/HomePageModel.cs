@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using DG.Tweening;
-using Lanvafen.MelvoVio.Packages.Utilitities;
-using Lanvafen.MelvoVio.Packages.NetUtilitites;
 using Lanvafen.MelvoVio.Models;
-using ICSharpCode.SharpZipLib.Zip;
 
 
 
@@ -224,7 +221,7 @@ public class NewSingleDesignView : ViewPresenter
         }
         else
         {
-            foreach (AccessLevel accessLevel in ConfigHelper.WebConfig.PlanAccessLevels)
+            foreach (Lanvafen.MelvoVio.Models.AccessLevel accessLevel in ConfigHelper.WebConfig.PlanAccessLevels)
             {
                 if (accessLevel.Id == info.AccessLevel)
                 {

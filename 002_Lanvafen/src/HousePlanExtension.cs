@@ -14,7 +14,7 @@ public static class HousePlanExtension
 	{
 		Vertex v = houseplan.Vertexs.Find(m => m.Id == id);
 		// A missing vertex returns the shared initial vector, not null.
-		return v == null ? GlobalValue.initVec2 : v.Data;
+		return v == null ? GlobalValue.initVec2 : (Vector2)v.Data;
 	}
 
 	//获取Vertex
@@ -42,7 +42,7 @@ public static class HousePlanExtension
 	/// </summary>
 	public static Vector2 RoomSize(this HousePlan plan, string currenroomid, string copyroomId, float version)
 	{
-		Room room = plan.Rooms.Find(m => m.Id == copyroomId);
+		Lanvafen.MelvoVio.Models.Room room = plan.Rooms.Find(m => m.Id == copyroomId);
 
 		if (room != null) {
 			List<Map_Side> sides = new List<Map_Side>();

@@ -1,5 +1,4 @@
 using House.Wall;
-using Lanvafen.MelvoVio.DBModel;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using WELDAREX.Extand;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XM;
 using WELDAREX.Extand;
 
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using WELDAREX.Extand;
 using House;
 using House.Wall;
-using Area = WELDAREX.Extand.Area;
 
 /// <summary>
 /// Free-standing furniture placed on the floor and then clamped inside the room by the
@@ -321,8 +320,8 @@ class SkirtingItem : DecorateItem, IReplaceable
         {
             faceIndex = count + 1;
         }
-        House.Map_Side inside1 = wallface.ownwall.inside;
-        House.Map_Side inside2 = decorateplan.room.WallFaces[faceIndex].ownwall.inside;
+        Map_Side inside1 = wallface.ownwall.inside;
+        Map_Side inside2 = decorateplan.room.WallFaces[faceIndex].ownwall.inside;
         Vector3 v1 = Vector3.zero;
         Vector3 g0 = Vector3.zero; ;
         Vector3 g2 = Vector3.zero;

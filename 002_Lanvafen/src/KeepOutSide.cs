@@ -1,5 +1,3 @@
-using Assets.Scripts.ECEntity.System;
-using XM;
 using WELDAREX.Extand;
 using UnityEngine;
 

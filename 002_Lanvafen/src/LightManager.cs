@@ -1,7 +1,5 @@
-using DataNew.Entity;
 using System.Collections;
 using System.Collections.Generic;
-using WD_XMLTools;
 using UnityEngine;
 using MathUtil = WELDAREX.Extand.ExVector;
 

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Unity;
 
 /// <summary>
 /// 灯光绘制

@@ -446,7 +446,7 @@ public partial class LineDraw : MonoBehaviour
             }
             else
             {
-                Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == showInfoObj.name);
+                Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == showInfoObj.name);
                 Singleton<RoomManager>.Instance.DeleteRoom(room);
             }
             Singleton<DataController>.Instance.MoveInfoClear();

@@ -1,4 +1,3 @@
-using FangHeZi.Library;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;
@@ -89,7 +88,7 @@ public class LoginController : UIController {
         // Follow-up steps run only after the user info request returns. Any non-Ok login status
         // does nothing here.
         UserHelper.Login(phone, password, code, (status) => {
-            if (status == HTTPStatus.Ok) {
+            if (status == HTTPStatus.OK) {
                 UserHelper.GetUserInfo((callback) => {
                     DestroyView(() => {
                         // The personal view is shown only when the rich home view is not already
@@ -134,7 +133,7 @@ public class LoginController : UIController {
             return;
         }
         APIHelper.ApplyAuthCode(cellphone, 2, (ret, status) => {
-            if (status == HTTPStatus.Ok) {
+            if (status == HTTPStatus.OK) {
                 (view as LoginView).StartTimeCount();
             }
         });

@@ -1,6 +1,5 @@
 using System.Collections;
 using DG.Tweening;
-using FangHeZi.Library;
 using Lanvafen;
 using UnityEngine;
 using UnityEngine.UI;

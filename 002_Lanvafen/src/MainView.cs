@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using System;
-using ICSharpCode.SharpZipLib.Zip;
 using Lanvafen.Http;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using ICSharpCode.SharpZipLib.Zip;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;

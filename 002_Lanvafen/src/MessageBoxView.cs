@@ -111,7 +111,7 @@ public class MessageBoxView : ViewPresenter
     /// <summary>
     /// content以Label呈现
     /// </summary>
-    public static void DisplayWithContent(string titleStr, string contextStr, string trueStr, string falseStr, string cancelStr, UnityEngine.Events.UnityAction trueCallback, UnityEngine.Events.UnityAction falseCallback, UnityEngine.Events.UnityAction cancelCallback)
+    public static void DisplayWithContent(string titleStr, string contextStr, string trueStr, string falseStr, string cancelStr = null, UnityEngine.Events.UnityAction trueCallback = null, UnityEngine.Events.UnityAction falseCallback = null, UnityEngine.Events.UnityAction cancelCallback = null)
     {
         if (Instance.gameObject.activeSelf)
             return;
@@ -125,7 +125,7 @@ public class MessageBoxView : ViewPresenter
     /// <summary>
     /// content以可输入框呈现
     /// </summary>
-    public static void DisplayWithInput(string titleStr, string inputStr, string trueStr, string falseStr, string cancelStr, UnityEngine.Events.UnityAction trueCallback, UnityEngine.Events.UnityAction falseCallback, UnityEngine.Events.UnityAction cancelCallback)
+    public static void DisplayWithInput(string titleStr, string inputStr, string trueStr, string falseStr, string cancelStr = null, UnityEngine.Events.UnityAction trueCallback = null, UnityEngine.Events.UnityAction falseCallback = null, UnityEngine.Events.UnityAction cancelCallback = null)
     {
         if (Instance.gameObject.activeSelf)
             return;

@@ -287,7 +287,7 @@ public class MiniController : UIController
     /// shader可以在此处进行控制
     /// </summary>
 
-    public void ChangeToDraw(bool atonce)
+    public void ChangeToDraw(bool atonce = true)
     {
         // Switching back to drawing empties this plan's default decorations and handled
         // operations. ChangeToDecorate filters the same list, so it keeps only entries added after

@@ -2,8 +2,6 @@ using DG.Tweening;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;
-using Rect3D;
-using Rect3D.AlgorithmMethod;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +17,33 @@ using Object = UnityEngine.Object;
 public class MiniModel
 {
     public static float navCameraOffset = 1f;
+
+    /// <summary>
+    /// 计算相机参数: the layout centre and size cover every plan vertex; the roaming view stands on
+    /// a free point of the selected room (else the first room) and looks at that room's middle.
+    /// </summary>
+    public static void Calcule(ref Vector3 layoutCenter, ref Vector3 wanderCenter, ref Vector3 roomCenter, ref Vector2 layoutSize)
+    {
+        HousePlan plan = HousePlanHelper.Plan;
+        if (plan.Vertexs == null || plan.Vertexs.Count == 0) return;
+        Vector2 min = plan.Vertexs[0].Data, max = min;
+        foreach (Vertex v in plan.Vertexs)
+        {
+            min = new Vector2(Mathf.Min(min.x, v.Data.X), Mathf.Min(min.y, v.Data.Y));
+            max = new Vector2(Mathf.Max(max.x, v.Data.X), Mathf.Max(max.y, v.Data.Y));
+        }
+        layoutSize = max - min;
+        layoutCenter = new Vector3((min.x + max.x) / 2, 0, (min.y + max.y) / 2);
+        roomCenter = wanderCenter = layoutCenter;
+
+        Lanvafen.MelvoVio.Models.Room room = plan.Rooms.Find(m => m.Id == DecorateMenuModel.curSelectRoomId);
+        if (room == null && plan.Rooms.Count > 0) room = plan.Rooms[0];
+        if (room == null) return;
+        roomCenter = room.MidVert.ToV3();
+        // GetRoomCenter answers initVec2 when the room holds no obstacle or is not built in 3D yet.
+        Vector2 free = GlobalValue.JZ ? GetRoomCenter(room.Id) : GlobalValue.initVec2;
+        wanderCenter = free == GlobalValue.initVec2 ? roomCenter : new Vector3(free.x, 0, free.y);
+    }
 
     #region 获得房间内可摆放的矩型
 
@@ -75,7 +100,7 @@ public class MiniModel
 
         // Find returns null for an unknown id and the next line then throws; the room is assumed
         // to exist in the plan once its transform was found.
-        Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
+        Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
         Rectangle src = new Rectangle(room.Size.X, room.Size.Y, room.MidVert);
         Vector2[] polygon = new Vector2[room.VertexIds.Count];
         for (int i = 0; i < polygon.Length; i++)
@@ -190,7 +215,7 @@ public class MiniModel
             return;
         }
 
-        if (CameraControl.Instance.CurrentView == CameraView.SplitView || CameraControl.Instance.CurrentView == CameraView.GoodsView || CameraControl.Instance.CurrentView == CameraView.LayoutView)
+        if (CameraControl.Instance.CurrentView == CameraView.GoodsView || CameraControl.Instance.CurrentView == CameraView.LayoutView)
         {
             HTTPEvents.ErrorHandle(-1, "请先进入装修视图！");
             return;
@@ -213,7 +238,7 @@ public class MiniModel
     public void CaptureCamera()
     {
         // Screenshots are refused while a drawing operation is in progress.
-        if (LineDraw.State != BehaviourType.Free) return;
+        if (LineDraw.State != DrawState.none) return;
         string roomId = string.Empty;
         string roomName = "俯视图";
         //漫游模式下截图, 要获取当前房间
@@ -447,7 +472,7 @@ public class MiniModel
                 {
                     return;
                 }
-                Room copyR = copyPlan.Rooms.Find(m => m.Id == copyRoomId);
+                Lanvafen.MelvoVio.Models.Room copyR = copyPlan.Rooms.Find(m => m.Id == copyRoomId);
                 if (copyR != null)//存在目标房间ID
                 {
                     //复制房间操作
@@ -463,7 +488,7 @@ public class MiniModel
                 // With a whole plan copied and a room selected, the source room is matched by
                 // name; nothing is pasted if no room of that name exists.
                 string targetRoomName = targetPlan.Rooms.Find(m => m.Id == targetRoomId).Name;
-                Room copyR = copyPlan.Rooms.Find(m => m.Name == targetRoomName);
+                Lanvafen.MelvoVio.Models.Room copyR = copyPlan.Rooms.Find(m => m.Name == targetRoomName);
                 if (copyR != null)//按照名称一致复制
                 {
                     HousePlanHelper.CopyRoomDecorate(targetRoomId, copyR.Id, copyPlan);
@@ -472,7 +497,7 @@ public class MiniModel
         }
         else if (!string.IsNullOrEmpty(copyRoomId))
         {
-            Room copyR = copyPlan.Rooms.Find(m => m.Id == copyRoomId);
+            Lanvafen.MelvoVio.Models.Room copyR = copyPlan.Rooms.Find(m => m.Id == copyRoomId);
             if (copyR != null)//存在目标房间ID
             {
                 //复制房间操作

@@ -156,7 +156,7 @@ public class MiniView : ViewPresenter
 
     public void GoDecorate(bool go)
     {
-        if (LineDraw.State != BehaviourType.Free) return;
+        if (LineDraw.State != DrawState.none) return;
         if (go)
         {
             display.gameObject.SetActive(true);

@@ -169,7 +169,7 @@ public class ModelController : MonoBehaviour
         attachPoint.transform.SetParent(model.transform, true);
         Vector3 cubeSize = gameObject.GetComponent<BoxCollider>().size;
 
-        if (UploadModelManager.Instance.assistPlaneType == AssistPlaneType.Ground)
+        if (UploadModelManager.Instance.assistPlaneType == AssistPlaneType.Floor)
         {
             switch (faceDir)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Runtime;
 
 public class ModelViewTag : MonoBehaviour
 {

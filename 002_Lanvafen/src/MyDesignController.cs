@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class MyDesignController : UIController
 {

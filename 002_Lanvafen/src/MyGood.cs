@@ -1,6 +1,4 @@
-using StoryEditor;
 using UnityEngine.Events;
-using ICSharpCode.SharpZipLib.Zip;
 using DG.Tweening;
 
 /// <summary>

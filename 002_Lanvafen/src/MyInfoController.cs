@@ -25,7 +25,7 @@ public class MyInfoController : UIController
 
         UserHelper.GetUserInfo(callback =>
         {
-            if (callback == HTTPStatus.Ok)
+            if (callback == HTTPStatus.OK)
             {
                 // A refresh also updates the avatar on PurePersonalView when that view is loaded.
                 Singleton<PersonalModel>.Instance.UpdateAvatar();
@@ -44,13 +44,13 @@ public class MyInfoController : UIController
             (view as MyInfoView).close.AddClickListener(Driver.globalFunc.UIPageCloseClick);
             // When signed out, only close and logout are wired. No user info is requested and no
             // ActionDic handlers are set.
-            if (UserHelper.AuthLevel == AccessLevel.Unknown)
+            if (UserHelper.AuthLevel == AccessLevel.None)
             {
                 return;
             }
             UserHelper.GetUserInfo(callback =>
             {
-                if (callback == HTTPStatus.Ok)
+                if (callback == HTTPStatus.OK)
                 {
                     FillData();
                 }
@@ -145,7 +145,7 @@ public class MyInfoController : UIController
     /// </summary>
     void SetAction(GameObject go)
     {
-        if (UserHelper.AuthLevel == AccessLevel.Unknown)
+        if (UserHelper.AuthLevel == AccessLevel.None)
         {
             return;
         }

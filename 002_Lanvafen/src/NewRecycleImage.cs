@@ -1,5 +1,4 @@
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Models.Container;
 using System;
 using UnityEngine;
 

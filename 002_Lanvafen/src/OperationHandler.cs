@@ -104,8 +104,8 @@ public class OperationHandler : Singleton<OperationHandler>
                             for (int i = 0, c = HandleList.Count; i < c; i++)
                             {
                                 if (HandleList[i].houseStruce == HouseStruct.Doorway
-                                    && ((operateParam.model as Room).Walls.Find(w => w.Id == (HandleList[i].model as Doorway).WallId) != null
-                                    || (operateParam.model as Room).WallSurfaces.Find(w => w.Id == (HandleList[i].model as Doorway).WallId) != null))
+                                    && ((operateParam.model as Lanvafen.MelvoVio.Models.Room).Walls.Find(w => w.Id == (HandleList[i].model as Doorway).WallId) != null
+                                    || (operateParam.model as Lanvafen.MelvoVio.Models.Room).WallSurfaces.Find(w => w.Id == (HandleList[i].model as Doorway).WallId) != null))
                                 {
                                     HandleList.RemoveAt(i);
                                     --i;--c;

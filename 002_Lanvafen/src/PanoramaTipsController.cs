@@ -1,6 +1,5 @@
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class PanoramaTipsController : UIController
 {

@@ -2,7 +2,6 @@ using DG.Tweening;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;
-using Lanvafen.UtlisTools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -50,13 +50,13 @@ public class PersonalModel : Singleton<PersonalModel>
     public void UpdateDesignList(Action<List<HousePlanInfo>> callback)
     {
         // When signed out, it returns without calling the callback.
-        if (UserHelper.AuthLevel == AccessLevel.Unknown)
+        if (UserHelper.AuthLevel == AccessLevel.None)
         {
             return;
         }
         APIHelper.GetHousePlans(1, (list, status) =>
         {
-            if( status == Lanvafen.Http.HTTPStatus.Ok )
+            if( status == Lanvafen.Http.HTTPStatus.OK )
             {
                 // designList holds the response in reverse order, and that same list instance goes
                 // to the callback. On failure it only logs, and the callback is not invoked.

@@ -113,7 +113,7 @@ public class PhotoEditorModel : Singleton<PhotoEditorModel>
         APIHelper.UploadEffectPicture(curPic.RoomId, curPic.Name, tex, curPic.Description, HousePlanHelper.Plan.Id, delegate(EffectPicture p, HTTPStatus status)
         {
             // The screen closes only on success; on failure it stays open so the user can retry.
-            if (status == HTTPStatus.Success)
+            if (status == HTTPStatus.OK)
             {
                 if (closeCallback != null)
                 {
@@ -146,7 +146,7 @@ public class PhotoEditorModel : Singleton<PhotoEditorModel>
 
             APIHelper.ApplyHousePlanCover(info.Id, curPic.Id, delegate(Empty e, HTTPStatus status)
             {
-                if (status == HTTPStatus.Success)
+                if (status == HTTPStatus.OK)
                 {
                     // The local thumb is updated only after the server accepts the change, so the
                     // two stay in step.
@@ -171,7 +171,7 @@ public class PhotoEditorModel : Singleton<PhotoEditorModel>
 
         APIHelper.DeleteEffectPicture(curPic.Id, delegate(Empty e, HTTPStatus status)
         {
-            if (status == HTTPStatus.Success)
+            if (status == HTTPStatus.OK)
             {
                 deleteOp = true;
 

@@ -23,7 +23,7 @@ public class PictureGallerysController : UIController
             // whatever children exist then.
             Lanvafen.MelvoVio.APIHelper.GetGallerys(delegate(System.Collections.Generic.List<Lanvafen.MelvoVio.Models.Gallery> list, Lanvafen.Http.HTTPStatus status) 
             {
-                if (status == Lanvafen.Http.HTTPStatus.Success)
+                if (status == Lanvafen.Http.HTTPStatus.OK)
                 {
                     (view as PictureGallerysView).FillData(list);
                 }

@@ -439,9 +439,9 @@ public class HomePlan
                                 case OperationHandler.Operation.Create:
                                 case OperationHandler.Operation.Modify:
                                 {
-                                    Debug.Log("room change:" + (tmpmodel as Room).Id);
+                                    Debug.Log("room change:" + (tmpmodel as Lanvafen.MelvoVio.Models.Room).Id);
                                     HouseTypeConstruct();
-                                    string roomid = (tmpmodel as Room).Id;
+                                    string roomid = (tmpmodel as Lanvafen.MelvoVio.Models.Room).Id;
                                     roomsmanager.UpdateRoom(roomid, 0);
                                     // The room is rebuilt first so its decorations are laid out on
                                     // the new geometry.
@@ -449,8 +449,8 @@ public class HomePlan
                                     break;
                                 }
                                 case OperationHandler.Operation.Delete:
-                                    Debug.Log("room delete:" + (tmpmodel as Room).Id);
-                                    roomsmanager.DeleteRoom((tmpmodel as Room).Id);
+                                    Debug.Log("room delete:" + (tmpmodel as Lanvafen.MelvoVio.Models.Room).Id);
+                                    roomsmanager.DeleteRoom((tmpmodel as Lanvafen.MelvoVio.Models.Room).Id);
                                     break;
                             }
 

@@ -60,8 +60,8 @@ public class RawImageManager : Singleton<RawImageManager>
         }
         else
         {
-            // Rooter users and empty paths always get the default avatar with no download.
-            if (UserHelper.AuthLevel == AuthLevel.Rooter || string.IsNullOrEmpty(path))
+            // Empty paths always get the default avatar with no download.
+            if (string.IsNullOrEmpty(path))
                 rawImage.texture = defaultavatar;
             else
             {

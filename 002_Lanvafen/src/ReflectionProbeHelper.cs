@@ -22,7 +22,7 @@ public static class ReflectionProbeHelper
         // id is touched.
         if (string.IsNullOrEmpty(roomId))
         {
-            foreach (Room r in HousePlanHelper.Plan.Rooms)
+            foreach (Lanvafen.MelvoVio.Models.Room r in HousePlanHelper.Plan.Rooms)
             {
                 DestroyProbe(reflectionProbeRoot.Find(r.Id));
             }
@@ -51,14 +51,14 @@ public static class ReflectionProbeHelper
 
         if (string.IsNullOrEmpty(roomId))
         {
-            foreach (Room r in HousePlanHelper.Plan.Rooms)
+            foreach (Lanvafen.MelvoVio.Models.Room r in HousePlanHelper.Plan.Rooms)
             {
                 UpdateProbePosition(r, reflectionProbeRoot);
             }
         }
         else
         {
-            Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
+            Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
             UpdateProbePosition(room, reflectionProbeRoot);
         }
     }
@@ -67,7 +67,7 @@ public static class ReflectionProbeHelper
     /// Moves the probe without resizing or re-rendering it, so its reflections stay as last
     /// rendered until Refresh is called.
     /// </summary>
-    static void UpdateProbePosition(Room room, Transform reflectionProbeRoot)
+    static void UpdateProbePosition(Lanvafen.MelvoVio.Models.Room room, Transform reflectionProbeRoot)
     {
         Transform probe = reflectionProbeRoot.Find(room.Id);
         if (probe)
@@ -93,7 +93,7 @@ public static class ReflectionProbeHelper
 
         if (string.IsNullOrEmpty(roomId))
         {
-            foreach (Room r in HousePlanHelper.Plan.Rooms)
+            foreach (Lanvafen.MelvoVio.Models.Room r in HousePlanHelper.Plan.Rooms)
             {
                 RefreshRoomProbe(r, reflectionProbeRoot);
             }
@@ -101,12 +101,12 @@ public static class ReflectionProbeHelper
         else
         {
             // Find returns null for an unknown id, and RefreshRoomProbe then fails reading its Id.
-            Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
+            Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
             RefreshRoomProbe(room, reflectionProbeRoot);
         }
     }
 
-    static void RefreshRoomProbe(Room room, Transform reflectionProbeRoot)
+    static void RefreshRoomProbe(Lanvafen.MelvoVio.Models.Room room, Transform reflectionProbeRoot)
     {
         Transform probe = reflectionProbeRoot.Find(room.Id);
 

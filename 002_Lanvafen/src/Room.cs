@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
-using ProceduralMaterials;
 using WELDAREX.Extand;
-using system.procedural.texture;
 using DG.Tweening;
 
 [Serializable]

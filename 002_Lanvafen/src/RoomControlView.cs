@@ -5,14 +5,14 @@ using System;
 
 public class RoomControlView : MonoBehaviour, IControlView
 {
-    private Room room;
+    private Lanvafen.MelvoVio.Models.Room room;
     private ToggleGroup typeGroup;
 
     public void Open(params object[] args)
     {
         // Expects the Room as the first argument; Start reads room.Name, so Open has to run before
         // Start.
-        this.room = (Room)args[0];
+        this.room = (Lanvafen.MelvoVio.Models.Room)args[0];
     }
 
     private void Start()

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using Lanvafen.MelvoVio.Models;
-using Vectrosity;
 using Lanvafen.Http;
 using GarreLia;
 using System.Collections.Generic;

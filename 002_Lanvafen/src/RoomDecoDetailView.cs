@@ -136,7 +136,7 @@ public class RoomDecoDetailView : PersonalNextView
 				// other status the blue button and isTipSave stay as they were, so the user can
 				// try again.
 				HousePlanHelper.SubmitDecoList (planID, latestDecoList, (Empty r, HTTPStatus s) => {
-						if (s == HTTPStatus.Ok) {
+						if (s == HTTPStatus.OK) {
 								isTipSave = false;
 								btnBlueSave.SetActive (false);
 								btnGraySave.SetActive (true);

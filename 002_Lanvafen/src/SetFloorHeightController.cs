@@ -10,7 +10,7 @@ public class SetFloorHeightController : UIController
         resident = true;
     }
 
-    public void Display(bool isDispaly)
+    public void Display(bool isDispaly = true)
     {
         view.gameObject.SetActive(isDispaly);
         if (isDispaly)

@@ -22,7 +22,7 @@ public class SetSunController : UIController
         }
     }
 
-    public void Display(bool isDispaly)
+    public void Display(bool isDispaly = true)
     {
         view.gameObject.SetActive(isDispaly);
         if (isDispaly)

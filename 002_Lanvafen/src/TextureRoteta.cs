@@ -1,4 +1,3 @@
-using Networks;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using XM;
 using WELDAREX.Extand;
 using House.Wall;
 using House;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Test;
 using UnityEngine;
 
 public class start : MonoBehaviour

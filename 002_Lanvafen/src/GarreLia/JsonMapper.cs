@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-
+using LitJson;
 
 
 namespace GarreLia
@@ -24,5 +24,21 @@ namespace GarreLia
         public MemberInfo Info;
         public bool       IsField;
         public Type       Type;
+    }
+
+    /// <summary>
+    /// Reads and writes the models as JSON through LitJson.
+    /// </summary>
+    public static class JsonMapper
+    {
+        public static string ToJson (object obj)
+        {
+            return LitJson.JsonMapper.ToJson (obj);
+        }
+
+        public static T ToObject<T> (string json)
+        {
+            return LitJson.JsonMapper.ToObject<T> (json);
+        }
     }
 }

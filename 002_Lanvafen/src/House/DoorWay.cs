@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Security.Policy;
 using DG.Tweening;
 using UnityEngine;
 using WELDAREX.Extand;

@@ -608,4 +608,79 @@ namespace WELDAREX.Extand
             scale = (Vector3)(object)t;
         }
     }
+
+    /// <summary>
+    /// Scene lookups that answer null instead of throwing when nothing is found.
+    /// </summary>
+    public static class ExGameObject
+    {
+        /// <summary>
+        /// The path may have several levels, e.g. "DoorwayBoxs/3/box".
+        /// </summary>
+        public static GameObject FindChild(this GameObject parent, string path)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            Transform t = parent.transform.Find(path);
+            return t == null ? null : t.gameObject;
+        }
+
+        /// <summary>
+        /// Direct child only.
+        /// </summary>
+        public static GameObject Child(this GameObject parent, string name)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            foreach (Transform t in parent.transform)
+            {
+                if (t.name == name)
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Depth-first search of all descendants.
+        /// </summary>
+        public static GameObject FindInChildren(this GameObject parent, string name)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            foreach (Transform t in parent.transform)
+            {
+                if (t.name == name)
+                {
+                    return t.gameObject;
+                }
+                GameObject found = t.gameObject.FindInChildren(name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the object under the object at the scene path, keeping its world position; an
+        /// unknown path leaves it where it is.
+        /// </summary>
+        public static void Parent(this GameObject go, string path)
+        {
+            GameObject parent = GameObject.Find(path);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent.transform, true);
+            }
+        }
+    }
 }

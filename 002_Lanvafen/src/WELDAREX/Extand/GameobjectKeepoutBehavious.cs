@@ -149,7 +149,7 @@ namespace WELDAREX.Extand
 				if(dir.y>0)
 				{
 					if(gob.GetComponent<BaseItemComponent>().decitem.itemtype==ItemType.im_jiaju||
-					  gob.GetComponent<BaseItemComponent>().decitem.itemtype==ItemType.im_floor)continue;
+					  gob.GetComponent<BaseItemComponent>().decitem.itemtype==ItemType.it_floortile)continue;
 				}
 				if(dir.y<0||dir.x!=0||dir.z!=0)
 				{

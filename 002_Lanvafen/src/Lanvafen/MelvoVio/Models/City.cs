@@ -1,0 +1,17 @@
+namespace Lanvafen.MelvoVio.Models
+{
+    /// <summary>
+    /// 城市
+    /// </summary>
+    public class City
+    {
+        #region 属性
+
+        int id;
+        string name;
+
+        public int Id { get { return id; } set { id = value; } }
+        public string Name { get { return name; } set { name = value; } }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanvafen.MelvoVio.Models
+{
+    /// <summary>
+    /// 无数据的返回结果
+    /// </summary>
+    public class Empty
+    {
+    }
+}

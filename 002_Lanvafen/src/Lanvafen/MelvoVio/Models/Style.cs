@@ -1,0 +1,17 @@
+namespace Lanvafen.MelvoVio.Models
+{
+    /// <summary>
+    /// 风格
+    /// </summary>
+    public class Style
+    {
+        #region 属性
+
+        int id;
+        string name;
+
+        public int Id { get { return id; } set { id = value; } }
+        public string Name { get { return name; } set { name = value; } }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Toggle))]
+public class ToggleView : MonoBehaviour
+{
+    public Toggle toggle
+    {
+        get { return GetComponent<Toggle>(); }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The model being uploaded, shared by the model editing panels.
+/// </summary>
+public class UploadModelManager : Singleton<UploadModelManager>
+{
+    public GameObject model;
+    public GameObject lamp;
+    public Vector3 modelSize;
+    public AssistPlaneType assistPlaneType;
+
+    public void SetLayer(GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform child in go.transform)
+            SetLayer(child.gameObject, layer);
+    }
+}

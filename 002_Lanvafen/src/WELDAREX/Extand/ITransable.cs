@@ -1,0 +1,9 @@
+namespace WELDAREX.Extand
+{
+    /// <summary>
+    /// Marks items that the axis gizmo may move.
+    /// </summary>
+    public interface ITransable
+    {
+    }
+}
