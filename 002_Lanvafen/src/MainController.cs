@@ -1,6 +1,6 @@
 using System.Collections;
 using DG.Tweening;
-using Lanvafen;
+using Lanvafen.Http;
 using UnityEngine;
 using UnityEngine.UI;
 

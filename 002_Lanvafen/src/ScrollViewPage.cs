@@ -112,6 +112,10 @@ public class ScrollViewPage : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
     public void OnBeginDrag(PointerEventData eventData)
     {
         dragging = false;
+        if (!sliding)
+        {
+            moved = 0;
+        }
     }
 
     public void OnDrag(PointerEventData eventData)
