@@ -24,7 +24,7 @@ public class Driver : MonoBehaviour
     void Awake()
     {
         StorageHelper.Key = key;
-        address = "https://api.planner.example/";
+        if (string.IsNullOrEmpty(address)) address = "https://api.planner.example/";
         ConfigHelper.Address = address;
         ConfigHelper.Channel = string.IsNullOrEmpty(channel) ? "HouseBox" : channel;
         APIHelper.Init(address, key, ConfigHelper.DeviceId);

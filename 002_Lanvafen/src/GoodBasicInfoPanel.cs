@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.MelvoVio;

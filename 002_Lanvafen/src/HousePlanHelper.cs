@@ -35,21 +35,9 @@ public static class HousePlanHelper
     public static bool OldWall { get { return Plan.OldWall; } }
 
     /// <summary>
-    /// The open plan's root under GlobalValue.PlanRoot, named by its id.
+    /// The open plan's root under GlobalValue.PlanRoot (made by DataController.CheckInit).
     /// </summary>
-    public static Transform PlanRoot
-    {
-        get
-        {
-            Transform root = GlobalValue.PlanRoot.Find(PlanInfo.Id);
-            if (root == null)
-            {
-                root = new GameObject(PlanInfo.Id).transform;
-                root.parent = GlobalValue.PlanRoot;
-            }
-            return root;
-        }
-    }
+    public static Transform PlanRoot { get { return GlobalValue.PlanRoot.Find(PlanInfo.Id); } }
 
     /// <summary>
     /// The 2D edit history of the open plan; each plan keeps its own.
@@ -116,6 +104,7 @@ public static class HousePlanHelper
 
     public static void Load2DData()
     {
+        Singleton<DataController>.Instance.Load2D();
     }
 
     public static void UpdateVersion()
@@ -279,18 +268,19 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Turns a wall face round by swapping its ends.
+    /// Turns a wall face round by swapping the ends of its wall, as one 2D edit.
     /// </summary>
     public static void ReverseWallFace(string wallId)
     {
-        Wall wall = AllWallSurfaces().Find(w => w.Id == wallId) ?? Plan.Walls.Find(w => w.Id == wallId);
+        DataController editor = Singleton<DataController>.Instance;
+        editor.BeginStep();
+        Wall wall = Plan.Walls.Find(w => w.WallFaceId == wallId || w.Id == wallId);
         string id = wall.StartId;
         wall.StartId = wall.EndId;
         wall.EndId = id;
-        Vertex vertex = wall.StartVertex;
-        wall.StartVertex = wall.EndVertex;
-        wall.EndVertex = vertex;
         Plan.Changed = true;
+        editor.Sync();
+        editor.EndStep();
     }
 
     public static void RotateDoorway(string id)
@@ -300,8 +290,16 @@ public static class HousePlanHelper
         Plan.Changed = true;
     }
 
+    /// <summary>
+    /// The 2D widget follows its doorway.
+    /// </summary>
     public static void SetDoorway(string id)
     {
+        DoorwayController doorway;
+        if (Singleton<DoorwayManager>.Instance.doorways[PlanInfo.Id].TryGetValue(id, out doorway))
+        {
+            doorway.Refresh();
+        }
     }
 
     #endregion

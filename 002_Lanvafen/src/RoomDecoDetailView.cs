@@ -4,7 +4,6 @@ using Lanvafen.MelvoVio.Models;
 using System.Collections.Generic;
 using GarreLia;
 using UnityEngine.Events;
-using Lanvafen.Utils;
 using UnityEngine.UI;
 using Lanvafen.Http;
 using DG.Tweening;

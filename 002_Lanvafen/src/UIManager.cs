@@ -57,6 +57,9 @@ public class UIManager : Singleton<UIManager>
             new BrandController(), new BrandApplyController(), new CreateBrandController(), new PanoramaTipsController(),
             new RoomDecoDetailController(), new EditPlanController(), new NewMyDesignController(), new NewRecycleBinController(),
             new FilterController(), new EditModelController(), new CropToolController(),
+            new DecorateSortController(), new DecorateGoodsController(), new PlottingScaleController(), new UploadModelController(), new GuideController(),
+            new FileBrowserController(), new PurePersonalController(), new RichHomeController(), new SearchController(), new DesignInfoController(),
+            new DesignEditorContoller(), new ServerContentController(), new InfoHandleController(), new DecorationListController(), new PersonalHomeController(),
         };
         foreach (UIController controller in list)
         {

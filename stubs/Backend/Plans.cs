@@ -147,15 +147,7 @@ namespace Backend
                     throw Fail(8, "方案尚未保存");
                 if (!string.IsNullOrEmpty(r.S("flag")) && r.S("flag") == p.Flag)
                     return null;
-                JsonNode body = p.Body.DeepClone();
-                if (r.I("syncgoods") != 0)
-                    foreach (JsonObject placed in Objects(body["DecorateList"]))
-                    {
-                        JsonObject goods = AllGoods().FirstOrDefault(g => Str(g["Id"]) == Str(placed["GoodsId"]));
-                        if (goods != null)
-                            placed["Path"] = Str(goods["Bundle"]);
-                    }
-                return body;
+                return p.Body.DeepClone();
             });
             On("SubmitHousePlan", true, r =>
             {

@@ -163,6 +163,12 @@ namespace Backend
                 answer["code"] = e.Code;
                 answer["message"] = e.Message;
             }
+            catch (Exception e)
+            {
+                Console.WriteLine("[error] Api/" + name + ": " + e);
+                answer["code"] = 500;
+                answer["message"] = e.Message;
+            }
             return answer.ToJsonString(jsonOptions);
         }
 

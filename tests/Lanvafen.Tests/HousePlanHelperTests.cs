@@ -51,17 +51,17 @@ namespace Lanvafen.Tests
             Assert.True(done());
         }
 
-        // A 4 x 3 room named name whose walls run round its corners, with one sofa in it.
-        static void AddRoom(HousePlan plan, string id, string name)
+        // A 4 x 3 room from (x, 0) named name whose walls run round its corners, with one sofa in it.
+        static void AddRoom(HousePlan plan, string id, string name, float x = 0)
         {
             string[] ids = { id + "a", id + "b", id + "c", id + "d" };
-            Vector2[] at = { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
+            Vector2[] at = { new Vector2(x, 0), new Vector2(x + 4, 0), new Vector2(x + 4, 3), new Vector2(x, 3) };
             for (int i = 0; i < 4; i++)
             {
                 plan.Vertexs.Add(new Vertex(ids[i], at[i]));
                 plan.Walls.Add(new Wall { Id = id + "w" + i, StartId = ids[i], EndId = ids[(i + 1) % 4], Width = 0.24f, Height = 2.9f, Angle = i * 90, WallFaceId = id + "f" + i });
             }
-            plan.Rooms.Add(new Room { Id = id, Name = name, VertexIds = new List<string>(ids), MidVert = new IVector2(2, 1.5f), Size = new IVector2(4, 3) });
+            plan.Rooms.Add(new Room { Id = id, Name = name, VertexIds = new List<string>(ids), MidVert = new IVector2(x + 2, 1.5f), Size = new IVector2(4, 3) });
             plan.DecorateList.Add(new Goods { Id = id + "-sofa", GoodsId = "101", RoomId = id, AttachId = id, Path = "sofa", Layer = 10, ResType = 11,
                 Position = new IVector3(0.25f, 0, -0.5f), Angle = new IVector3(0, 90, 0), Scale = new IVector3(1, 1, 1), Size = new IVector3(2, 0.8f, 0.9f) });
         }
@@ -71,7 +71,7 @@ namespace Lanvafen.Tests
             HousePlanHelper.Create();
             HousePlanHelper.PlanInfo.Name = name;
             AddRoom(HousePlanHelper.Plan, "r1", "主卧");
-            AddRoom(HousePlanHelper.Plan, "r2", "厨房");
+            AddRoom(HousePlanHelper.Plan, "r2", "厨房", 5);
             HousePlanHelper.Plan.Doorways.Add(new Doorway { Id = "d1", WallId = "r1w0", Position = new IVector2(2, 0), Size = new IVector2(0.9f, 2.2f), Type = 1 });
             HousePlanHelper.Plan.Lights.Add(new Lighting { Id = "l1", Type = 1, Intensity = 1.5f, Range = 4, Power = true });
             return HousePlanHelper.Plan;
@@ -189,6 +189,32 @@ namespace Lanvafen.Tests
             Assert.Equal("r1", laidOut);
             Assert.Equal(new Vector2(4, 3), size);
             Assert.True(plan.Changed);
+        }
+
+        [Fact]
+        public void UndoAfterTurningAWallFaceGivesBackThePlanAsItWas()
+        {
+            NewPlan("undo");
+            string id = HousePlanHelper.PlanInfo.Id;
+            Singleton<DataController>.Instance.CheckInit(id);
+            HousePlanHelper.Load2DData();
+            string before = JsonMapper.ToJson(HousePlanHelper.Plan);
+            WallSurfacesController face = Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"];
+
+            System.Console.WriteLine("DBG " + face.Model.Id + " " + string.Join(";", HousePlanHelper.Plan.Walls.ConvertAll(w => w.Id + ":" + w.StartId + ">" + w.EndId + "/" + w.WallFaceId)));
+            face.Reverse();
+            System.Console.WriteLine("DBG3 " + (face == Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"]) + " " + face.Model.StartId + " " + Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"].Model.StartId + " " + face.GetType());
+            System.Console.WriteLine("DBG2 " + string.Join(";", HousePlanHelper.Plan.Walls.ConvertAll(w => w.Id + ":" + w.StartId + ">" + w.EndId + "/" + w.WallFaceId)));
+            Assert.Equal("r1b", HousePlanHelper.Plan.Walls.Find(w => w.Id == "r1w0").StartId);
+            Assert.Equal("r1b", face.Model.StartId);
+            Assert.NotEqual(before, JsonMapper.ToJson(HousePlanHelper.Plan));
+
+            // MenuBarBehaviour's undo in the layout view.
+            HousePlanHelper.UndoRedo.rollback = true;
+            HousePlanHelper.UndoRedo.StepRollback();
+            HousePlanHelper.UndoRedo.rollback = false;
+            Assert.Equal(before, JsonMapper.ToJson(HousePlanHelper.Plan));
+            Assert.Equal("r1a", Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"].Model.StartId);
         }
     }
 }

@@ -182,16 +182,16 @@ namespace UnityEngine
         {
             byName = new Dictionary<string, List<Type>>();
             byFull = new Dictionary<string, Type>();
-            var seen = new HashSet<string>();
+            var seen = new HashSet<Assembly>();
             var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
             string ours = typeof(Object).Assembly.GetName().Name;
             while (queue.Count > 0)
             {
                 Assembly a = queue.Dequeue();
-                if (a.IsDynamic || !seen.Add(a.GetName().Name) || IsFramework(a.GetName().Name)) continue;
+                if (a.IsDynamic || !seen.Add(a) || IsFramework(a.GetName().Name)) continue;
                 AssemblyName[] refs = a.GetReferencedAssemblies();
                 foreach (AssemblyName r in refs)
-                    if (!seen.Contains(r.Name) && !IsFramework(r.Name))
+                    if (!IsFramework(r.Name))
                         try { queue.Enqueue(Assembly.Load(r)); } catch (Exception) { }
                 if (a.GetName().Name != ours && !refs.Any(r => r.Name == ours)) continue;
                 Type[] types;
