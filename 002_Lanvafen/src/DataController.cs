@@ -27,7 +27,6 @@ public class DataController : Singleton<DataController>
     private Dictionary<Doorway, Vector2> doorwayAnchors = new Dictionary<Doorway, Vector2>();
     private Lanvafen.MelvoVio.Models.Room angleRoom;
     private Vertex angleVertex;
-    private Wall edgeWall;
     private PlanState before, after;
     private bool overlapBefore;
 
@@ -126,9 +125,36 @@ public class DataController : Singleton<DataController>
     }
 
     /// <summary>
+    /// The plan's entries in the managers follow it to its new id (saved as a copy), or go with it
+    /// when newId is null.
+    /// </summary>
+    internal static void MovePlan(string oldId, string newId)
+    {
+        Move(Singleton<WallManager>.Instance.walls, oldId, newId);
+        Move(Singleton<WallManager>.Instance.wallSurfaces, oldId, newId);
+        Move(Singleton<RoomManager>.Instance.rooms, oldId, newId);
+        Move(Singleton<DoorwayManager>.Instance.doorways, oldId, newId);
+        Move(Singleton<DefaultDecorateManager>.Instance.DefalutDecorates, oldId, newId);
+        Move(Singleton<OperationHandler>.Instance.HandleDic, oldId, newId);
+    }
+
+    private static void Move<T>(Dictionary<string, T> dictionary, string oldId, string newId)
+    {
+        T value;
+        if (dictionary.TryGetValue(oldId, out value))
+        {
+            dictionary.Remove(oldId);
+            if (newId != null)
+            {
+                dictionary[newId] = value;
+            }
+        }
+    }
+
+    /// <summary>
     /// Builds the objects of a plan that was loaded or created with content.
     /// </summary>
-    public void Load2D()
+    internal void Load2D()
     {
         Sync();
         Singleton<DataGenerator>.Instance.UpdateAllVertexList();
@@ -235,8 +261,8 @@ public class DataController : Singleton<DataController>
 
     public List<Vertex> PrepareEdgeMove(GameObject wallObj)
     {
-        edgeWall = Plan.Walls.Find(w => w.Id == wallObj.name);
-        return PrepareMove(new List<string> { edgeWall.StartId, edgeWall.EndId });
+        Wall wall = Plan.Walls.Find(w => w.Id == wallObj.name);
+        return PrepareMove(new List<string> { wall.StartId, wall.EndId });
     }
 
     public List<Vertex> PrepareEdgeAdjustLength(string startId, string endId)
@@ -248,7 +274,7 @@ public class DataController : Singleton<DataController>
     /// Starts a move of these vertices: their positions now, and where each doorway on their walls
     /// stands from both ends of its wall.
     /// </summary>
-    public List<Vertex> PrepareMove(List<string> vertexIds)
+    internal List<Vertex> PrepareMove(List<string> vertexIds)
     {
         HousePlan plan = Plan;
         BeginStep();
@@ -387,7 +413,6 @@ public class DataController : Singleton<DataController>
         doorwayAnchors.Clear();
         angleRoom = null;
         angleVertex = null;
-        edgeWall = null;
         before = after = null;
     }
     #endregion

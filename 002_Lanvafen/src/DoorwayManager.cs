@@ -17,7 +17,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
     /// </summary>
     public void CreateDoorway(Doorway doorway)
     {
-        if (!DataController.Plan.Doorways.Contains(doorway))
+        if (!DataController.Plan.Doorways.Exists(d => d.Id == doorway.Id))
         {
             DataController.Plan.Doorways.Add(doorway);
         }
@@ -60,7 +60,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
             return;
         }
         DataController.Instance.BeginStep();
-        DataController.Plan.Doorways.Remove(doorway);
+        DataController.Plan.Doorways.RemoveAll(d => d.Id == doorway.Id);
         Sync();
         DataController.Instance.EndStep();
     }

@@ -49,18 +49,18 @@ public class FileBrowserController : UIController
         model.selectPath = null;
         entries = model.Entries();
         FileBrowserView browser = view as FileBrowserView;
+        bool drive = model.curPath.Length == 0;
         UIUtility.CheckItem(entries.Count, browser.Item.gameObject, browser.ItemParent, ItemClick);
         for (int i = 0; i < entries.Count; i++)
         {
             ButtonView item = browser.ItemParent.GetChild(i).GetComponent<ButtonView>();
-            bool drive = model.curPath.Length == 0;
             item.TextContent = drive ? entries[i] : Path.GetFileName(entries[i]);
             item.name = ObjectName(item.TextContent);
             item.button.image.sprite = drive ? browser.DriveImage : Directory.Exists(entries[i]) ? browser.DirectoryImage : browser.FileImage;
             item.gameObject.SetActive(true);
         }
         folders.Clear();
-        for (DirectoryInfo dir = model.curPath.Length == 0 ? null : new DirectoryInfo(model.curPath); dir != null; dir = dir.Parent)
+        for (DirectoryInfo dir = drive ? null : new DirectoryInfo(model.curPath); dir != null; dir = dir.Parent)
         {
             folders.Insert(0, dir.FullName);
         }

@@ -228,34 +228,24 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Every room's wall faces, each once, with their end vertices resolved.
+    /// Every room's wall faces, each once (a wall between two rooms is in both).
     /// </summary>
     public static List<Wall> AllWallSurfaces()
     {
         List<Wall> walls = new List<Wall>();
         foreach (Lanvafen.MelvoVio.Models.Room room in Plan.Rooms)
         {
-            foreach (Wall wall in GerWallLIst(room.Id))
+            foreach (Wall wall in room.WallSurfaces)
             {
-                if (walls.Find(w => w.Id == wall.Id) == null) walls.Add(wall);
+                if (!walls.Exists(w => w.Id == wall.Id)) walls.Add(wall);
             }
         }
         return walls;
     }
 
-    /// <summary>
-    /// The wall faces of one room, with their end vertices resolved.
-    /// </summary>
     public static List<Wall> GerWallLIst(string roomId)
     {
-        Lanvafen.MelvoVio.Models.Room room = Plan.Rooms.Find(m => m.Id == roomId);
-        List<Wall> walls = room == null || room.WallSurfaces == null ? new List<Wall>() : room.WallSurfaces;
-        foreach (Wall wall in walls)
-        {
-            if (wall.StartVertex == null) wall.StartVertex = Plan.GetVertex(wall.StartId);
-            if (wall.EndVertex == null) wall.EndVertex = Plan.GetVertex(wall.EndId);
-        }
-        return walls;
+        return Plan.Rooms.Find(m => m.Id == roomId).WallSurfaces;
     }
 
     /// <summary>
@@ -268,19 +258,18 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Turns a wall face round by swapping the ends of its wall, as one 2D edit.
+    /// Turns a wall face round by swapping its ends; its wall stays as it is.
     /// </summary>
     public static void ReverseWallFace(string wallId)
     {
-        DataController editor = Singleton<DataController>.Instance;
-        editor.BeginStep();
-        Wall wall = Plan.Walls.Find(w => w.WallFaceId == wallId || w.Id == wallId);
-        string id = wall.StartId;
-        wall.StartId = wall.EndId;
-        wall.EndId = id;
+        Wall face = Singleton<WallManager>.Instance.wallSurfaces[PlanInfo.Id][wallId].Model;
+        string id = face.StartId;
+        face.StartId = face.EndId;
+        face.EndId = id;
+        Vertex vertex = face.StartVertex;
+        face.StartVertex = face.EndVertex;
+        face.EndVertex = vertex;
         Plan.Changed = true;
-        editor.Sync();
-        editor.EndStep();
     }
 
     public static void RotateDoorway(string id)

@@ -15,6 +15,7 @@ public static class ManagerHelper
     public static void RemovePlan(string planId)
     {
         cameraParameters.Remove(planId);
+        DataController.MovePlan(planId, null);
     }
 
     public static void PlanSaveAs(string oldId, string newId)
@@ -22,5 +23,6 @@ public static class ManagerHelper
         Dictionary<CameraBehaviour, CameraParameter> parameters;
         if (cameraParameters.TryGetValue(oldId, out parameters))
             cameraParameters[newId] = new Dictionary<CameraBehaviour, CameraParameter>(parameters);
+        DataController.MovePlan(oldId, newId);
     }
 }

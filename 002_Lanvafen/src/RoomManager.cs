@@ -58,7 +58,7 @@ public class RoomManager : Singleton<RoomManager>
         }
         DataController.Instance.BeginStep();
         HousePlan plan = DataController.Plan;
-        plan.Rooms.Remove(room);
+        plan.Rooms.RemoveAll(r => r.Id == room.Id);
         foreach (Wall wall in RoomWalls(room))
         {
             if (!plan.Rooms.Exists(r => RoomWalls(r).Contains(wall)))

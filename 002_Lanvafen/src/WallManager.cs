@@ -148,7 +148,7 @@ public class WallManager : Singleton<WallManager>
     internal void RemoveWall(Wall wall)
     {
         HousePlan plan = DataController.Plan;
-        plan.Walls.Remove(wall);
+        plan.Walls.RemoveAll(w => w.Id == wall.Id);
         plan.Doorways.RemoveAll(d => d.WallId == wall.Id);
         plan.Vertexs.RemoveAll(v => !plan.Walls.Exists(w => w.StartId == v.Id || w.EndId == v.Id));
     }

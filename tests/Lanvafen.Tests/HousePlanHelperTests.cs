@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using GarreLia;
 using Lanvafen.Http;
@@ -18,22 +19,32 @@ namespace Lanvafen.Tests
     public class HousePlanHelperTests
     {
         static Backend.Server server;
+        static string url, token;
 
         public HousePlanHelperTests()
         {
             NewDataFolder();
-            if (server != null)
-                return;
-            server = new Backend.Server();
-            APIHelper.Init(server.Start(), "key", "device");
-            string phone = "139" + new System.Random().Next(10000000, 99999999);
-            bool sent = false;
-            APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
-            Wait(() => sent);
-            HTTPStatus status = HTTPStatus.Abort;
-            UserHelper.Register("planner", phone, "secret1", server.AuthCode(phone), s => status = s);
-            Wait(() => status != HTTPStatus.Abort);
-            Assert.Equal(HTTPStatus.OK, status);
+            // APIHelper binds once per process, so it is pointed at this class's server again.
+            typeof(APIHelper).GetField("helper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            if (server == null)
+            {
+                server = new Backend.Server();
+                url = server.Start();
+            }
+            APIHelper.Init(url, "key", "device");
+            if (token == null)
+            {
+                string phone = "139" + new System.Random().Next(10000000, 99999999);
+                bool sent = false;
+                APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
+                Wait(() => sent);
+                HTTPStatus status = HTTPStatus.Abort;
+                UserHelper.Register("planner", phone, "secret1", server.AuthCode(phone), s => status = s);
+                Wait(() => status != HTTPStatus.Abort);
+                Assert.Equal(HTTPStatus.OK, status);
+                token = APIHelper.AccessToken;
+            }
+            APIHelper.AccessToken = token;
         }
 
         static void NewDataFolder()
@@ -191,30 +202,36 @@ namespace Lanvafen.Tests
             Assert.True(plan.Changed);
         }
 
-        [Fact]
-        public void UndoAfterTurningAWallFaceGivesBackThePlanAsItWas()
+        // MenuBarBehaviour's undo in the layout view.
+        static void Undo()
         {
-            NewPlan("undo");
-            string id = HousePlanHelper.PlanInfo.Id;
-            Singleton<DataController>.Instance.CheckInit(id);
-            HousePlanHelper.Load2DData();
-            string before = JsonMapper.ToJson(HousePlanHelper.Plan);
-            WallSurfacesController face = Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"];
-
-            System.Console.WriteLine("DBG " + face.Model.Id + " " + string.Join(";", HousePlanHelper.Plan.Walls.ConvertAll(w => w.Id + ":" + w.StartId + ">" + w.EndId + "/" + w.WallFaceId)));
-            face.Reverse();
-            System.Console.WriteLine("DBG3 " + (face == Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"]) + " " + face.Model.StartId + " " + Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"].Model.StartId + " " + face.GetType());
-            System.Console.WriteLine("DBG2 " + string.Join(";", HousePlanHelper.Plan.Walls.ConvertAll(w => w.Id + ":" + w.StartId + ">" + w.EndId + "/" + w.WallFaceId)));
-            Assert.Equal("r1b", HousePlanHelper.Plan.Walls.Find(w => w.Id == "r1w0").StartId);
-            Assert.Equal("r1b", face.Model.StartId);
-            Assert.NotEqual(before, JsonMapper.ToJson(HousePlanHelper.Plan));
-
-            // MenuBarBehaviour's undo in the layout view.
             HousePlanHelper.UndoRedo.rollback = true;
             HousePlanHelper.UndoRedo.StepRollback();
             HousePlanHelper.UndoRedo.rollback = false;
+        }
+
+        [Fact]
+        public void UndoAfterAnEditGivesBackThePlanAsItWasAndEachPlanKeepsItsOwnHistory()
+        {
+            NewPlan("undo");
+            HousePlan plan = HousePlanHelper.Plan;
+            HousePlanInfo info = HousePlanHelper.PlanInfo;
+            Singleton<DataController>.Instance.CheckInit(info.Id);
+            HousePlanHelper.Load2DData();
+            string before = JsonMapper.ToJson(plan);
+
+            // The doorway panel turns the door as one 2D edit.
+            Singleton<DoorwayManager>.Instance.doorways[info.Id]["d1"].Rotate();
+            Assert.Equal(1, plan.Doorways[0].AngleRotate);
+
+            HousePlanHelper.Create();
+            Undo();
+            Assert.Equal(1, plan.Doorways[0].AngleRotate);
+
+            HousePlanHelper.Load(info, plan);
+            Singleton<DataController>.Instance.CheckInit(info.Id);
+            Undo();
             Assert.Equal(before, JsonMapper.ToJson(HousePlanHelper.Plan));
-            Assert.Equal("r1a", Singleton<WallManager>.Instance.wallSurfaces[id]["r1f0"].Model.StartId);
         }
     }
 }

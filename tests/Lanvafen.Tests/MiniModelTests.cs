@@ -10,6 +10,7 @@ namespace Lanvafen.Tests
 
     // MiniModel.Calcule places the cameras from the current plan: layout centre and size over every vertex,
     // the roaming view in the selected room. No 3D house is built here, so the roaming view stands on the room's middle.
+    [Collection("Engine")]
     public class MiniModelTests
     {
         static HousePlan LShapedPlan()
