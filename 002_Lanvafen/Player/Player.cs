@@ -31,6 +31,7 @@ public class Player
     long requests;
     bool stopped;
     Func<string, bool> execute;
+    Func<string> plan;
     Action stop;
 
     public static void Main(string[] args)
@@ -52,6 +53,7 @@ public class Player
         return new Player
         {
             execute = (Func<string, bool>)Delegate.CreateDelegate(typeof(Func<string, bool>), inner, "Execute"),
+            plan = (Func<string>)Delegate.CreateDelegate(typeof(Func<string>), inner, "Plan"),
             stop = () => { inner.GetType().GetMethod("Stop").Invoke(inner, null); context.Unload(); }
         };
     }
@@ -150,13 +152,23 @@ public class Player
                     break;
             }
         }
-        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+        catch (Exception e)
         {
-            output.WriteLine("bad command: " + command + " (" + e.Message + ")");
+            // A wrong command, or a script's exception in an event handler, which Unity logs and goes on.
+            output.WriteLine("failed: " + command + ": " + e);
         }
         Settle();
         if (Application.isQuitRequested) Stop();
         return !stopped;
+    }
+
+    /// <summary>
+    /// The plan open in the editor (HousePlanHelper.Plan) as JSON; null with none.
+    /// </summary>
+    public string Plan()
+    {
+        if (plan != null) return plan();
+        return HousePlanHelper.Plan == null ? null : GarreLia.JsonMapper.ToJson(HousePlanHelper.Plan);
     }
 
     /// <summary>

@@ -156,6 +156,7 @@ namespace Backend
                 a.Password = r.S("newpassword");
                 return new JsonObject();
             });
+            On("GetContentConfig", false, r => (Objects(seed["Contents"]).FirstOrDefault(c => Int(c["Type"]) == r.I("type")) ?? throw Fail(6, "没有该内容")).DeepClone());
             On("Logout", true, r => { tokens.Remove(r.Token); return new JsonObject(); });
             On("GetUserInfo", true, r => UserInfo(r.User));
             On("ModifyAvatar", true, r =>

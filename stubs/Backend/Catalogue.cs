@@ -113,6 +113,13 @@ namespace Backend
                     .Where(g => tagName == null || Ids(Str(g["Tags"])).Contains(tagName));
                 return Page(found, r.I("curpage", 1), r.I("pagesize"), GoodsKeys);
             });
+            On("GetSimilarGoodsItems", false, r =>
+            {
+                JsonObject like = AllGoods().FirstOrDefault(g => Int(g["Id"]) == r.I("id"));
+                int third = like == null ? 0 : Int(like["ThirdLevel"]);
+                IEnumerable<JsonObject> found = goods.Where(g => third > 0 && Int(g["ThirdLevel"]) == third && (Str(g["Owner"]) == null || Int(g["AccessLevel"]) != 2));
+                return Page(found, r.I("curpage", 1), r.I("pagesize"), GoodsKeys);
+            });
             On("GetMaterialItems", false, r =>
             {
                 int category = r.I("categoryid", -1), color = r.I("colorid", -1);

@@ -81,7 +81,7 @@ namespace Lanvafen.Tests
             }
         }
 
-        static JsonNode Post(HttpClient http, string url, params string[] fields)
+        internal static JsonNode Post(HttpClient http, string url, params string[] fields)
         {
             List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < fields.Length; i += 2)

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text.Json.Nodes;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Lanvafen.Tests
+{
+    public class DecorateJobTests
+    {
+        readonly ITestOutputHelper log;
+        public DecorateJobTests(ITestOutputHelper log) { this.log = log; }
+
+        [Fact]
+        public void Scratch()
+        {
+            Backend.Server server = new Backend.Server();
+            string api = server.Start();
+            string data = Path.Combine(Path.GetTempPath(), "deco-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            JsonNode work = seed["DesignWorks"][0];
+            string file = Path.Combine(data, "room.m3d");
+            File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
+            StringWriter output = new StringWriter();
+            Player player = Player.Start(new[] { "--api", api, "--data", data, "/o", file }, output);
+            try
+            {
+                foreach (string cmd in File.ReadAllLines("/tmp/jobdeco/cmds.txt"))
+                    player.Execute(cmd);
+                log.WriteLine(output.ToString());
+            }
+            finally
+            {
+                log.WriteLine(output.ToString());
+                player.Stop();
+                server.Stop();
+            }
+        }
+    }
+}
