@@ -15,8 +15,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Commands, one a line: click PATH, type PATH TEXT, key KEY[+KEY], mouse X Y [down|up|move], wait SECONDS, show [PATH], quit.
-/// PATH is a scene path such as UIRoot/UIForward/HomeLoginView(Clone)/Login. Each start loads the program's classes afresh,
+/// Commands, one a line: click PATH, type PATH TEXT, scroll PATH DELTA, key KEY[+KEY] [down|up], mouse X Y [down|up|move], wait SECONDS, show [PATH], close (the window's close button), quit.
+/// PATH is a scene path such as UIRoot/UIForward/HomeLoginView(Clone)/Login (Name#N: the N-th child of that name). Each start loads the program's classes afresh,
 /// as a new process would, so one process can start it again.
 /// </summary>
 public class Player
@@ -126,14 +126,21 @@ public class Player
                 case "":
                     break;
                 case "click":
-                    Check(HostPointer.Click(GameObject.Find(rest)), command);
+                    Check(HostPointer.Click(Find(rest)), command);
+                    break;
+                case "scroll":
+                    int cut = rest.LastIndexOf(' ');
+                    Check(HostPointer.Scroll(Find(rest.Substring(0, cut)), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture)), command);
                     break;
                 case "type":
                     string[] pair = rest.Split(new[] { ' ' }, 2);
-                    Check(HostPointer.Type(GameObject.Find(pair[0]), pair.Length > 1 ? pair[1] : string.Empty), command);
+                    Check(HostPointer.Type(Find(pair[0]), pair.Length > 1 ? pair[1] : string.Empty), command);
                     break;
                 case "key":
-                    Press(rest.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
+                    string[] held = rest.Split(' ');
+                    KeyCode[] keys = held[0].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+                    if (held.Length > 1) Hold(keys, held[1] == "down");
+                    else Press(keys);
                     break;
                 case "mouse":
                     Mouse(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
@@ -143,6 +150,9 @@ public class Player
                     break;
                 case "show":
                     Show(rest);
+                    break;
+                case "close":
+                    Application.Quit();
                     break;
                 case "quit":
                     Stop();
@@ -189,6 +199,18 @@ public class Player
         output.Flush();
     }
 
+    // PATH as GameObject.Find takes it, where a name may end in #N: the N-th active child of that name (from 1).
+    static GameObject Find(string path)
+    {
+        int mark = path.IndexOf('#'), cut = path.LastIndexOf('/', Math.Max(mark, 0));
+        if (mark < 0 || cut < 0) return GameObject.Find(path);
+        GameObject at = GameObject.Find(path.Substring(0, cut));
+        foreach (string[] part in path.Substring(cut + 1).Split('/').Select(p => p.Split('#')))
+            at = at == null ? null : at.transform.Cast<Transform>().Where(t => t.name == part[0] && t.gameObject.activeSelf)
+                .Select(t => t.gameObject).ElementAtOrDefault(part.Length > 1 ? int.Parse(part[1]) - 1 : 0);
+        return at;
+    }
+
     void Check(bool done, string command)
     {
         if (!done) output.WriteLine("no such active object: " + command);
@@ -201,6 +223,13 @@ public class Player
         if (keys.Length == 1 && (int)keys[0] < 128) Input.SetInputString(((char)keys[0]).ToString());
         Tick();
         foreach (KeyCode key in keys.Reverse()) Input.SetKey(key, false);
+        Tick();
+    }
+
+    // The keys go down (held until a later "up") or up.
+    void Hold(KeyCode[] keys, bool down)
+    {
+        foreach (KeyCode key in keys) Input.SetKey(key, down);
         Tick();
     }
 

@@ -97,7 +97,7 @@ public static class HousePlanHelper
         if (plan.Doorways == null) plan.Doorways = new List<Doorway>();
         if (plan.DecorateList == null) plan.DecorateList = new List<Goods>();
         if (plan.Lights == null) plan.Lights = new List<Lighting>();
-        if (plan.SunLight == null) plan.SunLight = new SunLight { Time = 9 };
+        if (plan.SunLight == null) plan.SunLight = new SunLight { Time = 9, Position = new IVector2(1, 0) };
         PlanInfo = info;
         Plan = plan;
     }

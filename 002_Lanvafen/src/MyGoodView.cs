@@ -649,7 +649,7 @@ public class MyGoodView : PersonalNextView, IScrollView {
         // The layout cursor is shared by both lists and is reset before each one is built.
         InitOptionPosData();
 
-        for (int i = 0; i < tags.Count - 1; i++) {
+        for (int i = 0; i < tags.Count + 1; i++) {
             Transform option = InstantiateTemplate(optionTemplate, tagOptionsGrid);
 
             string optionName = string.Empty;
@@ -657,8 +657,8 @@ public class MyGoodView : PersonalNextView, IScrollView {
                 optionName = "全部";
                 dicTagOption.Add(option.gameObject, -1);
             } else {
-                optionName = tags[i].Name;
-                dicTagOption.Add(option.gameObject, tags[i].Id);
+                optionName = tags[i - 1].Name;
+                dicTagOption.Add(option.gameObject, tags[i - 1].Id);
             }
 
             UIClickListener.Get(option.gameObject).ClickHandler += OnTagOptionClick;

@@ -136,7 +136,9 @@ public class NewRecycleBinController : UIController
             for (int i = 0; i < itemList.childCount; i++)
             {
                 // Each cell reports its new state back through ChangList, so houseList follows the
-                // select-all change.
+                // select-all change. Cells hidden since an earlier fill hold plans no longer in the
+                // bin: they are not ticked.
+                if (isAll && !itemList.GetChild(i).gameObject.activeSelf) continue;
                 itemList.GetChild(i).GetComponent<NewRecycleImage>().ChangeIson(isAll);
             }
         }

@@ -59,7 +59,7 @@ public class ToggleButton : MonoBehaviour
 
     public void OnClick()
     {
-        ClickEvent(gameObject);
+        UIClickListener.Get(gameObject).OnClick();
     }
 
     /// <summary>

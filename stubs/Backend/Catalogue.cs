@@ -21,6 +21,25 @@ namespace Backend
         {
             goods.AddRange(Objects(seed["Goods"]).Select(g => (JsonObject)g.DeepClone()));
             nextId = Math.Max(1000, goods.Concat(Objects(seed["DefaultGoods"])).Max(g => Int(g["Id"])) + 1);
+            PublishUpdate();
+        }
+
+        /// <summary>Test-only: publishes a release of the version (the config's LatestVersion, CheckForUpdates and its zip) under a new config flag.</summary>
+        public void SetLatestVersion(string version)
+        {
+            lock (gate)
+            {
+                JsonObject config = seed["Config"].AsObject(), update = seed["Update"].AsObject();
+                config["LatestVersion"] = version;
+                config["Flag"] = Str(config["Flag"]) + "." + version;
+                update["Version"] = version;
+                update["File"] = "update/Lanvafen-" + version + ".zip";
+                PublishUpdate();
+            }
+        }
+
+        void PublishUpdate()
+        {
             JsonObject update = seed["Update"].AsObject();
             using (MemoryStream ms = new MemoryStream())
             {
@@ -210,6 +229,20 @@ namespace Backend
                     throw Fail(12, "品牌不存在");
                 return new JsonObject();
             });
+            // A new brand joins the catalogue's brands, under the given second levels and those of the given first levels.
+            On("CreateBrand", true, r =>
+            {
+                string name = (r.S("name") ?? "").Trim();
+                if (name.Length == 0)
+                    throw Fail(2, "品牌名称不能为空");
+                if (Objects(seed["Brands"]).Any(b => Str(b["Name"]) == name))
+                    throw Fail(12, "品牌已存在");
+                IEnumerable<int> seconds = Ids(r.S("secondlevelids")).Select(int.Parse).Concat(Objects(seed["Categorys"])
+                    .Where(f => Ids(r.S("firstlevelids")).Contains(Int(f["Id"]).ToString())).SelectMany(f => Objects(f["SecondLevels"])).Select(s => Int(s["Id"])));
+                seed["Brands"].AsArray().Add(O("Id", nextId++, "Name", name, "Logo", r.B("logo") == null ? "" : Save("brand", r.B("logo")),
+                    "SecondLevelIds", new JsonArray(seconds.Distinct().Select(s => (JsonNode)s).ToArray()), "Owner", r.User.OpenId));
+                return new JsonObject();
+            });
             On("GetDesignWorks", false, r =>
             {
                 int estate = r.I("estateid"), style = r.I("styleid", -1), min = r.I("minarea"), max = r.I("maxarea"), layout = r.I("layout", -1), layoutId = r.I("layoutid");
@@ -259,6 +292,17 @@ namespace Backend
                 }
                 string path = Save("upload", file, suffix.Length == 0 ? null : suffix);
                 return O("Link", FileLink(path), "Data", Convert.ToBase64String(file));
+            });
+            // A model file is kept; this stand-in can't read its geometry, so its bundle holds one empty object named after the kept file.
+            On("UploadGoodsFile", true, r =>
+            {
+                byte[] file = r.B("file");
+                if (file == null)
+                    throw Fail(9, "缺少文件");
+                string name = Path.GetFileNameWithoutExtension(Save("model", file, string.IsNullOrEmpty(r.S("suffix")) ? "bin" : r.S("suffix")));
+                string link = "model/" + name + ".lanvafen";
+                files[link] = Encoding.UTF8.GetBytes(O(name, O("name", name, "components", new JsonArray(O("type", "MeshFilter"), O("type", "MeshRenderer")))).ToJsonString());
+                return O("Link", link, "Data", "");
             });
             On("CheckForUpdates", false, r =>
             {

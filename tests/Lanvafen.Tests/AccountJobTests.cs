@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Text.Json.Nodes;
@@ -11,7 +12,7 @@ namespace Lanvafen.Tests
     {
         const string Phone = "13800000001", Forward = "UIRoot/UIForward/", Login = Forward + "HomeLoginView(Clone)/";
 
-        sealed class Session : IDisposable
+        internal sealed class Session : IDisposable
         {
             public readonly Backend.Server Server = new Backend.Server();
             public readonly string Api, Data = Path.Combine(Path.GetTempPath(), "account-" + Guid.NewGuid().ToString("N"));
@@ -35,10 +36,24 @@ namespace Lanvafen.Tests
                 }
             }
 
+            // Started with a stored sign-in of an account with the days of time given.
+            public Session SignedIn(double days = 1)
+            {
+                Directory.CreateDirectory(Path.Combine(Data, "persistent"));
+                File.WriteAllText(Path.Combine(Data, "persistent", "auth.json"), Account(days: days).ToJsonString());
+                return Start();
+            }
+
             public Session Start()
             {
+                if (player != null) player.Stop();
                 player = Player.Start(new[] { "--api", Api, "--data", Data }, output);
                 return this;
+            }
+
+            public bool Execute(string command)
+            {
+                return player.Execute(command);
             }
 
             // Runs the commands and gives what they printed.
@@ -48,6 +63,21 @@ namespace Lanvafen.Tests
                 foreach (string command in commands)
                     player.Execute(command);
                 return output.ToString();
+            }
+
+            // In the open file browser, from the drives (the first time) down to a picture made in the data folder.
+            public void PickPicture()
+            {
+                string pics = Path.Combine(Data, "pics"), items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
+                if (!Directory.Exists(pics))
+                {
+                    Directory.CreateDirectory(pics);
+                    File.WriteAllBytes(Path.Combine(pics, "face.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGM4YWQERwzEcQDxIxLBm7UkwAAAAABJRU5ErkJggg=="));
+                    Do("click " + items + "_");
+                    foreach (string folder in pics.Split('/', StringSplitOptions.RemoveEmptyEntries))
+                        Do("click " + items + folder);
+                }
+                Do("click " + items + "face.png", "click " + Forward + "FileBrowserView(Clone)/Panel/OK", "wait 1");
             }
 
             public void Dispose()
@@ -124,9 +154,7 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                Directory.CreateDirectory(Path.Combine(s.Data, "persistent"));
-                File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), s.Account().ToJsonString());
-                s.Start();
+                s.SignedIn(0);
                 string box = s.Do("show UIRoot/MessageBox");
                 Assert.Contains("体验时间结束", box);
                 Assert.Contains("PurePersonalView(Clone)", s.Do("show " + Forward));
@@ -135,6 +163,161 @@ namespace Lanvafen.Tests
                 Assert.Contains("HomeLoginView(Clone)", screen);
                 Assert.DoesNotContain("PurePersonalView", screen);
                 Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+            }
+        }
+
+        [Fact]
+        public void SignOutFromMyInfo()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                string info = s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "show " + Forward + "MyInfoView(Clone)");
+                Assert.Contains("\"" + Phone + "\"", info);
+                Assert.Contains("未认证", info);
+                string screen = s.Do("click " + Forward + "MyInfoView(Clone)/LoginOut", "wait 1", "show " + Forward);
+                Assert.Contains("HomeLoginView(Clone)", screen);
+                Assert.DoesNotContain("PurePersonalView", screen);
+                Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+            }
+        }
+
+        [Fact]
+        public void UnknownTokenSignsOut()
+        {
+            using (Session s = new Session())
+            {
+                Directory.CreateDirectory(Path.Combine(s.Data, "persistent"));
+                File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), "{\"Token\":\"stale\",\"OpenId\":\"x\",\"Level\":1}");
+                s.Start();
+                string screen = s.Do("wait 1", "show " + Forward);
+                Assert.Contains("HomeLoginView(Clone)", screen);
+                Assert.DoesNotContain("PurePersonalView", screen);
+                Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+            }
+        }
+
+        [Fact]
+        public void ChangeAvatarFromLocalPicture()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAvatar", "wait 1",
+                    "click " + Forward + "SetAvatarView(Clone)/SelectPhoto", "wait 1");
+                s.PickPicture();
+                Assert.Contains("CropToolView(Clone)", s.Do("show " + Forward));
+                string screen = s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "show " + Forward);
+                Assert.DoesNotContain("CropToolView", screen);
+                Assert.DoesNotContain("SetAvatarView", screen);
+                Assert.Contains("\"Avatar\":\"avatar/", File.ReadAllText(Path.Combine(s.Data, "persistent", "user.json")));
+            }
+        }
+
+        [Fact]
+        public void ChangeNicknamePhoneAndPassword()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                string info = Forward + "MyInfoView(Clone)/", name = Forward + "SetNameView(Clone)/", phone = Forward + "SetPhoneView(Clone)/NextGroup/", pwd = Forward + "SetPasswordView(Clone)/";
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + info + "Content/SetName", "wait 1",
+                    "type " + name + "Name Bob", "click " + name + "Submit", "wait 1");
+                Assert.Contains("\"Bob\"", s.Do("show " + info + "Content/SetName"));
+                s.Do("click " + info + "Content/SetPhone", "wait 1", "type " + phone + "Phone 13900000002", "click " + phone + "GetCode");
+                s.Do("type " + phone + "Code " + s.Server.AuthCode("13900000002"), "click " + phone + "Submit", "wait 1");
+                Assert.Contains("\"13900000002\"", s.Do("show " + info + "Content/SetPhone"));
+                Assert.Contains("重新发送", s.Do("click " + info + "Content/SetPwd", "wait 1", "click " + pwd + "GetCode", "show " + pwd + "GetCode"));
+                s.Do("type " + pwd + "Code " + s.Server.AuthCode("13900000002"), "type " + pwd + "Password secret2", "type " + pwd + "PasswordAgain secret2", "click " + pwd + "Submit", "wait 1");
+                Assert.Contains("MyInfoView(Clone)", s.Do("show " + Forward));
+                using (HttpClient http = new HttpClient())
+                    PlayerTests.Post(http, s.Api + "Api/Login", "phone", "13900000002", "password", "secret2");
+            }
+        }
+
+        [Fact]
+        public void ApplyForDesignerCertification()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                string auth = Forward + "AuthenticationView(Clone)/Content/", d = auth + "Designer/";
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1",
+                    "type " + d + "Name Ann Lee", "click " + d + "Location", "click " + d + "Citys/City", "click " + d + "ServerContent/From5To10",
+                    "click " + d + "GoodAtStyleContent/Grid/Item(Clone)#2", "type " + d + "IDNumber 350200199001011234", "click " + d + "SelectIDFrontal", "wait 1");
+                s.PickPicture();
+                s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "click " + d + "SelectIDNegative", "wait 1");
+                s.PickPicture();
+                string screen = s.Do("click " + auth + "Apply", "wait 1", "show " + Forward);
+                Assert.DoesNotContain("AuthenticationView", screen);
+                // Opened again: filled from the server and locked while under review.
+                string page = s.Do("click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1", "show " + auth);
+                Assert.Contains("Mask", page);
+                Assert.Contains("Name [Ann Lee]", page);
+                Assert.Contains("\"厦门\"", page);
+                Assert.Contains("IDNumber [350200199001011234]", page);
+            }
+        }
+
+        [Fact]
+        public void ApplyForEnterpriseCertification()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                string auth = Forward + "AuthenticationView(Clone)/Content/", c = auth + "Company/";
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1",
+                    "click " + auth + "Grid/Taps/HGrid/Item(Clone)#2", "type " + c + "CompanyName Acme", "type " + c + "Contact Ann", "type " + c + "ContactPhone 0592123",
+                    "click " + c + "CompanyPeopleContent/Medium", "click " + c + "ZoneContent/Grid/Add", "click " + c + "Citys/City", "type " + c + "Introduction Homes", "click " + c + "SelectLicense", "wait 1");
+                s.PickPicture();
+                s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "click " + auth + "Apply", "wait 1");
+                // Approved, the next start shows it and opens the enterprise form, filled from the server and locked.
+                s.Server.ApproveCert(Phone);
+                s.Start();
+                Assert.Contains("已认证", s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "show " + Forward + "MyInfoView(Clone)/Content/SetAuthentic"));
+                string page = s.Do("click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1", "show " + auth);
+                Assert.Contains("Mask", page);
+                Assert.DoesNotContain("Designer", page);
+                Assert.Contains("CompanyName [Acme]", page);
+                Assert.Contains("Introduction [Homes]", page);
+            }
+        }
+
+        [Fact]
+        public void SettingsShowAndClearTheCache()
+        {
+            using (Session s = new Session())
+            {
+                string cache = Path.Combine(s.Data, "cache", "File");
+                Directory.CreateDirectory(cache);
+                File.WriteAllBytes(Path.Combine(cache, "old.bin"), new byte[2 << 20]);
+                s.SignedIn();
+                string set = Forward + "SettingView(Clone)/Content/";
+                string page = s.Do("click " + Forward + "PurePersonalView(Clone)/Setting", "wait 1", "show " + set);
+                Assert.Contains("Size \"2 M\"", page);
+                Assert.Contains("Version \"1.0\"", page);
+                Assert.Contains("是否清空缓存", s.Do("click " + set + "ClearCache", "wait 1", "show UIRoot/MessageBox"));
+                Assert.Contains("Size \"0 M\"", s.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1", "show " + set));
+                Assert.Empty(Directory.GetFiles(cache));
+            }
+        }
+
+        [Fact]
+        public void ResetDataStartsTheHelperAndQuits()
+        {
+            using (Session s = new Session())
+            {
+                s.SignedIn();
+                string set = Forward + "SettingView(Clone)/Content/";
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Setting", "wait 1", "click " + set + "ClearData", "wait 1");
+                Assert.Contains("重启软件", s.Do("show UIRoot/MessageBox"));
+                Assert.False(s.Execute("click UIRoot/MessageBox/Action/True/Button"));
+                // The helper waits for this process to end before it deletes anything: seen with its arguments, then ended.
+                string expected = "-reset\0" + Environment.ProcessId + "\0" + Path.Combine(s.Data, "persistent") + "\0";
+                Process helper = Array.Find(Process.GetProcessesByName("HouseBoxHelper"), p => File.ReadAllText("/proc/" + p.Id + "/cmdline").EndsWith(expected));
+                Assert.NotNull(helper);
+                helper.Kill();
+                Assert.True(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
             }
         }
     }

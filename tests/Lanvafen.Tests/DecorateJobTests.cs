@@ -23,19 +23,24 @@ namespace Lanvafen.Tests
             Directory.CreateDirectory(data);
             JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
             JsonNode work = seed["DesignWorks"][0];
+            if (File.Exists("/tmp/jobdeco/nodoor")) work["Plan"]["Doorways"] = new JsonArray();
             string file = Path.Combine(data, "room.m3d");
             File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
             StringWriter output = new StringWriter();
+            StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
             Player player = Player.Start(new[] { "--api", api, "--data", data, "/o", file }, output);
             try
             {
                 foreach (string cmd in File.ReadAllLines("/tmp/jobdeco/cmds.txt"))
-                    player.Execute(cmd);
-                log.WriteLine(output.ToString());
+                {
+                    output.WriteLine("> " + cmd);
+                    if (cmd == "#plan") output.WriteLine(player.Plan());
+                    else player.Execute(cmd);
+                }
             }
             finally
             {
-                log.WriteLine(output.ToString());
+                File.WriteAllText("/tmp/jobdeco/out.txt", output.ToString() + "\n---ERR---\n" + err.ToString());
                 player.Stop();
                 server.Stop();
             }

@@ -9,7 +9,7 @@ namespace Lanvafen.Tests
     // The 2D drawing jobs as a user does them: typed commands into the Player, the plan read back from the editor.
     public class DrawingJobTests
     {
-        const string Phone = "13800000002";
+        const string Phone = "13800000002", Draw = "UIRoot/UIBack/DrawView(Clone)/Draw/";
 
         sealed class Editor : IDisposable
         {
@@ -31,10 +31,11 @@ namespace Lanvafen.Tests
                     File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
                 }
                 player = Player.Start(new[] { "--api", api, "--data", data }, output);
-                Do("click UIRoot/UIForward/PurePersonalView(Clone)/Home", "click UIRoot/UIForward/RichHomeView(Clone)/Close",
+                Log = Do("click UIRoot/UIForward/PurePersonalView(Clone)/Home", "click UIRoot/UIForward/RichHomeView(Clone)/Close",
                     "click UIRoot/UIForward/SearchView(Clone)/NewDesign");
             }
 
+            public string Log;
             public string Do(params string[] commands)
             {
                 output.GetStringBuilder().Clear();
@@ -48,6 +49,18 @@ namespace Lanvafen.Tests
                 get { return JsonNode.Parse(player.Plan()); }
             }
 
+            // A click with the left button at a point of the plan (metres), seen through the LayoutView camera.
+            public string Click(double x, double z)
+            {
+                string at = Screen(x, z);
+                return Do("mouse " + at + " move", "mouse " + at + " down", "mouse " + at + " up");
+            }
+
+            public static string Screen(double x, double z)
+            {
+                return FormattableString.Invariant($"{960 + x * 1080 / 13} {540 + z * 1080 / 13}");
+            }
+
             public void Dispose()
             {
                 player.Stop();
@@ -57,12 +70,29 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void WallsDrawnAsLines()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Do("click " + Draw + "CrossLine");
+                editor.Click(0, 0);
+                editor.Click(3, 0.4);
+                editor.Do("click " + Draw + "CrossLine", "click " + Draw + "Line", "key LeftControl down");
+                editor.Click(3.35, 0.35);
+                editor.Do("key LeftControl up");
+                editor.Click(5, 2);
+                editor.Do("click " + Draw + "Line");
+                File.WriteAllText("/tmp/job2d/out.txt", editor.Log + editor.Plan.ToJsonString());
+            }
+        }
+
+        [Fact]
         public void Scratch()
         {
             StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
             using (Editor editor = new Editor())
             {
-                File.WriteAllText("/tmp/job2d/out.txt", editor.Do("show") + "\n----\n" + editor.Plan?.ToJsonString() + "\n----\n" + err);
+                File.WriteAllText("/tmp/job2d/out.txt", editor.Log + editor.Do(File.ReadAllLines("/tmp/job2d/cmds.txt")) + "\n----\n" + editor.Plan?.ToJsonString() + "\n----\n" + err);
             }
         }
     }

@@ -31,7 +31,10 @@ namespace UnityEngine.EventSystems
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             List<T> handlers = Handlers<T>(target);
-            foreach (T h in handlers) functor(h, eventData);
+            // A handler's exception is logged and the delivery goes on, as Unity does.
+            foreach (T h in handlers)
+                try { functor(h, eventData); }
+                catch (System.Exception e) { Debug.Uncaught(e); }
             return handlers.Count > 0;
         }
 

@@ -20,7 +20,8 @@ namespace UnityEngine
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
                 float d;
-                if (!b.IntersectRay(ray, out d) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+                // As in Unity, a collider the ray starts inside is not hit.
+                if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
                 Vector3 p = ray.GetPoint(d);
                 hitInfo = new RaycastHit { point = p, normal = BoxNormal(b, p, ray.direction), distance = d, collider = c };
                 found = true;

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.AsyncOperation and AssetBundle: a bundle is a UTF-8 JSON object of asset name to layout.
+// Stands in for UnityEngine.AsyncOperation and AssetBundle: a bundle is a UTF-8 JSON object of asset name to layout ({"type":"Material"|"Texture2D"} for a blank one).
 using System.Collections.Generic;
 using System.Text;
 
@@ -45,7 +45,9 @@ namespace UnityEngine
             foreach (string key in json.Keys)
             {
                 LitJson.JsonData layout = json[key];
-                GameObject asset = Layout.Build(layout.IsString ? (string)layout : layout.ToJson());
+                string type = layout.IsObject && layout.ContainsKey("type") ? (string)layout["type"] : null;
+                Object asset = type == "Material" ? new Material(Shader.Find("Standard")) : type == "Texture2D" ? new Texture2D(2, 2)
+                    : (Object)Layout.Build(layout.IsString ? (string)layout : layout.ToJson());
                 asset.name = key;
                 bundle.m_Assets.Add(asset);
             }
