@@ -15,14 +15,14 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Commands, one a line: click PATH, type PATH TEXT, scroll PATH DELTA, key KEY[+KEY] [down|up], mouse X Y [down|up|move], wait SECONDS, show [PATH], close (the window's close button), quit.
+/// Commands, one a line: click PATH, type PATH TEXT, scroll PATH DELTA, drag PATH X Y (to that screen point), key KEY[+KEY] [down|up], mouse X Y [down|up|move] [right], wait SECONDS, show [PATH], close (the window's close button), quit.
 /// PATH is a scene path such as UIRoot/UIForward/HomeLoginView(Clone)/Login (Name#N: the N-th child of that name). Each start loads the program's classes afresh,
 /// as a new process would, so one process can start it again.
 /// </summary>
 public class Player
 {
     const float FrameTime = 1f / 30f;
-    static readonly string[] StartObjects = { "UIRoot", "Main", "2D", "Views", "Homes" };
+    static readonly string[] StartObjects = { "UIRoot", "EventSystem", "Main", "2D", "Views", "Homes" };
 
     TextWriter output;
     GameObject[] scene;
@@ -41,8 +41,8 @@ public class Player
 
     /// <summary>
     /// --api URL points the program at a server (else the server stand-in starts on a free port), --data DIR holds its stored
-    /// data (else a folder in the temp folder); the other arguments are the program's own (/o plan.m3d). Returns once the start
-    /// is idle.
+    /// data (else a folder in the temp folder), --entry NAME takes the start object Main from Start/NAME (Sample: the sample-plan
+    /// preview, Debug: the debug start); the other arguments are the program's own (/o plan.m3d). Returns once the start is idle.
     /// </summary>
     public static Player Start(string[] args, TextWriter output)
     {
@@ -61,12 +61,13 @@ public class Player
     static Player Boot(string[] args, TextWriter output)
     {
         Player player = new Player { output = output };
-        string api = null, data = Path.Combine(Path.GetTempPath(), "Lanvafen");
+        string api = null, data = Path.Combine(Path.GetTempPath(), "Lanvafen"), entry = "Main";
         List<string> own = new List<string> { Environment.GetCommandLineArgs()[0] };
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--api" && i + 1 < args.Length) api = args[++i];
             else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+            else if (args[i] == "--entry" && i + 1 < args.Length) entry = args[++i];
             else own.Add(args[i]);
         }
         // Driver reads the program's arguments from Environment.GetCommandLineArgs().
@@ -87,8 +88,9 @@ public class Player
         };
         player.meters.SetMeasurementEventCallback<long>((instrument, value, tags, state) => Interlocked.Add(ref player.requests, value));
         player.meters.Start();
-        Resources.Load<Driver>("Start/Main").address = api;
-        player.scene = Engine.LoadScene(StartObjects.Select(name => Resources.Load<GameObject>("Start/" + name)).ToArray());
+        Driver driver = Resources.Load<Driver>("Start/" + entry);
+        if (driver != null) driver.address = api;
+        player.scene = Engine.LoadScene(StartObjects.Select(name => Resources.Load<GameObject>("Start/" + (name == "Main" ? entry : name))).ToArray());
         player.Settle();
         return player;
     }
@@ -132,6 +134,10 @@ public class Player
                     int cut = rest.LastIndexOf(' ');
                     Check(HostPointer.Scroll(Find(rest.Substring(0, cut)), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture)), command);
                     break;
+                case "drag":
+                    string[] to = rest.Split(' ');
+                    Check(HostPointer.Drag(Find(to[0]), new Vector2(float.Parse(to[1], CultureInfo.InvariantCulture), float.Parse(to[2], CultureInfo.InvariantCulture)), 5), command);
+                    break;
                 case "type":
                     string[] pair = rest.Split(new[] { ' ' }, 2);
                     Check(HostPointer.Type(Find(pair[0]), pair.Length > 1 ? pair[1] : string.Empty), command);
@@ -164,7 +170,7 @@ public class Player
         }
         catch (Exception e)
         {
-            // A wrong command, or a script's exception in an event handler, which Unity logs and goes on.
+            // A wrong command (a script's exception in an event handler is logged by the engine, as Unity does).
             output.WriteLine("failed: " + command + ": " + e);
         }
         Settle();
@@ -233,11 +239,11 @@ public class Player
         Tick();
     }
 
-    // Moves the mouse to a screen point (pixels from the lower left), pressing or releasing the left button there.
+    // Moves the mouse to a screen point (pixels from the lower left), pressing or releasing the left (or, with "right", the right) button there.
     void Mouse(string[] words)
     {
         Input.SetMousePosition(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0f));
-        if (words.Length > 2 && words[2] != "move") Input.SetMouseButton(0, words[2] == "down");
+        if (words.Length > 2 && words[2] != "move") Input.SetMouseButton(words.Length > 3 && words[3] == "right" ? 1 : 0, words[2] == "down");
         Tick();
     }
 

@@ -445,6 +445,7 @@ public class DataController : Singleton<DataController>
         if (Record(before, now))
         {
             after = now;
+            Plan.Changed = true;
             HousePlanHelper.UndoRedo.AddStep(new Step<PlanState>(before, now, Restore));
         }
         before = null;

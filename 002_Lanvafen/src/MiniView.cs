@@ -166,7 +166,7 @@ public class MiniView : ViewPresenter
         {
             ToggleButton tb = display.GetComponentInChildren<ToggleButton>();
             // Closing an open mini-map through its button first also resets the room cameras.
-            if (tb.isActive)
+            if (tb != null && tb.isActive)
             {
                 tb.OnClick();
             }

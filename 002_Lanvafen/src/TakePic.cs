@@ -35,7 +35,7 @@ public class TakePic : MonoBehaviour {
             }
         }
         FileBrowserController controller = Singleton<UIManager>.Instance.GetController(UIType.FileBrowserView) as FileBrowserController;
-        Singleton<UIManager>.Instance.ShowUI(UIType.FileBrowserView, null, FileBrowserModel.FileBrowserType.File, "png|jpg|jpeg|bmp|gif");
+        Singleton<UIManager>.Instance.ShowUI(UIType.FileBrowserView, null, FileBrowserModel.FileBrowserType.File, "png|jpg|jpeg|bmp|gif|dwg");
         controller.Callback = delegate (string s) { TakePhotoFinished(s);  };
     }
 

@@ -101,7 +101,7 @@ namespace Backend
             Account a = accounts.Find(x => x.OpenId == openId);
             if (a == null)
                 return null;
-            IEnumerable<string> names = plans.Where(p => p.Owner == a && !p.Info["Removed"].GetValue<bool>() && Int(p.Info["AccessLevel"]) == 1).Select(p => "<li>" + WebUtility.HtmlEncode(Str(p.Info["Name"])) + "</li>");
+            IEnumerable<string> names = plans.Where(p => p.Owner == a && !p.Info["Removed"].GetValue<bool>() && Int(p.Info["AccessLevel"]) == 2).Select(p => "<li>" + WebUtility.HtmlEncode(Str(p.Info["Name"])) + "</li>");
             return "<h1>" + WebUtility.HtmlEncode(Str(a.Home["Name"]) ?? a.Name) + "</h1><p>" + WebUtility.HtmlEncode(Str(a.Home["Profile"]) ?? "") + "</p><ul>" + string.Concat(names) + "</ul>";
         }
 

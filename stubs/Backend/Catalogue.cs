@@ -16,6 +16,8 @@ namespace Backend
 
         /// <summary>The catalogue; goods uploaded by an account carry its OpenId under "Owner".</summary>
         readonly List<JsonObject> goods = new List<JsonObject>();
+        /// <summary>Comments on the design works, each with the Id of its work under "WorkId".</summary>
+        readonly List<JsonObject> comments = new List<JsonObject>();
 
         void InitCatalogue()
         {
@@ -270,10 +272,28 @@ namespace Backend
                 return Pick(w, WorkKeys + ",Description,Pictures");
             });
             On("GetDesignWorkPlanInfo", false, r => work(r)["Info"].DeepClone());
+            On("GetDesignWorkComments", false, r => A(comments.Where(c => Int(c["WorkId"]) == Int(work(r)["Id"])).Select(c => Pick(c, "Id,Name,Avatar,Content,ReplyId,Time"))));
+            On("CommentDesignWork", true, r =>
+            {
+                JsonObject w = work(r);
+                if (string.IsNullOrWhiteSpace(r.S("content")))
+                    throw Fail(2, "评论内容不能为空");
+                JsonObject c = O("Id", nextId++, "WorkId", Int(w["Id"]), "Name", r.User.Name, "Avatar", r.User.Avatar, "Content", r.S("content"), "ReplyId", r.I("replyid"), "Time", Now());
+                comments.Add(c);
+                w["Comments"] = Int(w["Comments"]) + 1;
+                return Pick(c, "Id,Name,Avatar,Content,ReplyId,Time");
+            });
+            // Companies and designers are the accounts whose enterprise or designer certificate was approved (levels 3 and 2).
+            On("GetCompanys", false, r => Page(accounts.Where(a => a.CertStatus == 4 && a.Level == 3 && a.EnterpriseCert != null && Contains(Str(a.EnterpriseCert["CompanyName"]), r.S("keyword")))
+                .Select(a => O("Avatar", a.Avatar, "Name", a.EnterpriseCert["CompanyName"], "Profile", a.EnterpriseCert["Introduction"])), r.I("curpage", 1), r.I("pagesize"), "Avatar,Name,Profile"));
+            On("GetDesigners", false, r => Page(accounts.Where(a => a.CertStatus == 4 && a.Level == 2 && a.DesignerCert != null && Contains(a.Name, r.S("keyword")))
+                .Select(a => O("Avatar", a.Avatar, "Name", a.Name, "Experience", Int(a.DesignerCert["WorkingYears"]),
+                    "Styles", string.Join("_", Ids(Str(a.DesignerCert["StyleIds"])).Select(id => Str(Objects(seed["Styles"]).Where(x => Str(x["Id"]) == id).Select(x => x["Name"]).FirstOrDefault()) ?? id)))),
+                r.I("curpage", 1), r.I("pagesize"), "Avatar,Name,Styles,Experience"));
             On("GetDesignWorkPlan", false, r =>
             {
                 JsonObject w = Objects(seed["DesignWorks"]).FirstOrDefault(x => Str(x["Info"]["Id"]) == r.S("id"));
-                if (w == null)
+                if (w == null || w["Plan"] == null)
                     throw Fail(13, "作品不存在");
                 return w["Plan"].DeepClone();
             });

@@ -92,7 +92,10 @@ namespace Lanvafen.Tests
             StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
             using (Editor editor = new Editor())
             {
-                File.WriteAllText("/tmp/job2d/out.txt", editor.Log + editor.Do(File.ReadAllLines("/tmp/job2d/cmds.txt")) + "\n----\n" + editor.Plan?.ToJsonString() + "\n----\n" + err);
+                string log = editor.Log;
+                foreach (string cmd in File.ReadAllLines("/tmp/job2d/cmds.txt"))
+                    log += cmd == "#plan" ? "#PLAN " + editor.Plan.ToJsonString() + "\n" : editor.Do(cmd);
+                File.WriteAllText("/tmp/job2d/out.txt", log + "\n----\n" + editor.Plan?.ToJsonString() + "\n----\n" + err);
             }
         }
     }

@@ -1,86 +1,228 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Lanvafen.Tests
 {
+    // Goods and brands, from the personal centre of a signed-in account, against the server stand-in.
     public class GoodsJobTests
     {
-        const string Phone = "13800000024";
+        const string Forward = "UIRoot/UIForward/", Goods = Forward + "MyGoodView(Clone)/", Edit = "UIRoot/UIBack/EditModelView(Clone)/",
+            Basic = Edit + "Panels/BasicInfoPanel/", Brands = Forward + "BrandManagerView(Clone)/", Apply = Forward + "BrandApplyView(Clone)/";
 
-        // A signed-in account with time to use the app; its sign-in stored where the app keeps it.
+        // An account with time to use the app, its sign-in stored where the app keeps it; Start opens the personal centre.
         sealed class Session : IDisposable
         {
             public readonly Backend.Server Server = new Backend.Server();
-            public readonly HttpClient Http = new HttpClient();
-            public readonly StringWriter Output = new StringWriter();
-            public readonly string Api, Data = Path.Combine(Path.GetTempPath(), "goods-" + Guid.NewGuid().ToString("N"));
-            public Player Player;
+            readonly HttpClient http = new HttpClient();
+            readonly StringWriter output = new StringWriter();
+            readonly string api, data = Path.Combine(Path.GetTempPath(), "goods-" + Guid.NewGuid().ToString("N"));
+            Player player;
 
             public Session()
             {
-                Api = Server.Start();
-                PlayerTests.Post(Http, Api + "Api/ApplyAuthCode", "phone", Phone, "type", "1");
-                JsonNode auth = PlayerTests.Post(Http, Api + "Api/Register", "name", "Ann", "phone", Phone, "password", "secret1", "authcode", Server.AuthCode(Phone));
-                Server.GrantValidPeriod(Phone, 1);
-                Http.DefaultRequestHeaders.Add("token", (string)auth["Token"]);
-                Directory.CreateDirectory(Path.Combine(Data, "persistent"));
-                File.WriteAllText(Path.Combine(Data, "persistent", "auth.json"), auth.ToJsonString());
+                api = Server.Start();
+                string phone = "13800000024";
+                PlayerTests.Post(http, api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
+                JsonNode auth = PlayerTests.Post(http, api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", Server.AuthCode(phone));
+                Server.GrantValidPeriod(phone, 1);
+                http.DefaultRequestHeaders.Add("token", (string)auth["Token"]);
+                Directory.CreateDirectory(Path.Combine(data, "persistent"));
+                File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
             }
 
-            public Session Start()
+            public void Start()
             {
-                Player = Player.Start(new[] { "--api", Api, "--data", Data }, Output);
-                return this;
+                player = Player.Start(new[] { "--api", api, "--data", data }, output);
             }
 
+            // The account's own call on the API, as another device of the user would make it.
             public JsonNode Post(string name, params string[] fields)
             {
-                return PlayerTests.Post(Http, Api + "Api/" + name, fields);
+                return PlayerTests.Post(http, api + "Api/" + name, fields);
             }
 
-            // Runs the commands and answers what they printed, then what "show PATH" prints.
-            public string Run(string show, params string[] commands)
+            // Runs the commands; answers what they printed.
+            public string Do(params string[] commands)
             {
-                Output.GetStringBuilder().Clear();
+                output.GetStringBuilder().Clear();
                 foreach (string command in commands)
-                    Player.Execute(command);
-                Player.Execute("show " + show);
-                return Output.ToString();
+                    player.Execute(command);
+                return output.ToString();
+            }
+
+            // From My goods' add button through the file browser to a model file made in the data folder.
+            public void UploadModel()
+            {
+                string models = Path.Combine(data, "models"), items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
+                Directory.CreateDirectory(models);
+                File.WriteAllBytes(Path.Combine(models, "chair.fbx"), new byte[] { 70, 66, 88 });
+                Do("click " + Forward + "PurePersonalView(Clone)/Goods", "click " + Goods + "TopBar/AddGoodBtn", "wait 1", "click " + Forward + "UploadModelView(Clone)/Select", "click " + items + "_");
+                foreach (string folder in models.Split('/', StringSplitOptions.RemoveEmptyEntries))
+                    Do("click " + items + folder);
+                Do("click " + items + "chair.fbx", "click " + Forward + "FileBrowserView(Clone)/Panel/OK", "wait 1");
             }
 
             public void Dispose()
             {
-                if (Player != null) Player.Stop();
+                if (player != null) player.Stop();
                 Server.Stop();
-                Http.Dispose();
-                Directory.Delete(Data, true);
+                http.Dispose();
+                Directory.Delete(data, true);
+            }
+        }
+
+        static string[] Names(string screen)
+        {
+            return Regex.Matches(screen, "Name \"(.*)\"").Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        [Fact]
+        public void MyGoodsShowsTheCapacityPagesFiltersAndSearches()
+        {
+            using (Session s = new Session())
+            {
+                s.Post("AddTag", "name", "北欧风");
+                for (int i = 1; i <= 10; i++)
+                    s.Post("AddGoods", "name", "椅子" + i, "categorys", "101", "length", "50", "width", "50", "height", "90", "tags", i % 2 == 0 ? "北欧风" : "");
+                s.Start();
+                string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "show " + Goods);
+                Assert.Contains("已上传<color=#1DBAFFFF>15</color>个物品,还可上传<color=#1DBAFFFF>185</color>个物品", screen);
+                Assert.Equal(12, Names(screen).Length);
+                // Scrolling down loads the next page.
+                Assert.Equal(new[] { "椅子8", "椅子9", "椅子10" }, Names(s.Do("scroll " + Goods + "ScrollView -1", "show " + Goods + "ScrollView")).Skip(12));
+                screen = s.Do("click " + Goods + "TopBar/ClassifyBtn", "click " + Goods + "TopBar/ClassifyList/Grid/DropdownItemTemplate(Clone)#4", "show " + Goods);
+                Assert.Equal(new[] { "水晶吊灯" }, Names(screen));
+                screen = s.Do("click " + Goods + "TopBar/ClassifyBtn", "click " + Goods + "TopBar/ClassifyList/Grid/DropdownItemTemplate(Clone)#1",
+                    "click " + Goods + "TopBar/TagBtn", "click " + Goods + "TopBar/TagList/Grid/DropdownItemTemplate(Clone)#2", "show " + Goods);
+                Assert.Equal(new[] { "椅子2", "椅子4", "椅子6", "椅子8", "椅子10" }, Names(screen));
+                screen = s.Do("type " + Goods + "TopBar/SearchGoodInputField 沙发", "click " + Goods + "TopBar/SearchGoodBtn", "show " + Goods);
+                Assert.Equal(new[] { "布艺沙发" }, Names(screen));
             }
         }
 
         [Fact]
-        public void Scratch()
+        public void DeletingAGoodsItemRemovesItFromTheServer()
         {
             using (Session s = new Session())
             {
-                Directory.CreateDirectory("/tmp/jobgoods/models");
-                File.WriteAllBytes("/tmp/jobgoods/models/chair.fbx", new byte[] { 1, 2, 3 });
-                s.Post("AddTag", "name", "北欧风");
-                StringWriter console = new StringWriter();
-                Console.SetOut(console);
-                Console.SetError(console);
+                s.Post("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90");
                 s.Start();
-                File.WriteAllText("/tmp/jobgoods/api", s.Api);
-                foreach (string line in File.ReadAllLines("/tmp/jobgoods/cmds.txt"))
-                {
-                    s.Output.WriteLine(">> " + line);
-                    s.Player.Execute(line);
-                }
-                File.WriteAllText("/tmp/jobgoods/out.txt", s.Output.ToString());
-                File.WriteAllText("/tmp/jobgoods/console.txt", console.ToString());
+                string box = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField 旧椅子", "click " + Goods + "TopBar/SearchGoodBtn",
+                    "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/DeleteBtn", "show UIRoot/MessageBox");
+                Assert.Contains("确定删除：旧椅子", box);
+                Assert.Empty(Names(s.Do("click UIRoot/MessageBox/Action/True/Button", "show " + Goods + "ScrollView")));
+                Assert.Equal(0, (int)s.Post("GetGoodsItems", "keyword", "旧椅子")["Count"]);
+            }
+        }
+
+        [Fact]
+        public void AnUploadedModelOpensInItsEditorWithOrientationSizeLightingAndProductPanels()
+        {
+            using (Session s = new Session())
+            {
+                s.Start();
+                s.UploadModel();
+                Assert.Contains("BasicInfoPanel", s.Do("show " + Edit + "Panels"));
+                string screen = s.Do("click " + Edit + "RightBar/Orientation", "show " + Edit);
+                Assert.Contains("AdjustOrientationPanel", screen);
+                Assert.Contains("Length", screen);
+                Assert.Contains("AssistPlane(Clone)", s.Do("show aider"));
+                string lamp = s.Do("click " + Edit + "RightBar/Lighting", "click " + Edit + "Panels/AddLightingPanel/Bg/Type/PointLight",
+                    "click " + Edit + "Panels/AddLightingPanel/CreateLight", "show Lamp(Clone)");
+                Assert.Contains("LampAxis(Clone)", lamp);
+                Assert.Contains("Light", lamp);
+                screen = s.Do("click " + Edit + "RightBar/ProductInfo", "type " + Edit + "Panels/ProductInfoPanel/ProductPriceInputField 200",
+                    "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
+                Assert.Contains("Commission \"30元\"", screen);
+                Assert.Contains("MaterialPanel", s.Do("click " + Edit + "RightBar/AddType", "show " + Edit + "Panels"));
+            }
+        }
+
+        [Fact]
+        public void TheBasicInfoPanelTakesANameAndACategoryFromTheClassifyPopup()
+        {
+            using (Session s = new Session())
+            {
+                s.Start();
+                s.UploadModel();
+                string popup = Basic + "ClassifyPopup/Bg/";
+                string screen = s.Do("type " + Basic + "NameInputField 椅子", "click " + Basic + "ClassifyBar/Modify", "click " + popup + "FirstLevelsBg/Grid/Item(Clone)#1",
+                    "click " + popup + "SecondLevelsBg/Grid/Item(Clone)#1", "click " + popup + "ThirdLevelsBg/Grid/Item(Clone)#2", "click " + popup + "ConfirmBtn", "show " + Basic);
+                Assert.Contains("NameInputField [椅子]", screen);
+                Assert.Contains("Content \"家具-沙发-单人沙发\"", screen.Substring(screen.IndexOf("ClassifyBar")));
+                Assert.DoesNotContain("ClassifyPopup", screen);
+            }
+        }
+
+        [Fact]
+        public void TheTagPanelListsTheTagsAndAddsOne()
+        {
+            using (Session s = new Session())
+            {
+                s.Post("AddTag", "name", "北欧风");
+                s.Start();
+                s.UploadModel();
+                Assert.Contains("Content \"北欧风\"", s.Do("click " + Basic + "TagBar/Add", "show " + Basic + "TagPopup"));
+                string screen = s.Do("type " + Basic + "TagPopup/Content/InputField 舒适", "click " + Basic + "TagPopup/Content/Tag(Clone)#2", "click " + Basic + "TagPopup/Confirm", "show " + Basic + "TagBar");
+                Assert.Contains("Content \"舒适\"", screen);
+                Assert.Equal(new[] { "北欧风", "舒适" }, s.Post("GetTags").AsArray().Select(t => (string)t["Name"]));
+            }
+        }
+
+        [Fact]
+        public void TheBrandListShowsTheAccountsBrandsAndRemovesOne()
+        {
+            using (Session s = new Session())
+            {
+                s.Post("ApplyForBrand", "category", "102", "brandid", "2");
+                s.Start();
+                string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/Grid/BrandManager", "show " + Brands);
+                Assert.Contains("BrandName \"木语\"", screen);
+                Assert.Contains("SecondLevel \"桌几\"", screen);
+                Assert.Contains("Status \"审核中\"", screen);
+                screen = s.Do("click " + Brands + "ScrollView/Content/Grid/BrandSingleItem(Clone)/RemoveButton", "click UIRoot/MessageBox/Action/True/Button", "show " + Brands);
+                Assert.DoesNotContain("木语", screen);
+                Assert.Empty(s.Post("GetOwnBrands").AsArray());
+            }
+        }
+
+        [Fact]
+        public void ApplyingForABrandInACategoryAddsItUnderReview()
+        {
+            using (Session s = new Session())
+            {
+                s.Start();
+                string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/Grid/BrandManager",
+                    "click " + Brands + "ScrollView/Content/ApplyButton", "click " + Apply + "Category/Add",
+                    "click " + Apply + "BrandSelectView(Clone)/BrandSelectView/Grid/BrandSelectSingleItem(Clone)#1/SecondLevelButton(Clone)#1", "type " + Apply + "Brand 舒", "show " + Apply);
+                Assert.Contains("Text \"家具 - 沙发\"", screen);
+                Assert.Contains("Result \"舒居\"", screen);
+                screen = s.Do("click " + Apply + "SearchList/Backgroud/Result", "click " + Apply + "Apply", "wait 1", "show " + Forward);
+                Assert.DoesNotContain("BrandApplyView", screen);
+                Assert.Contains("BrandName \"舒居\"", screen);
+                JsonNode brand = s.Post("GetOwnBrands").AsArray().Single();
+                Assert.Equal(101, (int)brand["SecondLevelId"]);
+                Assert.Equal(1, (int)brand["BrandId"]);
+            }
+        }
+
+        [Fact]
+        public void CreatingABrandAddsItToTheBrandsThatCanBeFound()
+        {
+            using (Session s = new Session())
+            {
+                s.Start();
+                s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/Grid/BrandManager",
+                    "click " + Brands + "ScrollView/Content/ApplyButton", "click " + Apply + "Create", "wait 1");
+                string screen = s.Do("type " + Forward + "CreateBrandView(Clone)/Name 新品牌", "click " + Forward + "CreateBrandView(Clone)/Submit", "wait 1", "show " + Forward);
+                Assert.DoesNotContain("CreateBrandView", screen);
+                Assert.Contains("BrandApplyView", screen);
+                Assert.Equal("新品牌", (string)s.Post("SearchBrand", "keyword", "新品牌").AsArray().Single()["Name"]);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -10,15 +11,20 @@ using Xunit;
 
 namespace Lanvafen.Tests
 {
-    // Pictures and the bill of a design, from the Player: a signed-in account whose two-room plan is saved on the server stand-in.
+    // Pictures and the bill of a design, from the Player: a signed-in account whose two-room plan (two 3 × 4 rooms) is
+    // saved on the server stand-in.
     [Collection("Engine")]
     public class PictureJobTests : IDisposable
     {
+        const string Forward = "UIRoot/UIForward/", Mini = "UIRoot/UIBack/MiniView(Clone)/", Capture = Forward + "CaptureEditorView(Clone)/",
+            Photo = Forward + "PhotoEditorView(Clone)/Panel/", List = Forward + "DecorationListView(Clone)/ScrollView/Content/TopBar/",
+            Detail = Forward + "RoomDecoDetailView(Clone)/", Row = Detail + "ScrollView/Grid/DecoDetailItem(Clone)#";
+
         readonly Backend.Server server = new Backend.Server();
         readonly string api, data = Path.Combine(Path.GetTempPath(), "pic-" + Guid.NewGuid().ToString("N"));
         readonly StringWriter output = new StringWriter();
         readonly HttpClient http = new HttpClient();
-        readonly string token, planId;
+        readonly string token, planId, card;
         Player player;
 
         public PictureJobTests()
@@ -31,10 +37,8 @@ namespace Lanvafen.Tests
             token = (string)auth["Token"];
             Directory.CreateDirectory(Path.Combine(data, "persistent"));
             File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
-            planId = SavePlan(0, 0, 6, 0, 6, 4, 0, 4, 0, 0, 3, 0, 3, 4);
-            if (File.Exists("/tmp/jobpic/pics"))
-                foreach (string n in new[] { "Kitchen", "Hall" })
-                    Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", n, "description", n + " view", "picture", new Texture2D(8, 4).EncodeToPNG());
+            planId = SavePlan(null, true);
+            card = Forward + "NewMyDesignView(Clone)/DesignList/Grid/" + planId + "/";
         }
 
         public void Dispose()
@@ -45,21 +49,21 @@ namespace Lanvafen.Tests
             Directory.Delete(data, true);
         }
 
-        // A plan drawn wall by wall (x1 y1 x2 y2 … as a path, the last pair a wall of its own) and saved through the API.
-        string SavePlan(params float[] xy)
+        // A 6 × 4 plan, cut in two 3 × 4 rooms when divided, saved through the API under id (a new one for null).
+        string SavePlan(string id, bool divided)
         {
             Engine.Reset();
             HousePlanHelper.Create();
             Singleton<DataController>.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);
             new GameObject("2D");
-            for (int i = 2; i < xy.Length - 4; i += 2)
-                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(new Vector2(xy[i - 2], xy[i - 1]), new Vector2(xy[i], xy[i + 1])));
-            int n = xy.Length;
-            Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(new Vector2(xy[n - 4], xy[n - 3]), new Vector2(xy[n - 2], xy[n - 1])));
+            float[][] walls = { new float[] { 0, 0, 6, 0 }, new float[] { 6, 0, 6, 4 }, new float[] { 6, 4, 0, 4 }, new float[] { 0, 4, 0, 0 }, new float[] { 3, 0, 3, 4 } };
+            foreach (float[] w in walls.Take(divided ? 5 : 4))
+                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(new Vector2(w[0], w[1]), new Vector2(w[2], w[3])));
             Singleton<DataGenerator>.Instance.Generate();
             Engine.Tick(0.02f);
-            HousePlanHelper.Plan.SunLight.Position = new IVector2(1, 0);
-            string id = HousePlanHelper.PlanInfo.Id, json = JsonMapper.ToJson(HousePlanHelper.Plan);
+            id = id ?? HousePlanHelper.PlanInfo.Id;
+            HousePlanHelper.Plan.Id = id;
+            string json = JsonMapper.ToJson(HousePlanHelper.Plan);
             Engine.Reset();
             Call("SubmitHousePlan", "id", id, "houseplan", Encoding.UTF8.GetBytes(json));
             Call("ModifyHousePlan", "id", id, "name", "Flat", "innerarea", "24");
@@ -73,13 +77,21 @@ namespace Lanvafen.Tests
             for (int i = 0; i < fields.Length; i += 2)
                 if (fields[i + 1] is byte[]) form.Add(new ByteArrayContent((byte[])fields[i + 1]), (string)fields[i], (string)fields[i]);
                 else form.Add(new StringContent((string)fields[i + 1]), (string)fields[i]);
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, api + "Api/" + name) { Content = form };
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, api + "Api/" + name) { Content = fields.Length > 0 ? form : new StringContent("") };
             request.Headers.Add("token", token);
             JsonNode answer = JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
             Assert.Equal(0, (int)answer["code"]);
             return answer["data"];
         }
 
+        Texture2D Picture(string path)
+        {
+            Texture2D texture = new Texture2D(1, 1);
+            Assert.True(texture.LoadImage(http.GetByteArrayAsync(api + "Files/" + path).Result));
+            return texture;
+        }
+
+        // Starts the program on the first call; the output of the commands (the "show"s and complaints).
         string Run(params string[] commands)
         {
             if (player == null) player = Player.Start(new[] { "--api", api, "--data", data }, output);
@@ -88,19 +100,176 @@ namespace Lanvafen.Tests
             return output.ToString();
         }
 
-        [Fact]
-        public void Scratch()
+        // The file browser's clicks down to the test's folder (then to a file in it), then OK.
+        string[] Browse(string file = null)
         {
-            StringWriter err = new StringWriter(); Console.SetError(err);
-            try
-            {
-                foreach (string line in File.ReadAllLines("/tmp/jobpic/cmds.txt"))
-                {
-                    string o = Run(line.Replace("$DATANAME", Path.GetFileName(data)).Replace("$DATA", data).Replace("$PLAN", planId));
-                    File.AppendAllText("/tmp/jobpic/out.txt", ">> " + line + "\n" + o);
-                }
-            }
-            finally { File.AppendAllText("/tmp/jobpic/out.txt", "---- console\n" + err + string.Join("\n", Directory.GetFiles(data))); }
+            string items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
+            return new[] { "_" }.Concat(data.Split('/', StringSplitOptions.RemoveEmptyEntries)).Concat(file == null ? new string[0] : new[] { file })
+                .Select(name => "click " + items + name).Concat(new[] { "click " + Forward + "FileBrowserView(Clone)/Panel/OK" }).ToArray();
+        }
+
+        // The plan opened from its card and turned to decorating, the mini view's tools shown.
+        string[] Decorate()
+        {
+            return new[] { "click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Open", "click " + Mini + "GoDecorate", "wait 1", "click " + Mini + "Tool/Toggle" };
+        }
+
+        string[] Bill()
+        {
+            return new[] { "click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "More", "click " + card + "MoreIcon/Form" };
+        }
+
+        [Fact]
+        public void ATakenPictureIsDownloadedDescribedAndSavedOrGivenUp()
+        {
+            Run(Decorate());
+            Run("click " + Mini + "ToolGroup/Capture", "type " + Capture + "Descript Whole flat", "click " + Capture + "Download");
+            Run(Browse());
+            Run("click " + Capture + "Save", "wait 1", "click " + Mini + "ToolGroup/Capture", "click " + Capture + "Giveup", "wait 1");
+
+            Assert.DoesNotContain("CaptureEditorView", Run("show " + Forward));
+            JsonNode picture = Assert.Single(Call("GetHousePlanGallery", "id", planId).AsArray());
+            Assert.Equal("俯视图", (string)picture["Name"]);
+            Assert.Equal("Whole flat", (string)picture["Description"]);
+            Texture2D saved = Picture((string)picture["Picture"]);
+            Assert.Equal(new[] { 1920, 1080 }, new[] { saved.width, saved.height });
+            byte[] jpg = File.ReadAllBytes(Assert.Single(Directory.GetFiles(data, "俯视图*.jpg")));
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+        }
+
+        [Fact]
+        public void APanoramaFromTheRoamingViewIsUploadedAndLinked()
+        {
+            Run(Decorate());
+            Run("click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "click " + Mini + "ToolGroup/Panorama");
+            Assert.Contains("QrCode", Run("show UIRoot/UIMiddle/PanoramaTipsView(Clone)"));
+            TextWriter console = Console.Out;
+            StringWriter opened = new StringWriter();
+            Console.SetOut(opened);
+            try { Run("click UIRoot/UIMiddle/PanoramaTipsView(Clone)/Tips"); }
+            finally { Console.SetOut(console); }
+
+            string link = opened.ToString().Split('\n').Single(l => l.StartsWith("OpenURL ")).Substring(8).Trim();
+            Assert.StartsWith(api + "Panorama/", link);
+            string page = http.GetStringAsync(link).Result;
+            Assert.Equal(6, page.Split("<img ").Length - 1);
+            Run("click UIRoot/UIMiddle/PanoramaTipsView(Clone)/Close", "wait 1");
+            Assert.DoesNotContain("PanoramaTipsView", Run("show UIRoot/UIMiddle"));
+        }
+
+        [Fact]
+        public void ADesignsPicturesTakeTheCoverAreDownloadedDescribedAndDeleted()
+        {
+            string kitchen = (string)Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Kitchen", "description", "Kitchen view", "picture", new Texture2D(8, 4).EncodeToPNG())["Thumb"];
+            Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Hall", "description", "Hall view", "picture", new Texture2D(8, 4).EncodeToPNG());
+            Run("click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Pic", "click " + Photo + "SetCover", "click " + Photo + "Download");
+            Run(Browse());
+            string shown = Run("type " + Photo + "Descript Bright kitchen", "show " + Photo + "Descript", "click " + Photo + "Delete", "show " + Photo);
+
+            Assert.Contains("Descript [Bright kitchen]", shown);
+            Assert.Contains("PicName \"Hall\"", shown);
+            Assert.Contains("Descript [Hall view]", shown);
+            JsonNode hall = Assert.Single(Call("GetHousePlanGallery", "id", planId).AsArray());
+            Assert.Equal("Hall", (string)hall["Name"]);
+            Assert.Equal(kitchen, (string)Call("GetHousePlans").AsArray().Single()["Thumb"]);
+            Texture2D downloaded = new Texture2D(1, 1);
+            Assert.True(downloaded.LoadImage(File.ReadAllBytes(Assert.Single(Directory.GetFiles(data, "Kitchen*.jpg")))));
+            Assert.Equal(new[] { 8, 4 }, new[] { downloaded.width, downloaded.height });
+        }
+
+        [Fact]
+        public void TheCropToolCutsAPhotoToASquareAvatar()
+        {
+            File.WriteAllBytes(Path.Combine(data, "photo.png"), new Texture2D(300, 200).EncodeToPNG());
+            Run("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/SetAvatar", "click " + Forward + "SetAvatarView(Clone)/SelectPhoto");
+            Run(Browse("photo.png"));
+            Assert.Contains("Corner", Run("show " + Forward + "CropToolView(Clone)"));
+            Run("click " + Forward + "CropToolView(Clone)/Complete", "wait 1");
+
+            Assert.DoesNotContain("CropToolView", Run("show " + Forward));
+            Texture2D avatar = Picture((string)Call("GetUserInfo")["Avatar"]);
+            Assert.Equal(new[] { 200, 200 }, new[] { avatar.width, avatar.height });
+        }
+
+        [Fact]
+        public void TheBillListsEachRoomAndTheSharedAreaWithTotals()
+        {
+            Run(Bill());
+            string bill = Run("show " + Forward + "DecorationListView(Clone)");
+
+            Assert.Contains("TotalPrice \"¥5170\"", bill);
+            Assert.Equal(2, bill.Split("PriceText \"¥1375\"").Length - 1);
+            Assert.Equal(2, bill.Split("Name \"地面找平\"").Length - 1);
+            Assert.Contains("Classify \"公共部分\"", bill);
+            Assert.Contains("PriceText \"¥2420\"", bill);
+            Assert.Contains("Content \"厦门  24㎡  \"", bill);
+        }
+
+        [Fact]
+        public void ARegeneratedBillFollowsTheLatestPlan()
+        {
+            Run(Bill());
+            SavePlan(planId, false);
+            Assert.Contains("PriceText \"¥1375\"", Run("show " + Forward + "DecorationListView(Clone)"));
+            Run("click " + List + "Price/SyncListButton", "click UIRoot/MessageBox/Action/True/Button");
+            string bill = Run("show " + Forward + "DecorationListView(Clone)");
+
+            Assert.Equal(2, bill.Split('\n').Count(l => l.Trim() == "RoomItemOfDecorationList(Clone)"));
+            Assert.DoesNotContain("¥1375", bill);
+            Assert.Contains("PriceText \"¥2170\"", bill);
+            Assert.Contains("TotalPrice \"¥4590\"", bill);
+            Assert.Single(Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"].AsArray());
+        }
+
+        [Fact]
+        public void TheDownloadedBillIsACsvInTheChosenFolder()
+        {
+            Run(Bill());
+            Run("click " + List + "Price/DownloadListButton");
+            Run(Browse());
+
+            string csv = File.ReadAllText(Path.Combine(data, "Flat-装修清单.csv"));
+            Assert.Equal(2, csv.Split("地面找平").Length - 1);
+            Assert.Contains("垃圾清运", csv);
+        }
+
+        [Fact]
+        public void TheOrderNumberIsBoundChangedAndCleared()
+        {
+            Run(Bill());
+            Func<string> order = () => (string)Call("GetDecoList", "id", planId, "rebuild", "0")["BindOrderNum"];
+            Run("type " + List + "ERP/InputField ERP-7", "click " + List + "ERP/Create");
+            Assert.Equal("ERP-7", order());
+            Assert.Contains("InputField [ERP-7]", Run("show " + List + "ERP"));
+            Run("click " + List + "ERP/ClearNum", "type " + List + "ERP/InputField ERP-8", "click " + List + "ERP/Create");
+            Assert.Equal("ERP-8", order());
+            Run("click " + List + "ERP/ClearNum", "click " + List + "ERP/Create");
+            Assert.Equal("", order());
+        }
+
+        [Fact]
+        public void ARoomsEditedLineItemsAreSaved()
+        {
+            Run(Bill());
+            Run("click " + Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid/RoomItemOfDecorationList(Clone)/Title/DetailButton");
+            // Price of the first row, the second hidden, the hidden rows shown and folded again, one item added and
+            // filled in, another added and deleted.
+            Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 40", "click " + Row + "2/OpenEye", "wait 1",
+                "click " + Detail + "Room/WithUncheck", "wait 1.5", "click " + Detail + "Room/WithCheck", "wait 1.5",
+                "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "2/NameMask",
+                "type " + Row + "2/Name 吊顶", "type " + Row + "2/Count 2", "type " + Row + "2/Price 150",
+                "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "3/Delete", "wait 1");
+            Run("click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
+
+            JsonNode room = Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0];
+            JsonArray items = room["PublicDecoItems"].AsArray();
+            Assert.Equal(3, items.Count);
+            Assert.Equal(40, (float)items[0]["Price"]);
+            Assert.True((bool)items[1]["Hide"]);
+            Assert.Equal(new object[] { -1, "吊顶", 2f, 150f }, new object[] { (int)items[2]["Id"], (string)items[2]["Name"], (float)items[2]["Amount"], (float)items[2]["Price"] });
+            string bill = Run("show " + Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar");
+            Assert.Contains("Name \"吊顶\"", bill);
+            Assert.Contains("Price \"¥480\"", bill);
         }
     }
 }

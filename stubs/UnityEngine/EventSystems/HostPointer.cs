@@ -6,10 +6,13 @@ namespace UnityEngine.EventSystems
 {
     public static class HostPointer
     {
-        static bool s_OverUI;
+        static bool s_OverUI, s_Clicked;
 
-        // True while the host's pointer is on a UI object: set by the host, and during each action below.
-        public static bool OverUI { get { return s_OverUI || target != null; } set { s_OverUI = value; } }
+        // True while the host's pointer is on a UI object: set by the host, during each action below and the frame after a click.
+        public static bool OverUI { get { return s_OverUI || s_Clicked || target != null; } set { s_OverUI = value; } }
+
+        // Called by Engine.Tick after each frame.
+        internal static void EndFrame() { s_Clicked = false; }
 
         // The object an action is on while it runs.
         internal static GameObject target { get; private set; }
@@ -26,6 +29,10 @@ namespace UnityEngine.EventSystems
                 GameObject press = Down(target, data);
                 Release(target, press, data);
             });
+            // The click was the left button going down and up on the UI: scripts see both in the next frame.
+            Input.SetMouseButton(0, true);
+            Input.SetMouseButton(0, false);
+            s_Clicked = true;
             return true;
         }
 
@@ -68,18 +75,31 @@ namespace UnityEngine.EventSystems
                 }
                 if (dragged == null) Move(data, to, ref last);
                 data.delta = Vector2.zero;
+                // Dropped where no UI graphic lies, the pointer is off the UI for the drag's end.
+                var under = new System.Collections.Generic.List<RaycastResult>();
+                HostPointer.target = null;
+                EventSystem.current.RaycastAll(data, under);
+                if (under.Count > 0) HostPointer.target = target;
                 Release(target, press, data);
                 if (dragged != null) ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
             });
             return true;
         }
 
-        // A wheel turn over target (positive is away from the user), delivered to the first scroll handler up its parents.
+        // The same from the middle of target.
+        public static bool Drag(GameObject target, Vector2 to, int steps)
+        {
+            return Reachable(target) && Drag(target, Middle(target), to, steps);
+        }
+
+        // A wheel turn over target (positive is away from the user), delivered to the first scroll handler up its parents
+        // and to Input's wheel for this frame.
         public static bool Scroll(GameObject target, float delta)
         {
             if (!Reachable(target)) return false;
             PointerEventData data = Press(target, Middle(target));
             data.scrollDelta = new Vector2(0f, delta);
+            Input.SetScroll(delta);
             Act(target, () => ExecuteEvents.ExecuteHierarchy(ExecuteEvents.GetEventHandler<IScrollHandler>(target), data, ExecuteEvents.scrollHandler));
             return true;
         }
@@ -93,6 +113,8 @@ namespace UnityEngine.EventSystems
         {
             target = go;
             try { action(); }
+            // A script's exception in an input field's events is logged and the app goes on, as Unity's event system does.
+            catch (Exception e) { Debug.Uncaught(e); }
             finally { target = null; }
         }
 

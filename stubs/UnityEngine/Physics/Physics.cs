@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Physics: rays tested against the world boxes of active colliders.
+// Stands in for UnityEngine.Physics: rays tested against the front faces of mesh colliders and the world boxes of other active colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,13 +20,47 @@ namespace UnityEngine
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
                 float d;
+                Vector3 n;
+                Mesh mesh = c is MeshCollider ? c.FilterMesh() : null;
+                if (mesh != null && mesh.triangles.Length > 0)
+                {
+                    if (!MeshHit(mesh, c.transform.localToWorldMatrix, ray, out d, out n) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+                }
                 // As in Unity, a collider the ray starts inside is not hit.
-                if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+                else if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+                else n = BoxNormal(b, ray.GetPoint(d), ray.direction);
                 Vector3 p = ray.GetPoint(d);
-                hitInfo = new RaycastHit { point = p, normal = BoxNormal(b, p, ray.direction), distance = d, collider = c };
+                hitInfo = new RaycastHit { point = p, normal = n, distance = d, collider = c };
                 found = true;
             }
             return found;
+        }
+
+        // The nearest front face of a mesh the ray meets (a mesh collider is one-sided, as Unity's queries are by default).
+        static bool MeshHit(Mesh mesh, Matrix4x4 m, Ray ray, out float distance, out Vector3 normal)
+        {
+            Vector3[] v = mesh.vertices;
+            int[] t = mesh.triangles;
+            distance = float.MaxValue;
+            normal = Vector3.zero;
+            for (int i = 0; i + 2 < t.Length; i += 3)
+            {
+                Vector3 a = m.MultiplyPoint3x4(v[t[i]]), e1 = m.MultiplyPoint3x4(v[t[i + 1]]) - a, e2 = m.MultiplyPoint3x4(v[t[i + 2]]) - a;
+                Vector3 face = Vector3.Cross(e1, e2);
+                if (Vector3.Dot(face, ray.direction) >= 0f) continue;
+                Vector3 p = Vector3.Cross(ray.direction, e2), q;
+                float det = Vector3.Dot(e1, p), u, w, d;
+                if (Mathf.Abs(det) < 1E-12f) continue;
+                Vector3 s = ray.origin - a;
+                u = Vector3.Dot(s, p) / det;
+                q = Vector3.Cross(s, e1);
+                w = Vector3.Dot(ray.direction, q) / det;
+                d = Vector3.Dot(e2, q) / det;
+                if (u < 0f || w < 0f || u + w > 1f || d < 0f || d >= distance) continue;
+                distance = d;
+                normal = face.normalized;
+            }
+            return distance < float.MaxValue;
         }
 
         // The outward normal of the box face a point lies on.

@@ -91,7 +91,9 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Mesh != null && m_Mesh.m_Owner != this)
+                if (m_Mesh == null)
+                    mesh = new Mesh();
+                else if (m_Mesh.m_Owner != this)
                 {
                     m_Mesh = m_Mesh.Copy(m_Mesh.name + " Instance");
                     m_Mesh.m_Owner = this;

@@ -112,7 +112,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         public class SliderEvent : UnityEvent<float> { }
 
@@ -133,6 +133,19 @@ namespace UnityEngine.UI
 
         // Clamped to the range (and rounded for whole numbers); onValueChanged when it changes.
         public float value { get { return m_Value; } set { Set(value); } }
+
+        // A press or a drag puts the value where the pointer is along the slider, left to right.
+        public override void OnPointerDown(PointerEventData eventData) { Follow(eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { Follow(eventData); }
+
+        void Follow(PointerEventData eventData)
+        {
+            var rt = transform as RectTransform;
+            Vector2 local;
+            if (!IsActive() || !IsInteractable() || rt == null || rt.rect.width <= 0f
+                || !RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local)) return;
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, (local.x - rt.rect.xMin) / rt.rect.width);
+        }
 
         void Set(float input)
         {
