@@ -404,6 +404,7 @@ public class DecorateManager
 				}
 			}
 		}
+		GameobjectManager.CopyProcess.ShiftCopy();
 		Vector3 itempos = this.curhitpoint;
 		Vector3 vector = Vector3.one;
 		if (replace)

@@ -551,7 +551,7 @@ public class DecoratePlan
         {
             // Only items still in this plan get a recomputed room-relative position before the
             // record is saved.
-            if (decorateItem.itemtype >= ItemType.im_door && decorateitems.Contains(decorateItem))
+            if (decorateItem.itemtype >= ItemType.im_jiaju && decorateitems.Contains(decorateItem))
                 decorateItem.itempos = this.InCaculateRealPos(decorateItem.itemgameobj.transform.position);
         }
         WriteConfig(decorateItem, "save");

@@ -5,9 +5,15 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Image))]
 public class ImageView : MonoBehaviour
 {
+    /// <summary>
+    /// The object's own Image, unless the layout names another (such as a tick mark inside it).
+    /// </summary>
+    [SerializeField]
+    private Image m_Image;
+
     public Image image
     {
-        get { return GetComponent<Image>(); }
+        get { return m_Image != null ? m_Image : GetComponent<Image>(); }
     }
 
     public RectTransform MyTransform

@@ -167,12 +167,13 @@ namespace Backend
                 g["Name"] = r.S("name").Trim();
                 g["Categorys"] = string.Join("_", seconds);
                 g["Layer"] = Objects(second["ThirdLevels"]).Select(t => Str(t["Layer"])).FirstOrDefault() ?? "Goods";
+                g["ThirdLevel"] = Objects(second["ThirdLevels"]).Select(t => Int(t["Id"])).FirstOrDefault();
                 g["StyleId"] = r.I("styleid").ToString();
                 g["ColorType"] = r.I("colortype");
                 g["Length"] = r.I("length");
                 g["Width"] = r.I("width");
                 g["Height"] = r.I("height");
-                g["Size"] = O("X", r.I("length") / 100f, "Y", r.I("height") / 100f, "Z", r.I("width") / 100f);
+                g["Size"] = O("X", r.I("length"), "Y", r.I("height"), "Z", r.I("width"));
                 if (r.B("modelfile") != null)
                     g["Model"] = Save("model", r.B("modelfile"), string.IsNullOrEmpty(r.S("modelsuffix")) ? "lanvafen" : r.S("modelsuffix"));
                 else if (!string.IsNullOrEmpty(r.S("model")))

@@ -1,86 +1,263 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text.Json.Nodes;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Lanvafen.Tests
 {
+    // The decorating jobs as a user does them: typed commands into the Player, the plan's goods and the scene read back.
     public class DecorateJobTests
     {
-        readonly ITestOutputHelper log;
-        public DecorateJobTests(ITestOutputHelper log) { this.log = log; }
+        const string Main = "UIRoot/UIBack/MainView(Clone)/";
+        const string Sort = "UIRoot/UIBack/DecorateSortView(Clone)/";
+        const string GoodsList = "UIRoot/UIBack/DecorateGoodsView(Clone)/ScrollViewPage/Page/";
+        const string Menu = "UIRoot/UIMiddle/DecorateControl/";
+        // Screen points in the bird view the plan opens in: on the sofa, on the floor and on the right wall.
+        const string Sofa = "960 687", Floor = "778 475", Wall = "1356 763";
 
-        static Type T(Player player, string name)
+        // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D.
+        sealed class Decorating : IDisposable
         {
-            Delegate execute = (Delegate)typeof(Player).GetField("execute", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
-            return AssemblyLoadContext.GetLoadContext(execute.Target.GetType().Assembly).Assemblies.Select(a => a.GetType(name)).First(t => t != null);
+            public readonly Backend.Server Server;
+            public readonly HttpClient Http = new HttpClient();
+            public readonly string Api, Token;
+            readonly string data = Path.Combine(Path.GetTempPath(), "decorate-" + Guid.NewGuid().ToString("N"));
+            readonly StringWriter output = new StringWriter();
+            readonly Player player;
+
+            // goods: catalogue entries added to the server stand-in's data, each with a blank bundle.
+            public Decorating(params JsonObject[] goods)
+            {
+                JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+                foreach (JsonObject g in goods)
+                {
+                    seed["Goods"].AsArray().Add(g);
+                    seed["Bundles"][(string)g["Bundle"]] = new JsonObject { ["Asset"] = (int)g["ResType"] <= 10 ? new JsonObject { ["type"] = "Material" }
+                        : JsonNode.Parse("{\"name\":\"Asset\",\"components\":[{\"type\":\"MeshFilter\"},{\"type\":\"MeshRenderer\",\"fields\":{\"sharedMaterial\":\"Asset\"}},{\"type\":\"BoxCollider\"}]}") };
+                }
+                Directory.CreateDirectory(data);
+                File.WriteAllText(Path.Combine(data, "seed.json"), seed.ToJsonString());
+                Server = new Backend.Server(Path.Combine(data, "seed.json"));
+                Api = Server.Start();
+                string phone = "13800000022";
+                PlayerTests.Post(Http, Api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
+                JsonNode auth = PlayerTests.Post(Http, Api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", Server.AuthCode(phone));
+                Server.GrantValidPeriod(phone, 1);
+                Token = (string)auth["Token"];
+                Directory.CreateDirectory(Path.Combine(data, "persistent"));
+                File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
+                JsonNode work = seed["DesignWorks"][0];
+                work["Plan"]["Doorways"] = new JsonArray();
+                string file = Path.Combine(data, "room.m3d");
+                File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
+                player = Player.Start(new[] { "--api", Api, "--data", data, "/o", file }, output);
+                Do("wait 1");
+            }
+
+            public string Do(params string[] commands)
+            {
+                output.GetStringBuilder().Clear();
+                foreach (string command in commands)
+                    player.Execute(command);
+                return output.ToString();
+            }
+
+            public JsonArray Goods
+            {
+                get { return JsonNode.Parse(player.Plan())["DecorateList"].AsArray(); }
+            }
+
+            public JsonNode Item(string id)
+            {
+                return Goods.FirstOrDefault(g => (string)g["Id"] == id);
+            }
+
+            // The objects in the living room of the scene.
+            public string[] InRoom()
+            {
+                string[] lines = Do("show Homes").Split('\n').Select(l => l.TrimEnd()).ToArray();
+                int at = Array.IndexOf(lines, "      r1");
+                return lines.Skip(at + 1).TakeWhile(l => l.StartsWith("        ")).Select(l => l.Trim()).ToArray();
+            }
+
+            public Type T(string name)
+            {
+                Delegate execute = (Delegate)typeof(Player).GetField("execute", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+                return AssemblyLoadContext.GetLoadContext(execute.Target.GetType().Assembly).Assemblies.Select(a => a.GetType(name)).First(t => t != null);
+            }
+
+            public void Dispose()
+            {
+                player.Stop();
+                Server.Stop();
+                Http.Dispose();
+                if (Directory.Exists(data)) Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
+        public void AGoodsItemDraggedFromTheCatalogueIsPlacedInTheRoom()
+        {
+            using (Decorating d = new Decorating())
+            {
+                string sort = d.Do("click " + Main + "MenuBg/DecorateMenu/家具", "show " + Sort);
+                Assert.Contains("Text \"沙发\"", sort);
+                Assert.Contains("Text \"多人沙发\"", sort);
+                Assert.Contains("Name \"布艺沙发\"", d.Do("click " + Sort + "Categorys/Thirds/10101", "wait 1", "show " + GoodsList));
+                d.Do("drag " + GoodsList + "GoodsItem(Clone) " + Floor, "wait 1");
+                JsonNode placed = Assert.Single(d.Goods, g => (string)g["Id"] != "g1" && (string)g["GoodsId"] == "1");
+                Assert.Equal(new[] { "g1", (string)placed["Id"] }, d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void ASelectedSofaIsMirroredTurnedScaledAndMoved()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate", "click " + Menu + "More",
+                    "type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
+                // Dragged 120 pixels to the left, then clicked again, which lets it go.
+                d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
+                JsonNode sofa = d.Item("g1");
+                Assert.Equal(270, (float)sofa["Angle"]["X"]);
+                Assert.Equal(new[] { -1.5f, 1.5f, 1.5f }, new[] { (float)sofa["Scale"]["X"], (float)sofa["Scale"]["Y"], (float)sofa["Scale"]["Z"] });
+                Assert.True((float)sofa["Position"]["X"] < -0.3f);
+            }
+        }
+
+        [Fact]
+        public void TheDeleteKeyRemovesTheSelectedSofa()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
+                Assert.Null(d.Item("g1"));
+                Assert.Empty(d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void CopiesArePlacedWhereClickedAndShiftKeepsThemInLine()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Copy", "mouse " + Floor + " down", "mouse " + Floor + " up",
+                    "key LeftShift down", "mouse 1100 500 down", "mouse 1100 500 up", "key LeftShift up", "mouse 1100 500 down right", "mouse 1100 500 up right");
+                JsonNode[] copies = d.Goods.Where(g => (string)g["GoodsId"] == "1" && (string)g["Id"] != "g1").ToArray();
+                Assert.Equal(2, copies.Length);
+                Assert.True((float)copies[0]["Position"]["X"] < -0.3f);
+                // With Shift held the second copy keeps in line with the sofa.
+                Assert.Equal(0f, (float)copies[1]["Position"]["X"], 3);
+                Assert.Equal(3, d.InRoom().Length);
+            }
+        }
+
+        [Fact]
+        public void ReplaceListsGoodsOfTheSameKindAndPutsTheChosenOneInPlace()
+        {
+            using (Decorating d = new Decorating())
+            {
+                var add = new HttpRequestMessage(HttpMethod.Post, d.Api + "Api/AddGoods") { Content = new FormUrlEncodedContent(new[] { "name", "皮质沙发", "categorys", "101", "length", "200", "width", "95",
+                    "height", "80", "model", "goods/sofa.lanvafen" }.Chunk(2).ToDictionary(p => p[0], p => p[1])) };
+                add.Headers.Add("token", d.Token);
+                string id = JsonNode.Parse(d.Http.SendAsync(add).Result.Content.ReadAsStringAsync().Result)["data"]["Id"].ToString();
+                string list = d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Replace", "wait 1", "show " + GoodsList);
+                Assert.Contains("Name \"布艺沙发\"", list);
+                Assert.Contains("Name \"皮质沙发\"", list);
+                d.Do("click " + GoodsList + "GoodsItem(Clone)#2", "wait 1");
+                Assert.Null(d.Item("g1"));
+                JsonNode sofa = Assert.Single(d.Goods, g => (string)g["GoodsId"] == id);
+                Assert.Equal(0.6f, (float)sofa["Position"]["Z"], 3);
+                Assert.Equal(new[] { (string)sofa["Id"] }, d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void FinishesGoOnTheWallsFloorAndCeilingAndCtrlPaintsEveryWall()
+        {
+            using (Decorating d = new Decorating(Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
+            {
+                d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1",
+                    "key LeftControl down", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "key LeftControl up", "wait 1");
+                Assert.Equal(new[] { "wf1", "wf2", "wf3", "wf4" }, d.Goods.Where(g => (string)g["GoodsId"] == "3").Select(g => (string)g["AttachId"]).OrderBy(w => w));
+                d.Do("click UIRoot/UIBack/DecorateGoodsView(Clone)/Back", "wait 1", "click " + Sort + "Categorys/Seconds/202", "click " + Sort + "Categorys/Thirds/20202", "wait 1",
+                    "drag " + GoodsList + "GoodsItem(Clone)#1 " + Floor, "drag " + GoodsList + "GoodsItem(Clone)#2 " + Floor, "drag " + GoodsList + "GoodsItem(Clone)#3 " + Wall,
+                    "click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "drag " + GoodsList + "GoodsItem(Clone)#4 642 1018", "wait 1");
+                // The tile takes the oak floor's place; the pattern lies on the floor, the skirting along the wall, the ceiling above.
+                Assert.Null(d.Item("g2"));
+                string[] placed = new[] { "11", "12", "13", "14" }.Select(id => (string)d.Goods.Single(g => (string)g["GoodsId"] == id)["AttachId"]).ToArray();
+                Assert.Equal(new[] { "floor_r1", "floor_r1", "wf2", "ceiling_r1" }, placed);
+                Assert.Equal(new[] { 10, 23, 16, 14 }, new[] { "11", "12", "13", "14" }.Select(id => (int)d.Goods.Single(g => (string)g["GoodsId"] == id)["Layer"]));
+                Assert.Equal(2, d.InRoom().Length);
+            }
+        }
+
+        // A catalogue entry of the tile list (third level 20202).
+        static JsonObject Tile(int id, string name, string layer, int resType)
+        {
+            return new JsonObject { ["Id"] = id, ["Name"] = name, ["Thumb"] = "thumb/blank.png", ["Layer"] = layer, ["ResType"] = resType, ["Bundle"] = "test/" + id + ".lanvafen",
+                ["Size"] = new JsonObject { ["X"] = 60, ["Y"] = 60, ["Z"] = 10 }, ["StyleId"] = "1", ["ModelConfig"] = "", ["Categorys"] = "202", ["ThirdLevel"] = 20202 };
         }
 
         [Fact]
         public void Scratch()
         {
-            Backend.Server server = new Backend.Server();
-            string api = server.Start();
-            string data = Path.Combine(Path.GetTempPath(), "deco-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            JsonNode work = seed["DesignWorks"][0];
-            if (File.Exists("/tmp/jobdeco/nodoor")) work["Plan"]["Doorways"] = new JsonArray();
-            string file = Path.Combine(data, "room.m3d");
-            File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
-            StringWriter output = new StringWriter();
             StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
-            Player player = Player.Start(new[] { "--api", api, "--data", data, "/o", file }, output);
-            try
+            StringWriter output = new StringWriter();
+            using (Decorating d = new Decorating(Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
             {
-                foreach (string cmd in File.ReadAllLines("/tmp/jobdeco/cmds.txt"))
+                try
                 {
-                    output.WriteLine("> " + cmd);
-                    if (cmd == "#plan") output.WriteLine(player.Plan());
-                    else if (cmd == "#goods") foreach (JsonNode g in JsonNode.Parse(player.Plan())["DecorateList"].AsArray()) output.WriteLine(g.ToJsonString());
-                    else if (cmd.StartsWith("#pos "))
+                    foreach (string cmd in File.ReadAllLines("/tmp/jobdeco/cmds.txt"))
                     {
-                        dynamic go = T(player, "UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { cmd.Substring(5) });
-                        output.WriteLine(go == null ? "null" : go.transform.position.ToString() + " " + go.transform.eulerAngles.ToString() + " " + go.transform.localScale.ToString());
-                    }
-                    else if (cmd.StartsWith("#kids "))
-                    {
-                        dynamic go = T(player, "UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { cmd.Substring(6) });
-                        for (int i = 0; go != null && i < go.transform.childCount; i++)
+                        output.WriteLine("> " + cmd);
+                        if (cmd == "#goods") foreach (JsonNode g in d.Goods) output.WriteLine(g.ToJsonString());
+                        else if (cmd == "#room") output.WriteLine(string.Join(",", d.InRoom()));
+                        else if (cmd.StartsWith("#post "))
                         {
-                            dynamic c = go.transform.GetChild(i);
-                            output.WriteLine(c.name + " " + c.position.ToString() + " " + c.eulerAngles.ToString() + " " + c.localScale.ToString() + " layer " + c.gameObject.layer);
+                            string[] w = cmd.Substring(6).Split(' ');
+                            var req = new HttpRequestMessage(HttpMethod.Post, d.Api + "Api/" + w[0]) { Content = new FormUrlEncodedContent(Enumerable.Range(0, (w.Length - 1) / 2).Select(i => new System.Collections.Generic.KeyValuePair<string, string>(w[1 + 2 * i], w[2 + 2 * i]))) };
+                            req.Headers.Add("token", d.Token);
+                            output.WriteLine(d.Http.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
                         }
+                        else if (cmd.StartsWith("#get "))
+                        {
+                            string[] w = cmd.Substring(5).Split(' ');
+                            Type t = d.T(w[0]);
+                            object v = (object)t.GetProperty(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) ?? t.GetField(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null);
+                            for (int i = 2; i < w.Length && v != null; i++)
+                                v = (object)v.GetType().GetProperty(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v) ?? v.GetType().GetField(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
+                            output.WriteLine(cmd.Substring(5) + " = " + (v == null ? "null" : v.ToString()));
+                        }
+                        else if (cmd.StartsWith("#kids "))
+                        {
+                            dynamic go = d.T("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { cmd.Substring(6) });
+                            for (int i = 0; go != null && i < go.transform.childCount; i++)
+                            {
+                                dynamic c = go.transform.GetChild(i);
+                                output.WriteLine(c.name + " " + c.position.ToString() + " " + c.eulerAngles.ToString() + " " + c.localScale.ToString() + " active " + c.gameObject.activeSelf);
+                            }
+                        }
+                        else if (cmd.StartsWith("#ws "))
+                        {
+                            float[] v = cmd.Substring(4).Split(' ').Select(float.Parse).ToArray();
+                            Type vt = d.T("UnityEngine.Vector3");
+                            object cam = d.T("UnityEngine.Camera").GetProperty("main").GetValue(null);
+                            object p = Activator.CreateInstance(vt, v[0], v[1], v[2]);
+                            output.WriteLine(cam.GetType().GetMethod("WorldToScreenPoint", new[] { vt }).Invoke(cam, new[] { p }).ToString());
+                        }
+                        else output.Write(d.Do(cmd));
                     }
-                    else if (cmd.StartsWith("#get "))
-                    {
-                        string[] w = cmd.Substring(5).Split(' ');
-                        Type t = T(player, w[0]);
-                        object v = (object)t.GetProperty(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) ?? t.GetField(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null);
-                        for (int i = 2; i < w.Length && v != null; i++)
-                            v = (object)v.GetType().GetProperty(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v) ?? v.GetType().GetField(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
-                        output.WriteLine(cmd.Substring(5) + " = " + (v == null ? "null" : v.ToString()));
-                    }
-                    else if (cmd.StartsWith("#ws "))
-                    {
-                        float[] v = cmd.Substring(4).Split(' ').Select(float.Parse).ToArray();
-                        Type vt = T(player, "UnityEngine.Vector3");
-                        object cam = T(player, "UnityEngine.Camera").GetProperty("main").GetValue(null);
-                        object p = Activator.CreateInstance(vt, v[0], v[1], v[2]);
-                        output.WriteLine(cam == null ? "nocam" : cam.GetType().GetMethod("WorldToScreenPoint", new[] { vt }).Invoke(cam, new[] { p }).ToString() + " cam " + ((dynamic)cam).transform.position.ToString() + " " + ((dynamic)cam).name);
-                    }
-                    else player.Execute(cmd);
                 }
-            }
-            finally
-            {
-                File.WriteAllText("/tmp/jobdeco/out.txt", output.ToString() + "\n---ERR---\n" + err.ToString());
-                player.Stop();
-                server.Stop();
+                finally
+                {
+                    File.WriteAllText("/tmp/jobdeco/out.txt", output.ToString() + "\n---ERR---\n" + err.ToString());
+                }
             }
         }
     }

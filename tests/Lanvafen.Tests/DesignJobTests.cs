@@ -70,6 +70,11 @@ namespace Lanvafen.Tests
             Certified(s, "ApplyDesignerCert", "realname", "Ann Lee", "idnumber", "350200199001010000", "type", "2", "workingyears", "6", "location", "厦门", "styleids", "1_2");
         }
 
+        static void Before(string text, string first, string then)
+        {
+            Assert.InRange(text.IndexOf(first), 0, text.IndexOf(then));
+        }
+
         // Signed in with time to use the app; plans and pictures made through the API come before the start.
         static Session SignedIn(Action<Session> before = null)
         {
@@ -109,16 +114,16 @@ namespace Lanvafen.Tests
             {
                 string grid = "show " + Designs + "DesignList/Grid";
                 string all = s.Do("click " + Centre + "Design", grid);
-                Assert.True(all.IndexOf("Sunny Den") < all.IndexOf("Sunny Loft"));
+                Before(all, "Sunny Den", "Sunny Loft");
                 string found = s.Do("type " + Designs + "Search LOFT", grid);
                 Assert.Contains("Sunny Loft", found);
                 Assert.DoesNotContain("Sunny Den", found);
                 string style = s.Do("type " + Designs + "Search", "click " + Designs + "DesignStyle/BackPanelText", "click " + Designs + "DesignStyle/TextGroup/NormalText(Clone)", grid);
                 Assert.DoesNotContain("Grey Flat", style);
-                Assert.True(style.IndexOf("Sunny Den") < style.IndexOf("Sunny Loft"));
+                Before(style, "Sunny Den", "Sunny Loft");
                 string sorted = s.Do("click " + Designs + "TimeSort/BackPanelText", "click " + Designs + "TimeSort/TextGroup/NormalText(Clone)", grid);
                 Assert.DoesNotContain("Grey Flat", sorted);
-                Assert.True(sorted.IndexOf("Sunny Loft") < sorted.IndexOf("Sunny Den"));
+                Before(sorted, "Sunny Loft", "Sunny Den");
             }
         }
 
@@ -211,7 +216,7 @@ namespace Lanvafen.Tests
             {
                 string grid = Designs + "DesignList/Grid";
                 string pinned = s.Do("click " + Centre + "Design", "click " + grid + "/p1/Stick", "show " + grid);
-                Assert.True(pinned.IndexOf("Sunny Loft") < pinned.IndexOf("Grey Flat"));
+                Before(pinned, "Sunny Loft", "Grey Flat");
                 Assert.Contains("Cancel", pinned);
                 Assert.Equal(1, (int)Info(s, "p1")["Topped"]);
                 Assert.DoesNotContain("Cancel", s.Do("click " + grid + "/p1/Cancel", "show " + grid));
@@ -257,7 +262,9 @@ namespace Lanvafen.Tests
                 Assert.DoesNotContain("Sunny Den", shown);
                 s.Do("click " + bin + "ImageList/ImageGrid/p1/Background", "click " + bin + "Restore");
                 Assert.False((bool)Info(s, "p1")["Removed"]);
-                s.Do("click " + bin + "AllSelect", "click " + bin + "Delete", "click UIRoot/MessageBox/Action/True/Button", "wait 0.5");
+                Assert.DoesNotContain("Tick", s.Do("click " + bin + "AllSelect", "click " + bin + "AllSelect", "show " + bin + "AllSelect"));
+                Assert.Contains("Tick", s.Do("click " + bin + "AllSelect", "show " + bin + "AllSelect"));
+                s.Do("click " + bin + "Delete", "click UIRoot/MessageBox/Action/True/Button", "wait 0.5");
                 Assert.Null(Info(s, "p2"));
                 Assert.NotNull(Info(s, "p1"));
                 string list = s.Do("click " + bin + "Back", "wait 0.5", "show " + Designs + "DesignList/Grid");
@@ -417,24 +424,6 @@ namespace Lanvafen.Tests
                 Assert.Contains("Name \"Ann\"\n      Descript \"6年 现代简约、北欧\"", home);
                 Assert.DoesNotContain("Bright Homes", home);
                 Assert.Contains("Name \"简约客厅\"", home);
-            }
-        }
-
-        [Fact]
-        public void Scratch()
-        {
-            using (Session s = SignedIn(x =>
-            {
-                Designer(x);
-                SignUp(x, "13800000009", "Bright Homes");
-                Certified(x, "ApplyEnterpriseCert", "companyname", "明居装饰", "introduction", "二十年老店", "type", "3");
-            }))
-            {
-                StringWriter log = new StringWriter();
-                foreach (string line in File.ReadAllLines("/tmp/jd/cmds.txt"))
-                    log.WriteLine(">> " + line + "\n" + s.Do(line));
-                log.WriteLine(Api(s, "GetHousePlans", "includeremoved", "1").ToJsonString());
-                File.WriteAllText("/tmp/jd/out.txt", log.ToString());
             }
         }
     }

@@ -108,10 +108,10 @@ namespace Lanvafen.Tests
                 .Select(name => "click " + items + name).Concat(new[] { "click " + Forward + "FileBrowserView(Clone)/Panel/OK" }).ToArray();
         }
 
-        // The plan opened from its card and turned to decorating, the mini view's tools shown.
+        // The plan opened from its card and turned to decorating.
         string[] Decorate()
         {
-            return new[] { "click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Open", "click " + Mini + "GoDecorate", "wait 1", "click " + Mini + "Tool/Toggle" };
+            return new[] { "click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Open", "click " + Mini + "GoDecorate", "wait 1" };
         }
 
         string[] Bill()
@@ -122,10 +122,13 @@ namespace Lanvafen.Tests
         [Fact]
         public void ATakenPictureIsDownloadedDescribedAndSavedOrGivenUp()
         {
+            // A press beside the mini view's tools folds them.
             Run(Decorate());
-            Run("click " + Mini + "ToolGroup/Capture", "type " + Capture + "Descript Whole flat", "click " + Capture + "Download");
+            Run("click " + Mini + "Tool/Toggle", "click " + Mini + "ToolGroup/Capture", "type " + Capture + "Descript Whole flat", "click " + Capture + "Download");
             Run(Browse());
-            Run("click " + Capture + "Save", "wait 1", "click " + Mini + "ToolGroup/Capture", "click " + Capture + "Giveup", "wait 1");
+            Run("click " + Capture + "Save", "wait 1", "click " + Mini + "Tool/Toggle", "click " + Mini + "ToolGroup/Capture");
+            Assert.Contains("Descript []", Run("show " + Capture));
+            Run("click " + Capture + "Giveup", "wait 1");
 
             Assert.DoesNotContain("CaptureEditorView", Run("show " + Forward));
             JsonNode picture = Assert.Single(Call("GetHousePlanGallery", "id", planId).AsArray());
@@ -141,7 +144,7 @@ namespace Lanvafen.Tests
         public void APanoramaFromTheRoamingViewIsUploadedAndLinked()
         {
             Run(Decorate());
-            Run("click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "click " + Mini + "ToolGroup/Panorama");
+            Run("click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "click " + Mini + "Tool/Toggle", "click " + Mini + "ToolGroup/Panorama");
             Assert.Contains("QrCode", Run("show UIRoot/UIMiddle/PanoramaTipsView(Clone)"));
             TextWriter console = Console.Out;
             StringWriter opened = new StringWriter();

@@ -25,7 +25,6 @@ namespace UnityEngine
             Scene.DestroyPending();
             Application.ProcessQuit();
             Input.EndFrame();
-            EventSystems.HostPointer.EndFrame();
         }
 
         /// <summary>Loads a scene made of copies of the given assets (layouts from Resources): names are kept, and the copies

@@ -6,13 +6,10 @@ namespace UnityEngine.EventSystems
 {
     public static class HostPointer
     {
-        static bool s_OverUI, s_Clicked;
+        static bool s_OverUI;
 
-        // True while the host's pointer is on a UI object: set by the host, during each action below and the frame after a click.
-        public static bool OverUI { get { return s_OverUI || s_Clicked || target != null; } set { s_OverUI = value; } }
-
-        // Called by Engine.Tick after each frame.
-        internal static void EndFrame() { s_Clicked = false; }
+        // True while the host's pointer is on a UI object: set by the host, and during each action below.
+        public static bool OverUI { get { return s_OverUI || target != null; } set { s_OverUI = value; } }
 
         // The object an action is on while it runs.
         internal static GameObject target { get; private set; }
@@ -29,10 +26,6 @@ namespace UnityEngine.EventSystems
                 GameObject press = Down(target, data);
                 Release(target, press, data);
             });
-            // The click was the left button going down and up on the UI: scripts see both in the next frame.
-            Input.SetMouseButton(0, true);
-            Input.SetMouseButton(0, false);
-            s_Clicked = true;
             return true;
         }
 
@@ -80,7 +73,8 @@ namespace UnityEngine.EventSystems
                 HostPointer.target = null;
                 EventSystem.current.RaycastAll(data, under);
                 if (under.Count > 0) HostPointer.target = target;
-                Release(target, press, data);
+                // As in Unity, the click comes only when let go over the pressed object.
+                Release(under.Count > 0 ? under[0].gameObject : null, press, data);
                 if (dragged != null) ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
             });
             return true;

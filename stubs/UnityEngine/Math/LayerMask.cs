@@ -11,7 +11,7 @@ namespace UnityEngine
         {
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
             names[8] = "Goods"; names[10] = "DM"; names[11] = "MD"; names[12] = "QM"; names[13] = "CK"; names[14] = "DD";
-            names[16] = "TJ"; names[17] = "DJ"; names[18] = "CL"; names[21] = "YT"; names[22] = "CT";
+            names[16] = "TJ"; names[17] = "DJ"; names[18] = "CL"; names[21] = "YT"; names[22] = "CT"; names[23] = "PH";
         }
 
         int m_Mask;

@@ -44,7 +44,8 @@ namespace UnityEngine
         // The renderer that made this material as its own copy.
         internal Renderer m_Owner;
 
-        internal Material() { }
+        // A blank material, as Resources gives for missing art, has the Standard shader as a new material does.
+        internal Material() { shader = Shader.Find("Standard"); }
 
         public Material(Shader shader) { this.shader = shader; }
 

@@ -9,6 +9,23 @@ namespace House.Wall
     {
         public List<string> closewallids = new List<string>();
 
-        public string Roomid { get; set; }
+        string roomid;
+
+        /// <summary>
+        /// The wall's WallItem takes the room too, so a finish dropped on the wall finds its room.
+        /// </summary>
+        public string Roomid
+        {
+            get { return roomid; }
+            set
+            {
+                roomid = value;
+                WallItem item = wall == null ? null : wall.GetComponent<WallItem>();
+                if (item != null)
+                {
+                    item.roomid = value;
+                }
+            }
+        }
     }
 }
