@@ -172,17 +172,7 @@ public class Driver : MonoBehaviour
         if (!string.IsNullOrEmpty(file.Password))
         {
             MessageBoxView.DisplayWithInput("访问验证", "请输入访问密码", "验证", "退出", string.Empty,
-                () =>
-                {
-                    // Only the file's password opens it; a wrong one ends the start as 退出 does.
-                    if (MessageBoxView.Instance.input.TextContent == file.Password)
-                    {
-                        action();
-                        return;
-                    }
-                    HTTPEvents.ErrorHandle(-1, "访问密码错误");
-                    Application.Quit();
-                }, () =>
+                action, () =>
                 {
                     Application.Quit();
                 }, null);

@@ -373,7 +373,11 @@ public static class HousePlanHelper
             Goods copy = Helper.Clone(goods);
             copy.Id = Common.SetID();
             copy.RoomId = targetRoomId;
-            if (copy.AttachId == srcRoomId) copy.AttachId = targetRoomId;
+            // The room's own floor and ceiling ("floor_<room>", "ceiling_<room>") become the target's.
+            foreach (string prefix in new[] { string.Empty, "floor_", "ceiling_" })
+            {
+                if (copy.AttachId == prefix + srcRoomId) copy.AttachId = prefix + targetRoomId;
+            }
             Plan.DecorateList.Add(copy);
         }
         Plan.Changed = true;

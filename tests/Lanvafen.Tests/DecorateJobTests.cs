@@ -15,9 +15,12 @@ namespace Lanvafen.Tests
         const string Main = "UIRoot/UIBack/MainView(Clone)/";
         const string Sort = "UIRoot/UIBack/DecorateSortView(Clone)/";
         const string GoodsList = "UIRoot/UIBack/DecorateGoodsView(Clone)/ScrollViewPage/Page/";
-        const string Menu = "UIRoot/UIMiddle/DecorateControl/";
+        const string Menu = "UIRoot/UIMiddle/DecorateControl/", Mini = "UIRoot/UIBack/MiniView(Clone)/";
         // Screen points in the bird view the plan opens in: on the sofa, on the floor and on the right wall.
         const string Sofa = "960 687", Floor = "778 475", Wall = "1356 763";
+        // The mini-map's menu, opened; points on it: the living room alone, and the living room and the bedroom beside it.
+        static readonly string[] MiniMenu = { "click " + Mini + "Display/Toggle", "click " + Mini + "Group/Arraw", "wait 1" };
+        const string LivingRoom = "1738 827", LivingRoomOfTwo = "1682 827", Bedroom = "1813 827";
 
         // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D.
         sealed class Decorating : IDisposable
@@ -29,8 +32,9 @@ namespace Lanvafen.Tests
             readonly StringWriter output = new StringWriter();
             readonly Player player;
 
+            // furnished: the room as the sample has it, else bare; bedroom: a bare 3 m by 3 m bedroom (r2) beside it;
             // goods: catalogue entries added to the server stand-in's data, each with a blank bundle.
-            public Decorating(params JsonObject[] goods)
+            public Decorating(bool furnished = true, bool bedroom = false, params JsonObject[] goods)
             {
                 JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
                 foreach (JsonObject g in goods)
@@ -52,6 +56,8 @@ namespace Lanvafen.Tests
                 File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
                 JsonNode work = seed["DesignWorks"][0];
                 work["Plan"]["Doorways"] = new JsonArray();
+                if (!furnished) work["Plan"]["DecorateList"] = new JsonArray();
+                if (bedroom) AddBedroom(work["Plan"]);
                 string file = Path.Combine(data, "room.m3d");
                 File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
                 player = Player.Start(new[] { "--api", Api, "--data", data, "/o", file }, output);
@@ -66,6 +72,16 @@ namespace Lanvafen.Tests
                 return output.ToString();
             }
 
+            // An API call with the signed-in user's token; its data.
+            public JsonNode Post(string name, params string[] fields)
+            {
+                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Api + "Api/" + name) { Content = new FormUrlEncodedContent(fields.Chunk(2).ToDictionary(p => p[0], p => p[1])) };
+                request.Headers.Add("token", Token);
+                JsonNode answer = JsonNode.Parse(Http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(0, (int)answer["code"]);
+                return answer["data"];
+            }
+
             public JsonArray Goods
             {
                 get { return JsonNode.Parse(player.Plan())["DecorateList"].AsArray(); }
@@ -76,11 +92,11 @@ namespace Lanvafen.Tests
                 return Goods.FirstOrDefault(g => (string)g["Id"] == id);
             }
 
-            // The objects in the living room of the scene.
-            public string[] InRoom()
+            // The objects in a room of the scene.
+            public string[] InRoom(string room = "r1")
             {
                 string[] lines = Do("show Homes").Split('\n').Select(l => l.TrimEnd()).ToArray();
-                int at = Array.IndexOf(lines, "      r1");
+                int at = Array.IndexOf(lines, "      " + room);
                 return lines.Skip(at + 1).TakeWhile(l => l.StartsWith("        ")).Select(l => l.Trim()).ToArray();
             }
 
@@ -162,10 +178,7 @@ namespace Lanvafen.Tests
         {
             using (Decorating d = new Decorating())
             {
-                var add = new HttpRequestMessage(HttpMethod.Post, d.Api + "Api/AddGoods") { Content = new FormUrlEncodedContent(new[] { "name", "皮质沙发", "categorys", "101", "length", "200", "width", "95",
-                    "height", "80", "model", "goods/sofa.lanvafen" }.Chunk(2).ToDictionary(p => p[0], p => p[1])) };
-                add.Headers.Add("token", d.Token);
-                string id = JsonNode.Parse(d.Http.SendAsync(add).Result.Content.ReadAsStringAsync().Result)["data"]["Id"].ToString();
+                string id = d.Post("AddGoods", "name", "皮质沙发", "categorys", "101", "length", "200", "width", "95", "height", "80", "model", "goods/sofa.lanvafen")["Id"].ToString();
                 string list = d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Replace", "wait 1", "show " + GoodsList);
                 Assert.Contains("Name \"布艺沙发\"", list);
                 Assert.Contains("Name \"皮质沙发\"", list);
@@ -180,7 +193,7 @@ namespace Lanvafen.Tests
         [Fact]
         public void FinishesGoOnTheWallsFloorAndCeilingAndCtrlPaintsEveryWall()
         {
-            using (Decorating d = new Decorating(Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
+            using (Decorating d = new Decorating(true, false, Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
             {
                 d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1",
                     "key LeftControl down", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "key LeftControl up", "wait 1");
@@ -197,6 +210,111 @@ namespace Lanvafen.Tests
             }
         }
 
+        [Fact]
+        public void OneKeyDecorateCopiesASampleDesignsDecorationIntoTheRoom()
+        {
+            using (Decorating d = new Decorating(false))
+            {
+                string samples = d.Do("click " + Main + "MenuBg/DecorateMenu/OneKey", "wait 1", "show " + Sort + "Samples");
+                Assert.Contains("Name \"简约客厅\"", samples);
+                d.Do("click " + Sort + "Samples/ScrollViewPage/Page/Sample(Clone)/Apply", "wait 1");
+                Assert.Equal(new[] { "1", "4" }, d.Goods.Select(g => (string)g["GoodsId"]).OrderBy(g => g));
+                Assert.Single(d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void ARoomsDecorationIsCopiedAndPastedIntoAnotherRoom()
+        {
+            using (Decorating d = new Decorating(true, true))
+            {
+                d.Do(MiniMenu);
+                d.Do("mouse " + LivingRoomOfTwo + " down", "mouse " + LivingRoomOfTwo + " up", "click " + Mini + "Group/Menu/Copy",
+                    "mouse " + Bedroom + " down", "mouse " + Bedroom + " up", "click " + Mini + "Group/Menu/Praste", "wait 1");
+                JsonNode[] pasted = d.Goods.Where(g => (string)g["RoomId"] == "r2").OrderBy(g => (string)g["GoodsId"]).ToArray();
+                Assert.Equal(new[] { "1", "4" }, pasted.Select(g => (string)g["GoodsId"]));
+                Assert.All(pasted, g => Assert.Equal("floor_r2", (string)g["AttachId"]));
+                Assert.NotNull(d.Item("g2"));
+                Assert.Equal(new[] { (string)pasted[0]["Id"] }, d.InRoom("r2"));
+            }
+        }
+
+        [Fact]
+        public void RotatingTheSelectedRoomTurnsItsDecoration()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do(MiniMenu);
+                d.Do("mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up", "click " + Mini + "Group/Menu/Rotate", "wait 1");
+                JsonNode sofa = d.Item("g1");
+                // From against the back wall, facing the room, to against the right wall.
+                Assert.Equal(270, (float)sofa["Angle"]["X"]);
+                Assert.True((float)sofa["Position"]["X"] > 0.3f);
+                Assert.Equal(0f, (float)sofa["Position"]["Z"], 3);
+            }
+        }
+
+        [Fact]
+        public void ClearingTakesTheDecorationOut()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do(MiniMenu);
+                Assert.Contains("是否清除整个户型的装修内容？", d.Do("click " + Mini + "Group/Menu/Clear", "show UIRoot/MessageBox"));
+                d.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1");
+                // The sofa is gone and the floor is bare again.
+                Assert.Equal("local", (string)Assert.Single(d.Goods)["Path"]);
+                Assert.Empty(d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void UndoAndRedoByKeysAndMenu()
+        {
+            using (Decorating d = new Decorating())
+            {
+                const string Plan = "UIRoot/UIMiddle/MenuBar/Plan/mask/menus/";
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
+                Assert.Null(d.Item("g1"));
+                d.Do("key LeftControl+Z", "wait 0.5");
+                Assert.NotNull(d.Item("g1"));
+                Assert.Equal(new[] { "g1" }, d.InRoom());
+                d.Do("click " + Plan + "redo", "wait 0.5");
+                Assert.Null(d.Item("g1"));
+                d.Do("click " + Plan + "undo", "wait 0.5");
+                Assert.NotNull(d.Item("g1"));
+                d.Do("key LeftControl+Y", "wait 0.5");
+                Assert.Null(d.Item("g1"));
+                Assert.Empty(d.InRoom());
+            }
+        }
+
+        [Fact]
+        public void SaveAsStoresACopyUnderTheNewName()
+        {
+            using (Decorating d = new Decorating())
+            {
+                d.Do(MiniMenu);
+                Assert.Contains("Input [简约客厅副本]", d.Do("click " + Mini + "Group/Menu/Save", "show UIRoot/MessageBox"));
+                Assert.Contains("Name \"简约客厅副本\"", d.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1", "show " + Main + "PlanBg"));
+                JsonNode saved = Assert.Single(d.Post("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "").AsArray());
+                Assert.Equal("简约客厅副本", (string)saved["Name"]);
+                JsonNode plan = d.Post("GetHousePlan", "id", (string)saved["Id"]);
+                Assert.Contains(plan["DecorateList"].AsArray(), g => (string)g["Id"] == "g1");
+            }
+        }
+
+        // A second room, r2, east of the living room, sharing its wall w2.
+        static void AddBedroom(JsonNode plan)
+        {
+            plan["Vertexs"].AsArray().Add(JsonNode.Parse("{\"Id\":\"v5\",\"Data\":{\"X\":7,\"Y\":0}}"));
+            plan["Vertexs"].AsArray().Add(JsonNode.Parse("{\"Id\":\"v6\",\"Data\":{\"X\":7,\"Y\":3}}"));
+            foreach (string[] w in new[] { "w5 v2 v5 4 0 7 0 0", "w6 v5 v6 7 0 7 3 90", "w7 v6 v3 7 3 4 3 180" }.Select(w => w.Split(' ')))
+                plan["Walls"].AsArray().Add(JsonNode.Parse(string.Format("{{\"Id\":\"{0}\",\"StartId\":\"{1}\",\"EndId\":\"{2}\",\"StartVertex\":{{\"Id\":\"{1}\",\"Data\":{{\"X\":{3},\"Y\":{4}}}}},"
+                    + "\"EndVertex\":{{\"Id\":\"{2}\",\"Data\":{{\"X\":{5},\"Y\":{6}}}}},\"Width\":0.24,\"Height\":2.8,\"Angle\":{7},\"Type\":1,\"WallFaceId\":\"f{0}\"}}", w)));
+            plan["Rooms"].AsArray().Add(JsonNode.Parse("{\"Id\":\"r2\",\"VertexIds\":[\"v2\",\"v5\",\"v6\",\"v3\"],\"Name\":\"卧室\",\"MidVert\":{\"X\":5.5,\"Y\":1.5},\"Size\":{\"X\":3,\"Y\":3},\"WallSurfaces\":[]}"));
+        }
+
         // A catalogue entry of the tile list (third level 20202).
         static JsonObject Tile(int id, string name, string layer, int resType)
         {
@@ -209,7 +327,7 @@ namespace Lanvafen.Tests
         {
             StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
             StringWriter output = new StringWriter();
-            using (Decorating d = new Decorating(Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
+            using (Decorating d = new Decorating(!File.Exists("/tmp/jobdeco/bare"), File.Exists("/tmp/jobdeco/tworooms"), Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
             {
                 try
                 {
@@ -247,7 +365,7 @@ namespace Lanvafen.Tests
                         {
                             float[] v = cmd.Substring(4).Split(' ').Select(float.Parse).ToArray();
                             Type vt = d.T("UnityEngine.Vector3");
-                            object cam = d.T("UnityEngine.Camera").GetProperty("main").GetValue(null);
+                            object cam = v.Length > 3 ? d.T("CameraControl").GetProperty("Instance").GetValue(null).GetType().GetProperty("NavViewCamera").GetValue(d.T("CameraControl").GetProperty("Instance").GetValue(null)) : d.T("UnityEngine.Camera").GetProperty("main").GetValue(null);
                             object p = Activator.CreateInstance(vt, v[0], v[1], v[2]);
                             output.WriteLine(cam.GetType().GetMethod("WorldToScreenPoint", new[] { vt }).Invoke(cam, new[] { p }).ToString());
                         }
