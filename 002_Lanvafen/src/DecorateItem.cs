@@ -320,7 +320,7 @@ public class DecorateItem : DecorateBase
         //刷新反射球
         this.decorateplan.room.RefreshProbe(this.itemroomname);
 
-        // Only item types ordered after im_shadehorn (the ceiling line) are moved back to their
+        // Only item types ordered after im_shadehorn are moved back to their
         // stored offset. Types ordered earlier stay where they are.
         if (this.itemtype > ItemType.im_shadehorn)
         {

@@ -107,7 +107,7 @@ public class NewRecycleBinController : UIController
     void AllSelect(GameObject go)
     {
         // ison on the view mirrors the select-all tick mark. Each click flips it and pushes the
-        // new state to every cell.
+        // new state to every cell shown.
         var ison = (view as NewRecycleBinView).ison;
         if (ison)
         {

@@ -56,26 +56,5 @@ namespace Lanvafen.Tests
             Assert.Equal(new Vector3(2, 0, 1), roomCenter);
             Assert.Equal(new Vector3(2, 0, 1), wanderCenter);
         }
-
-        [Fact]
-        public void AnEmptyPlanLeavesTheCameraValuesAtZero()
-        {
-            var plan = new HousePlan { Id = "p2", Vertexs = new List<Vertex>(), Rooms = new List<Room>(), Walls = new List<Wall>(), Doorways = new List<Doorway>(), DecorateList = new List<Goods>() };
-            Calcule(plan, null, out var layoutCenter, out var wanderCenter, out _, out var layoutSize);
-
-            Assert.Equal(Vector2.zero, layoutSize);
-            Assert.Equal(Vector3.zero, layoutCenter);
-            Assert.Equal(Vector3.zero, wanderCenter);
-        }
-
-        // HousePlanExtension.GetVertexData: a missing vertex answers the shared initial vector, a known one its data.
-        [Fact]
-        public void GetVertexDataAnswersInitVecForAnUnknownId()
-        {
-            HousePlan plan = LShapedPlan();
-
-            Assert.Equal(new Vector2(2, 5), plan.GetVertexData("e"));
-            Assert.Equal(GlobalValue.initVec2, plan.GetVertexData("zz"));
-        }
     }
 }

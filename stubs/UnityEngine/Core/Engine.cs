@@ -41,13 +41,6 @@ namespace UnityEngine
             return copies;
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to the scripts, as when the player loses or regains focus.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour b in Scene.behaviours.ToArray())
-                if (b.m_Awoken && !b.m_Destroyed) Scene.Send(b, b.messages.OnApplicationPause, paused);
-        }
-
         /// <summary>Destroys every scene object and clears the engine's state, so a program can start again in this process.</summary>
         public static void Reset()
         {

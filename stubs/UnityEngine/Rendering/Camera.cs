@@ -71,7 +71,6 @@ namespace UnityEngine
             set { m_Projection = value; m_CustomProjection = true; }
         }
 
-        public void ResetProjectionMatrix() { m_CustomProjection = false; }
 
         public Matrix4x4 worldToCameraMatrix
         {
