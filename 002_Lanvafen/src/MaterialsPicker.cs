@@ -13,6 +13,7 @@ public class MaterialsPicker : MonoBehaviour
     private RaycastHit hit;
 
     private List<IMaterial> materials;
+    private bool returning;
 
     public static MaterialsPicker Instance
     {
@@ -115,6 +116,13 @@ public class MaterialsPicker : MonoBehaviour
     /// </summary>
     public void Return()
     {
+        // Leaving the goods view calls this again (MenuBarBehaviour) while the camera is still
+        // switching; the camera is switched back once.
+        if (returning)
+        {
+            return;
+        }
+        returning = true;
         GUIManager.Load("UI/Prefabs/Control/CameraControl", new object[] { CameraControl.Instance.LastView });
         ViewHelper.Close();
 

@@ -57,13 +57,17 @@ public static class ViewHelper
         {
             return;
         }
-        foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        // Walks up the classes too, so a base class's private action (WallSurfacesController.SetLength) is found.
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
         {
-            ActionNameAttribute attribute = (ActionNameAttribute)Attribute.GetCustomAttribute(method, typeof(ActionNameAttribute));
-            if ((attribute != null ? attribute.Name : method.Name) == action && method.GetParameters().Length == args.Length)
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                method.Invoke(target, args);
-                return;
+                ActionNameAttribute attribute = (ActionNameAttribute)Attribute.GetCustomAttribute(method, typeof(ActionNameAttribute));
+                if ((attribute != null ? attribute.Name : method.Name) == action && method.GetParameters().Length == args.Length)
+                {
+                    method.Invoke(target, args);
+                    return;
+                }
             }
         }
         Debug.LogError("ViewHelper: " + target.GetType().Name + " has no action " + action);

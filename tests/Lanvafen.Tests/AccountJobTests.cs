@@ -1,91 +1,25 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
+using Session = Lanvafen.Tests.JobSession;
 
 namespace Lanvafen.Tests
 {
     // The account jobs as a user does them: typed commands into the Player, against the server stand-in.
     public class AccountJobTests
     {
-        const string Phone = "13800000001", Forward = "UIRoot/UIForward/", Login = Forward + "HomeLoginView(Clone)/";
+        const string Phone = JobSession.Phone, Forward = "UIRoot/UIForward/", Login = Forward + "HomeLoginView(Clone)/";
 
-        internal sealed class Session : IDisposable
+        static readonly byte[] Face = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGM4YWQERwzEcQDxIxLBm7UkwAAAAABJRU5ErkJggg==");
+
+        // The sign-in screen again, the stored sign-in gone.
+        static void SignedOut(Session s, string screen)
         {
-            public readonly Backend.Server Server = new Backend.Server();
-            public readonly string Api, Data = Path.Combine(Path.GetTempPath(), "account-" + Guid.NewGuid().ToString("N"));
-            readonly StringWriter output = new StringWriter();
-            Player player;
-
-            public Session()
-            {
-                Api = Server.Start();
-            }
-
-            // An account made through the API: its sign-in, which the caller may store as the app does.
-            public JsonNode Account(string password = "secret1", double days = 0)
-            {
-                using (HttpClient http = new HttpClient())
-                {
-                    PlayerTests.Post(http, Api + "Api/ApplyAuthCode", "phone", Phone, "type", "1");
-                    JsonNode auth = PlayerTests.Post(http, Api + "Api/Register", "name", "Ann", "phone", Phone, "password", password, "authcode", Server.AuthCode(Phone));
-                    if (days > 0) Server.GrantValidPeriod(Phone, days);
-                    return auth;
-                }
-            }
-
-            // Started with a stored sign-in of an account with the days of time given.
-            public Session SignedIn(double days = 1)
-            {
-                Directory.CreateDirectory(Path.Combine(Data, "persistent"));
-                File.WriteAllText(Path.Combine(Data, "persistent", "auth.json"), Account(days: days).ToJsonString());
-                return Start();
-            }
-
-            public Session Start()
-            {
-                if (player != null) player.Stop();
-                player = Player.Start(new[] { "--api", Api, "--data", Data }, output);
-                return this;
-            }
-
-            public bool Execute(string command)
-            {
-                return player.Execute(command);
-            }
-
-            // Runs the commands and gives what they printed.
-            public string Do(params string[] commands)
-            {
-                output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    player.Execute(command);
-                return output.ToString();
-            }
-
-            // In the open file browser, from the drives (the first time) down to a picture made in the data folder.
-            public void PickPicture()
-            {
-                string pics = Path.Combine(Data, "pics"), items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
-                if (!Directory.Exists(pics))
-                {
-                    Directory.CreateDirectory(pics);
-                    File.WriteAllBytes(Path.Combine(pics, "face.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGM4YWQERwzEcQDxIxLBm7UkwAAAAABJRU5ErkJggg=="));
-                    Do("click " + items + "_");
-                    foreach (string folder in pics.Split('/', StringSplitOptions.RemoveEmptyEntries))
-                        Do("click " + items + folder);
-                }
-                Do("click " + items + "face.png", "click " + Forward + "FileBrowserView(Clone)/Panel/OK", "wait 1");
-            }
-
-            public void Dispose()
-            {
-                if (player != null) player.Stop();
-                Server.Stop();
-                if (Directory.Exists(Data)) Directory.Delete(Data, true);
-            }
+            Assert.Contains("HomeLoginView(Clone)", screen);
+            Assert.DoesNotContain("PurePersonalView", screen);
+            Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
         }
 
         [Fact]
@@ -154,15 +88,13 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn(0);
+                s.SignIn(0).Start();
                 string box = s.Do("show UIRoot/MessageBox");
                 Assert.Contains("体验时间结束", box);
                 Assert.Contains("PurePersonalView(Clone)", s.Do("show " + Forward));
                 // Buying signs out: the sign-in screen again, the stored sign-in gone.
                 string screen = s.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1", "show " + Forward);
-                Assert.Contains("HomeLoginView(Clone)", screen);
-                Assert.DoesNotContain("PurePersonalView", screen);
-                Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+                SignedOut(s, screen);
             }
         }
 
@@ -171,14 +103,12 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 string info = s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "show " + Forward + "MyInfoView(Clone)");
                 Assert.Contains("\"" + Phone + "\"", info);
                 Assert.Contains("未认证", info);
                 string screen = s.Do("click " + Forward + "MyInfoView(Clone)/LoginOut", "wait 1", "show " + Forward);
-                Assert.Contains("HomeLoginView(Clone)", screen);
-                Assert.DoesNotContain("PurePersonalView", screen);
-                Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+                SignedOut(s, screen);
             }
         }
 
@@ -187,13 +117,9 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                Directory.CreateDirectory(Path.Combine(s.Data, "persistent"));
-                File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), "{\"Token\":\"stale\",\"OpenId\":\"x\",\"Level\":1}");
-                s.Start();
+                s.Store(JsonNode.Parse("{\"Token\":\"stale\",\"OpenId\":\"x\",\"Level\":1}")).Start();
                 string screen = s.Do("wait 1", "show " + Forward);
-                Assert.Contains("HomeLoginView(Clone)", screen);
-                Assert.DoesNotContain("PurePersonalView", screen);
-                Assert.False(File.Exists(Path.Combine(s.Data, "persistent", "auth.json")));
+                SignedOut(s, screen);
             }
         }
 
@@ -202,10 +128,10 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAvatar", "wait 1",
                     "click " + Forward + "SetAvatarView(Clone)/SelectPhoto", "wait 1");
-                s.PickPicture();
+                s.Pick("pics", "face.png", Face);
                 Assert.Contains("CropToolView(Clone)", s.Do("show " + Forward));
                 string screen = s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("CropToolView", screen);
@@ -219,7 +145,7 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 string info = Forward + "MyInfoView(Clone)/", name = Forward + "SetNameView(Clone)/", phone = Forward + "SetPhoneView(Clone)/NextGroup/", pwd = Forward + "SetPasswordView(Clone)/";
                 s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + info + "Content/SetName", "wait 1",
                     "type " + name + "Name Bob", "click " + name + "Submit", "wait 1");
@@ -230,8 +156,7 @@ namespace Lanvafen.Tests
                 Assert.Contains("重新发送", s.Do("click " + info + "Content/SetPwd", "wait 1", "click " + pwd + "GetCode", "show " + pwd + "GetCode"));
                 s.Do("type " + pwd + "Code " + s.Server.AuthCode("13900000002"), "type " + pwd + "Password secret2", "type " + pwd + "PasswordAgain secret2", "click " + pwd + "Submit", "wait 1");
                 Assert.Contains("MyInfoView(Clone)", s.Do("show " + Forward));
-                using (HttpClient http = new HttpClient())
-                    PlayerTests.Post(http, s.Api + "Api/Login", "phone", "13900000002", "password", "secret2");
+                s.Call("Login", "phone", "13900000002", "password", "secret2");
             }
         }
 
@@ -240,14 +165,14 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 string auth = Forward + "AuthenticationView(Clone)/Content/", d = auth + "Designer/";
                 s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1",
                     "type " + d + "Name Ann Lee", "click " + d + "Location", "click " + d + "Citys/City", "click " + d + "ServerContent/From5To10",
                     "click " + d + "GoodAtStyleContent/Grid/Item(Clone)#2", "type " + d + "IDNumber 350200199001011234", "click " + d + "SelectIDFrontal", "wait 1");
-                s.PickPicture();
+                s.Pick("pics", "face.png", Face);
                 s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "click " + d + "SelectIDNegative", "wait 1");
-                s.PickPicture();
+                s.Pick("pics", "face.png", Face);
                 string screen = s.Do("click " + auth + "Apply", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("AuthenticationView", screen);
                 // Opened again: filled from the server and locked while under review.
@@ -264,12 +189,12 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 string auth = Forward + "AuthenticationView(Clone)/Content/", c = auth + "Company/";
                 s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "wait 1", "click " + Forward + "MyInfoView(Clone)/Content/SetAuthentic", "wait 1",
                     "click " + auth + "Grid/Taps/HGrid/Item(Clone)#2", "type " + c + "CompanyName Acme", "type " + c + "Contact Ann", "type " + c + "ContactPhone 0592123",
                     "click " + c + "CompanyPeopleContent/Medium", "click " + c + "ZoneContent/Grid/Add", "click " + c + "Citys/City", "type " + c + "Introduction Homes", "click " + c + "SelectLicense", "wait 1");
-                s.PickPicture();
+                s.Pick("pics", "face.png", Face);
                 s.Do("click " + Forward + "CropToolView(Clone)/Complete", "wait 1", "click " + auth + "Apply", "wait 1");
                 // Approved, the next start shows it and opens the enterprise form, filled from the server and locked.
                 s.Server.ApproveCert(Phone);
@@ -291,7 +216,7 @@ namespace Lanvafen.Tests
                 string cache = Path.Combine(s.Data, "cache", "File");
                 Directory.CreateDirectory(cache);
                 File.WriteAllBytes(Path.Combine(cache, "old.bin"), new byte[2 << 20]);
-                s.SignedIn();
+                s.SignIn().Start();
                 string set = Forward + "SettingView(Clone)/Content/";
                 string page = s.Do("click " + Forward + "PurePersonalView(Clone)/Setting", "wait 1", "show " + set);
                 Assert.Contains("Size \"2 M\"", page);
@@ -307,11 +232,11 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.SignedIn();
+                s.SignIn().Start();
                 string set = Forward + "SettingView(Clone)/Content/";
                 s.Do("click " + Forward + "PurePersonalView(Clone)/Setting", "wait 1", "click " + set + "ClearData", "wait 1");
                 Assert.Contains("重启软件", s.Do("show UIRoot/MessageBox"));
-                Assert.False(s.Execute("click UIRoot/MessageBox/Action/True/Button"));
+                Assert.False(s.Player.Execute("click UIRoot/MessageBox/Action/True/Button"));
                 // The helper waits for this process to end before it deletes anything: seen with its arguments, then ended.
                 string expected = "-reset\0" + Environment.ProcessId + "\0" + Path.Combine(s.Data, "persistent") + "\0";
                 Process helper = Array.Find(Process.GetProcessesByName("HouseBoxHelper"), p => File.ReadAllText("/proc/" + p.Id + "/cmdline").EndsWith(expected));

@@ -211,6 +211,24 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void TheCloseUpViewEditsAPickedMaterialsMetallicAndSmoothness()
+        {
+            using (Decorating d = new Decorating())
+            {
+                const string Panel = "UIRoot/UIMiddle/MaterialControlView/";
+                // In the close-up the sofa fills the middle of the screen; a click on it picks its material.
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Panoramic", "wait 2", "mouse 960 640 down", "mouse 960 640 up",
+                    "type " + Panel + "Metallic/Input 0.8", "type " + Panel + "Smoothness/Input 0.3");
+                JsonNode material = Assert.Single(d.Item("g1")["Materials"].AsArray());
+                Assert.Equal(new[] { 0.8f, 0.3f }, new[] { (float)material["Metallic"], (float)material["Smoothness"] });
+                string screen = d.Do("click UIRoot/Return", "wait 2", "show UIRoot");
+                Assert.DoesNotContain("MaterialControlView", screen);
+                Assert.DoesNotContain("Return", screen);
+                Assert.Contains("MenuBar", screen);
+            }
+        }
+
+        [Fact]
         public void OneKeyDecorateCopiesASampleDesignsDecorationIntoTheRoom()
         {
             using (Decorating d = new Decorating(false))
@@ -351,6 +369,12 @@ namespace Lanvafen.Tests
                             for (int i = 2; i < w.Length && v != null; i++)
                                 v = (object)v.GetType().GetProperty(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v) ?? v.GetType().GetField(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
                             output.WriteLine(cmd.Substring(5) + " = " + (v == null ? "null" : v.ToString()));
+                        }
+                        else if (cmd.StartsWith("#inv "))
+                        {
+                            string[] w = cmd.Substring(5).Split(' ');
+                            Delegate dl = (Delegate)d.T(w[0]).GetField(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                            foreach (Delegate x in dl.GetInvocationList()) output.WriteLine(x.Method.DeclaringType + "." + x.Method.Name);
                         }
                         else if (cmd.StartsWith("#kids "))
                         {

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
-using Session = Lanvafen.Tests.AccountJobTests.Session;
+using Session = Lanvafen.Tests.JobSession;
 
 namespace Lanvafen.Tests
 {
@@ -14,55 +13,30 @@ namespace Lanvafen.Tests
     {
         const string Forward = "UIRoot/UIForward/", Centre = Forward + "PurePersonalView(Clone)/", Designs = Forward + "NewMyDesignView(Clone)/";
 
-        // A call on the server stand-in's API as the signed-in user of the session.
-        static JsonNode Api(Session s, string name, params object[] fields)
-        {
-            JsonNode auth = JsonNode.Parse(File.ReadAllText(Path.Combine(s.Data, "persistent", "auth.json")));
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            for (int i = 0; i < fields.Length; i += 2)
-                if (fields[i + 1] is byte[]) form.Add(new ByteArrayContent((byte[])fields[i + 1]), (string)fields[i], "file");
-                else form.Add(new StringContent((string)fields[i + 1]), (string)fields[i]);
-            using (HttpClient http = new HttpClient())
-            {
-                http.DefaultRequestHeaders.Add("token", (string)auth["Token"]);
-                HttpContent content = fields.Length > 0 ? form : new StringContent("");
-                JsonNode answer = JsonNode.Parse(http.PostAsync(s.Api + "Api/" + name, content).Result.Content.ReadAsStringAsync().Result);
-                Assert.True((int)answer["code"] == 0, name + ": " + answer["message"]);
-                return answer["data"];
-            }
-        }
-
         static readonly byte[] Blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFElEQVR42mP4TyJgGNUwqmH4agAAr639H23ooMoAAAAASUVORK5CYII=");
 
         // A plan saved with a body: the sample design work's rooms under a new id and name.
         static void Saved(Session s, string id, string name)
         {
-            JsonNode body = Api(s, "GetDesignWorkPlan", "id", "work-1");
+            JsonNode body = s.Call("GetDesignWorkPlan", "id", "work-1");
             body["Id"] = id;
-            Api(s, "SubmitHousePlan", "id", id, "flag", "", "houseplan", System.Text.Encoding.UTF8.GetBytes(body.ToJsonString()));
-            Api(s, "ModifyHousePlan", "id", id, "name", name);
+            s.Call("SubmitHousePlan", "id", id, "flag", "", "houseplan", System.Text.Encoding.UTF8.GetBytes(body.ToJsonString()));
+            s.Call("ModifyHousePlan", "id", id, "name", name);
         }
 
         // The stored account applies for a certificate (name and fields of the call), which is approved; it signs in again with its new level.
         static void Certified(Session s, params object[] apply)
         {
-            Api(s, (string)apply[0], apply.Skip(1).ToArray());
-            string phone = (string)Api(s, "GetUserInfo")["Phone"];
+            s.Call((string)apply[0], apply.Skip(1).ToArray());
+            string phone = (string)s.Call("GetUserInfo")["Phone"];
             s.Server.ApproveCert(phone);
-            using (HttpClient http = new HttpClient())
-                File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), PlayerTests.Post(http, s.Api + "Api/Login", "phone", phone, "password", "secret1").ToJsonString());
+            s.Store(s.Call("Login", "phone", phone, "password", "secret1"));
         }
 
         // Another account, stored as the signed-in one.
         static void SignUp(Session s, string phone, string name)
         {
-            using (HttpClient http = new HttpClient())
-            {
-                PlayerTests.Post(http, s.Api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
-                JsonNode auth = PlayerTests.Post(http, s.Api + "Api/Register", "name", name, "phone", phone, "password", "secret1", "authcode", s.Server.AuthCode(phone));
-                File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), auth.ToJsonString());
-                s.Server.GrantValidPeriod(phone, 1);
-            }
+            s.Store(s.Account(days: 1, phone: phone, name: name));
         }
 
         static void Designer(Session s)
@@ -78,9 +52,7 @@ namespace Lanvafen.Tests
         // Signed in with time to use the app; plans and pictures made through the API come before the start.
         static Session SignedIn(Action<Session> before = null)
         {
-            Session s = new Session();
-            Directory.CreateDirectory(Path.Combine(s.Data, "persistent"));
-            File.WriteAllText(Path.Combine(s.Data, "persistent", "auth.json"), s.Account(days: 1).ToJsonString());
+            Session s = new Session().SignIn();
             if (before != null) before(s);
             return s.Start();
         }
@@ -105,11 +77,11 @@ namespace Lanvafen.Tests
         {
             using (Session s = SignedIn(x =>
             {
-                Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "styleid", "1");
-                Api(x, "ModifyHousePlan", "id", "p2", "name", "Grey Flat", "styleid", "2");
-                Api(x, "ModifyHousePlan", "id", "p3", "name", "Sunny Den", "styleid", "1");
+                x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "styleid", "1");
+                x.Call("ModifyHousePlan", "id", "p2", "name", "Grey Flat", "styleid", "2");
+                x.Call("ModifyHousePlan", "id", "p3", "name", "Sunny Den", "styleid", "1");
                 System.Threading.Thread.Sleep(1100);
-                Api(x, "ModifyHousePlan", "id", "p1", "description", "later");
+                x.Call("ModifyHousePlan", "id", "p1", "description", "later");
             }))
             {
                 string grid = "show " + Designs + "DesignList/Grid";
@@ -132,8 +104,8 @@ namespace Lanvafen.Tests
         {
             using (Session s = SignedIn(x =>
             {
-                Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "styleid", "1", "roomnum", "2", "hallnum", "1");
-                Api(x, "UploadEffectPicture", "planid", "p1", "name", "Living", "description", "Morning light", "picture", Blank);
+                x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "styleid", "1", "roomnum", "2", "hallnum", "1");
+                x.Call("UploadEffectPicture", "planid", "p1", "name", "Living", "description", "Morning light", "picture", Blank);
             }))
             {
                 string content = Forward + "PictureGallerysView(Clone)/ScrollRect/Viewport/Content";
@@ -154,7 +126,7 @@ namespace Lanvafen.Tests
 
         static JsonObject Info(Session s, string id)
         {
-            foreach (JsonNode info in Api(s, "GetHousePlans", "includeremoved", "1").AsArray())
+            foreach (JsonNode info in s.Call("GetHousePlans", "includeremoved", "1").AsArray())
                 if ((string)info["Id"] == id)
                     return info.AsObject();
             return null;
@@ -181,7 +153,7 @@ namespace Lanvafen.Tests
         [Fact]
         public void EditingADesignsInfoSavesItsNameAndDescription()
         {
-            using (Session s = SignedIn(x => Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft")))
+            using (Session s = SignedIn(x => x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft")))
             {
                 string edit = Forward + "EditPlanView(Clone)/";
                 Assert.Contains("Name [Sunny Loft]", s.Do("click " + Centre + "Design", "click " + Designs + "DesignList/Grid/p1/Edit", "show " + edit));
@@ -195,11 +167,11 @@ namespace Lanvafen.Tests
         [Fact]
         public void CopyingADesignAddsItsCopy()
         {
-            using (Session s = SignedIn(x => Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft")))
+            using (Session s = SignedIn(x => x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft")))
             {
                 string card = Designs + "DesignList/Grid/p1/";
                 Assert.Contains("Sunny Loft副本", s.Do("click " + Centre + "Design", "click " + card + "More", "click " + card + "MoreIcon/Copy", "wait 1", "show " + Designs + "DesignList/Grid"));
-                JsonArray plans = Api(s, "GetHousePlans", "includeremoved", "1").AsArray();
+                JsonArray plans = s.Call("GetHousePlans", "includeremoved", "1").AsArray();
                 Assert.Equal(2, plans.Count);
                 Assert.Contains(plans, p => (string)p["Name"] == "Sunny Loft-副本");
             }
@@ -210,8 +182,8 @@ namespace Lanvafen.Tests
         {
             using (Session s = SignedIn(x =>
             {
-                Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft");
-                Api(x, "ModifyHousePlan", "id", "p2", "name", "Grey Flat");
+                x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft");
+                x.Call("ModifyHousePlan", "id", "p2", "name", "Grey Flat");
             }))
             {
                 string grid = Designs + "DesignList/Grid";
@@ -250,10 +222,10 @@ namespace Lanvafen.Tests
         {
             using (Session s = SignedIn(x =>
             {
-                Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft");
-                Api(x, "ModifyHousePlan", "id", "p2", "name", "Grey Flat");
-                Api(x, "ModifyHousePlan", "id", "p3", "name", "Sunny Den");
-                Api(x, "ActionsHousePlan", "ids", "p1_p2", "action", "movetotrash");
+                x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft");
+                x.Call("ModifyHousePlan", "id", "p2", "name", "Grey Flat");
+                x.Call("ModifyHousePlan", "id", "p3", "name", "Sunny Den");
+                x.Call("ActionsHousePlan", "ids", "p1_p2", "action", "movetotrash");
             }))
             {
                 string bin = Forward + "NewRecycleBinView(Clone)/";
@@ -297,34 +269,12 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                string file = Path.Combine(Path.GetTempPath(), "design-" + Guid.NewGuid().ToString("N") + ".m3d");
-                using (HttpClient http = new HttpClient())
-                    File.WriteAllText(file, new JsonObject { ["DesignerId"] = "", ["Password"] = "pw1", ["Info"] = PlayerTests.Post(http, s.Api + "Api/GetDesignWorkPlanInfo", "id", "1").DeepClone(),
-                        ["Plan"] = PlayerTests.Post(http, s.Api + "Api/GetDesignWorkPlan", "id", "work-1").DeepClone() }.ToJsonString());
-                try
-                {
-                    foreach (string password in new[] { "pw1" })
-                    {
-                        StringWriter output = new StringWriter();
-                        Player player = Player.Start(new[] { "--api", s.Api, "--data", s.Data, "/o", file }, output);
-                        try
-                        {
-                            foreach (string command in new[] { "show UIRoot/MessageBox", "type UIRoot/MessageBox/Input " + password, "click UIRoot/MessageBox/Action/True/Button", "wait 1", "show UIRoot" })
-                                player.Execute(command);
-                        }
-                        finally
-                        {
-                            player.Stop();
-                        }
-                        string screen = output.ToString();
-                        Assert.Contains("Title \"访问验证\"", screen);
-                        Assert.Contains("Name \"简约客厅\"", screen);
-                    }
-                }
-                finally
-                {
-                    File.Delete(file);
-                }
+                string file = Path.Combine(s.Data, "design.m3d");
+                File.WriteAllText(file, new JsonObject { ["DesignerId"] = "", ["Password"] = "pw1", ["Info"] = s.Call("GetDesignWorkPlanInfo", "id", "1").DeepClone(),
+                    ["Plan"] = s.Call("GetDesignWorkPlan", "id", "work-1").DeepClone() }.ToJsonString());
+                string screen = s.Start("/o", file).Do("show UIRoot/MessageBox", "type UIRoot/MessageBox/Input pw1", "click UIRoot/MessageBox/Action/True/Button", "wait 1", "show UIRoot");
+                Assert.Contains("Title \"访问验证\"", screen);
+                Assert.Contains("Name \"简约客厅\"", screen);
             }
         }
 
@@ -333,8 +283,8 @@ namespace Lanvafen.Tests
         {
             using (Session s = SignedIn(x =>
             {
-                Api(x, "ModifyHousePlan", "id", "p2", "name", "Grey Flat", "accesslevel", "1");
-                Api(x, "ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "accesslevel", "2");
+                x.Call("ModifyHousePlan", "id", "p2", "name", "Grey Flat", "accesslevel", "1");
+                x.Call("ModifyHousePlan", "id", "p1", "name", "Sunny Loft", "accesslevel", "2");
                 Designer(x);
             }))
             {
@@ -346,16 +296,13 @@ namespace Lanvafen.Tests
                 string works = s.Do("type " + home + "Content/Name Ann Studio", "type " + home + "Content/Introduction Calm rooms", "click " + home + "Content/Works/Add", "wait 0.5",
                     "click " + home + "WorkSelectPanel/Works/Content/Grid/Work(Clone)", "wait 0.5", "click " + home + "Content/Submit", "show " + home + "Content/Works");
                 Assert.Contains("Title \"Sunny Loft\"", works);
-                JsonNode saved = Api(s, "GetDesignerHome");
+                JsonNode saved = s.Call("GetDesignerHome");
                 Assert.Equal("Ann Studio", (string)saved["Name"]);
                 Assert.Equal("Calm rooms", (string)saved["Profile"]);
                 Assert.Equal("p1", (string)saved["DesignsOrder"]);
-                using (HttpClient http = new HttpClient())
-                {
-                    string page = http.GetStringAsync((string)saved["Link"]).Result;
-                    Assert.Contains("Sunny Loft", page);
-                    Assert.DoesNotContain("Grey Flat", page);
-                }
+                string page = s.Http.GetStringAsync((string)saved["Link"]).Result;
+                Assert.Contains("Sunny Loft", page);
+                Assert.DoesNotContain("Grey Flat", page);
             }
         }
 
@@ -383,7 +330,7 @@ namespace Lanvafen.Tests
                 string detail = s.Do("click " + find + "ScrollViewPage/Page/HouseItem(Clone)", "wait 0.5", "type " + info + "CommentInput Nice sofa", "click " + info + "Send", "show " + info.TrimEnd('/'));
                 Assert.Contains("Descript \"一间4米乘3米的客厅，布艺沙发配橡木地板。\"", detail);
                 Assert.Contains("Content \"Nice sofa\"", detail);
-                Assert.Equal("Nice sofa", (string)Api(s, "GetDesignWorkComments", "id", "1")[0]["Content"]);
+                Assert.Equal("Nice sofa", (string)s.Call("GetDesignWorkComments", "id", "1")[0]["Content"]);
                 string[] works = { "简约客厅", "北欧卧室", "新中式书房", "欧式餐厅", "现代两居", "北欧三居", "现代三居", "新中式四居", "欧式别墅" };
                 string paged = s.Do("click " + info + "Back", "wait 0.5", "drag " + find + "ScrollViewPage 960 1000", "wait 0.5", pages);
                 Assert.Contains(works, w => !first.Contains(w) && paged.Contains(w));

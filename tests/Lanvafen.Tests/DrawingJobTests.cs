@@ -1,9 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -13,39 +9,16 @@ namespace Lanvafen.Tests
     // plan read back from the editor (Player.Plan), the server stand-in or the screen.
     public class DrawingJobTests
     {
-        const string Phone = "13800000002", Forward = "UIRoot/UIForward/", Back = "UIRoot/UIBack/", Middle = "UIRoot/UIMiddle/",
+        const string Forward = "UIRoot/UIForward/", Back = "UIRoot/UIBack/", Middle = "UIRoot/UIMiddle/",
             Tools = Back + "DrawView(Clone)/", Menu = Middle + "MenuBar/Plan/mask/menus/", Box = "UIRoot/MessageBox/",
             Tabs = Back + "MainView(Clone)/PlanBg/HousePlans/";
 
-        sealed class Editor : IDisposable
+        sealed class Editor : JobSession
         {
-            readonly Backend.Server server = new Backend.Server();
-            readonly string data = Path.Combine(Path.GetTempPath(), "drawing-" + Guid.NewGuid().ToString("N"));
-            readonly StringWriter output = new StringWriter();
-            readonly HttpClient http = new HttpClient();
-            readonly string api;
-            readonly Player player;
-
             // Signed in (the sign-in stored as the app stores it), then a new design through the home page's search.
             public Editor()
             {
-                api = server.Start();
-                PlayerTests.Post(http, api + "Api/ApplyAuthCode", "phone", Phone, "type", "1");
-                JsonNode auth = PlayerTests.Post(http, api + "Api/Register", "name", "Ann", "phone", Phone, "password", "secret1", "authcode", server.AuthCode(Phone));
-                server.GrantValidPeriod(Phone, 1);
-                http.DefaultRequestHeaders.Add("token", (string)auth["Token"]);
-                Directory.CreateDirectory(Path.Combine(data, "persistent"));
-                File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
-                player = Player.Start(new[] { "--api", api, "--data", data }, output);
-                Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign");
-            }
-
-            public string Do(params string[] commands)
-            {
-                output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    player.Execute(command);
-                return output.ToString();
+                SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign");
             }
 
             // The left button down and up at a point of the plan (metres: x to the right, z up the screen).
@@ -71,24 +44,9 @@ namespace Lanvafen.Tests
             // A picture (20 × 10 pixels) traced: picked in the file browser, then 400 pixels marked on it said to be 9630 mm.
             public void Trace()
             {
-                string pics = Path.Combine(data, "pics"), items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
-                Directory.CreateDirectory(pics);
-                File.WriteAllBytes(Path.Combine(pics, "plan.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABQAAAAKCAIAAAA7N+mxAAAAFUlEQVR42mP4z8BANmIY1TyqmRACADFExzlExWpRAAAAAElFTkSuQmCC"));
-                Do("click " + Menu + "drawfrom", "click " + Menu + "drawfrom/sub/1", "click " + items + "_");
-                foreach (string name in pics.Split('/', StringSplitOptions.RemoveEmptyEntries).Append("plan.png"))
-                    Do("click " + items + name);
-                Do("click " + Forward + "FileBrowserView(Clone)/Panel/OK", "wait 0.5", "type " + Forward + "PlottingScaleView(Clone)/Length 9630",
-                    "click " + Forward + "PlottingScaleView(Clone)/OK", "wait 1");
-            }
-
-            public JsonNode Plan
-            {
-                get { return JsonNode.Parse(player.Plan()); }
-            }
-
-            public JsonNode Api(string name, params string[] fields)
-            {
-                return PlayerTests.Post(http, api + "Api/" + name, fields);
+                Do("click " + Menu + "drawfrom", "click " + Menu + "drawfrom/sub/1");
+                Pick("pics", "plan.png", Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABQAAAAKCAIAAAA7N+mxAAAAFUlEQVR42mP4z8BANmIY1TyqmRACADFExzlExWpRAAAAAElFTkSuQmCC"), "0.5");
+                Do("type " + Forward + "PlottingScaleView(Clone)/Length 9630", "click " + Forward + "PlottingScaleView(Clone)/OK", "wait 1");
             }
 
             // The background picture's renderer is on, read in the program's own load context.
@@ -96,21 +54,10 @@ namespace Lanvafen.Tests
             {
                 get
                 {
-                    Delegate plan = (Delegate)typeof(Player).GetField("plan", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
-                    Assembly[] loaded = AssemblyLoadContext.GetLoadContext(plan.Target.GetType().Assembly).Assemblies.ToArray();
-                    Func<string, Type> type = name => loaded.Select(a => a.GetType(name)).First(t => t != null);
-                    object renderer = type("UnityEngine.Component").GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(type("UnityEngine.MeshRenderer"))
-                        .Invoke(type("GlobalValue").GetProperty("BgPlane").GetValue(null), null);
+                    object renderer = Type("UnityEngine.Component").GetMethod("GetComponent", System.Type.EmptyTypes).MakeGenericMethod(Type("UnityEngine.MeshRenderer"))
+                        .Invoke(Type("GlobalValue").GetProperty("BgPlane").GetValue(null), null);
                     return (bool)renderer.GetType().GetProperty("enabled").GetValue(renderer);
                 }
-            }
-
-            public void Dispose()
-            {
-                player.Stop();
-                server.Stop();
-                http.Dispose();
-                if (Directory.Exists(data)) Directory.Delete(data, true);
             }
         }
 
@@ -276,6 +223,10 @@ namespace Lanvafen.Tests
                 Assert.DoesNotContain("\n  A\n", editor.Do("show 2D"));
                 editor.Click(1.75, 0);
                 Assert.Contains("\n  A\n  B\n", editor.Do("show 2D"));
+                // Its panel sets the length (both ends move) and the thickness.
+                editor.Do("type " + Middle + "WallControlView/Length/Input 5", "type " + Middle + "WallControlView/Width/Input 0.3");
+                Assert.Equal(new[] { "-0.75,0 4.25,0" }, Walls(editor.Plan));
+                Assert.Equal(0.3, (double)editor.Plan["Walls"][0]["Width"], 3);
             }
         }
 
@@ -332,7 +283,7 @@ namespace Lanvafen.Tests
                 editor.Rectangle(-2, -1, 2, 1.5);
                 editor.Trace();
                 editor.Do("click " + Menu + "save", "wait 0.5", "click " + Box + "Action/True/Button", "wait 1");
-                JsonNode info = Assert.Single(editor.Api("GetHousePlans", "includeremoved", "0").AsArray());
+                JsonNode info = Assert.Single(editor.Call("GetHousePlans", "includeremoved", "0").AsArray());
                 Assert.EndsWith(".png", (string)info["Picture"]);
                 Assert.Equal(0.5, (double)info["Scale"], 2);
             }
@@ -363,9 +314,9 @@ namespace Lanvafen.Tests
                 Assert.Contains("保存失败，确保方案中至少有一个房间", editor.Do("show UIRoot/Tips"));
                 editor.Rectangle(-2, -1, 2, 1.5);
                 editor.Do("click " + Menu + "save", "wait 0.5", "type " + Box + "Input 我的家", "click " + Box + "Action/True/Button", "wait 1");
-                JsonNode info = Assert.Single(editor.Api("GetHousePlans", "includeremoved", "0").AsArray());
+                JsonNode info = Assert.Single(editor.Call("GetHousePlans", "includeremoved", "0").AsArray());
                 Assert.Equal("我的家", (string)info["Name"]);
-                Assert.Equal(4, editor.Api("GetHousePlan", "id", (string)info["Id"])["Walls"].AsArray().Count);
+                Assert.Equal(4, editor.Call("GetHousePlan", "id", (string)info["Id"])["Walls"].AsArray().Count);
                 Assert.Contains("Name \"我的家\"", editor.Do("show " + Tabs + "Plan0"));
             }
         }
@@ -378,7 +329,7 @@ namespace Lanvafen.Tests
                 editor.Rectangle(-2, -1, 2, 1.5);
                 editor.Do("key LeftControl down", "click " + Menu + "save", "key LeftControl up", "wait 0.5");
                 Assert.Contains("保存成功！", editor.Do("show UIRoot/Tips"));
-                Assert.Empty(editor.Api("GetHousePlans", "includeremoved", "0").AsArray());
+                Assert.Empty(editor.Call("GetHousePlans", "includeremoved", "0").AsArray());
             }
         }
 

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -15,64 +13,18 @@ namespace Lanvafen.Tests
             Basic = Edit + "Panels/BasicInfoPanel/", Brands = Forward + "BrandManagerView(Clone)/", Apply = Forward + "BrandApplyView(Clone)/";
 
         // An account with time to use the app, its sign-in stored where the app keeps it; Start opens the personal centre.
-        sealed class Session : IDisposable
+        sealed class Session : JobSession
         {
-            public readonly Backend.Server Server = new Backend.Server();
-            readonly HttpClient http = new HttpClient();
-            readonly StringWriter output = new StringWriter();
-            readonly string api, data = Path.Combine(Path.GetTempPath(), "goods-" + Guid.NewGuid().ToString("N"));
-            Player player;
-
             public Session()
             {
-                api = Server.Start();
-                string phone = "13800000024";
-                PlayerTests.Post(http, api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
-                JsonNode auth = PlayerTests.Post(http, api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", Server.AuthCode(phone));
-                Server.GrantValidPeriod(phone, 1);
-                http.DefaultRequestHeaders.Add("token", (string)auth["Token"]);
-                Directory.CreateDirectory(Path.Combine(data, "persistent"));
-                File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
-            }
-
-            public void Start()
-            {
-                player = Player.Start(new[] { "--api", api, "--data", data }, output);
-            }
-
-            // The account's own call on the API, as another device of the user would make it.
-            public JsonNode Post(string name, params string[] fields)
-            {
-                return PlayerTests.Post(http, api + "Api/" + name, fields);
-            }
-
-            // Runs the commands; answers what they printed.
-            public string Do(params string[] commands)
-            {
-                output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    player.Execute(command);
-                return output.ToString();
+                SignIn();
             }
 
             // From My goods' add button through the file browser to a model file made in the data folder.
             public void UploadModel()
             {
-                string models = Path.Combine(data, "models"), items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
-                Directory.CreateDirectory(models);
-                File.WriteAllBytes(Path.Combine(models, "chair.fbx"), new byte[] { 70, 66, 88 });
-                Do("click " + Forward + "PurePersonalView(Clone)/Goods", "click " + Goods + "TopBar/AddGoodBtn", "wait 1", "click " + Forward + "UploadModelView(Clone)/Select", "click " + items + "_");
-                foreach (string folder in models.Split('/', StringSplitOptions.RemoveEmptyEntries))
-                    Do("click " + items + folder);
-                Do("click " + items + "chair.fbx", "click " + Forward + "FileBrowserView(Clone)/Panel/OK", "wait 1");
-            }
-
-            public void Dispose()
-            {
-                if (player != null) player.Stop();
-                Server.Stop();
-                http.Dispose();
-                Directory.Delete(data, true);
+                Do("click " + Forward + "PurePersonalView(Clone)/Goods", "click " + Goods + "TopBar/AddGoodBtn", "wait 1", "click " + Forward + "UploadModelView(Clone)/Select");
+                Pick("models", "chair.fbx", new byte[] { 70, 66, 88 });
             }
         }
 
@@ -86,9 +38,9 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.Post("AddTag", "name", "北欧风");
+                s.Call("AddTag", "name", "北欧风");
                 for (int i = 1; i <= 10; i++)
-                    s.Post("AddGoods", "name", "椅子" + i, "categorys", "101", "length", "50", "width", "50", "height", "90", "tags", i % 2 == 0 ? "北欧风" : "");
+                    s.Call("AddGoods", "name", "椅子" + i, "categorys", "101", "length", "50", "width", "50", "height", "90", "tags", i % 2 == 0 ? "北欧风" : "");
                 s.Start();
                 string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "show " + Goods);
                 Assert.Contains("已上传<color=#1DBAFFFF>15</color>个物品,还可上传<color=#1DBAFFFF>185</color>个物品", screen);
@@ -110,13 +62,13 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.Post("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90");
+                s.Call("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90");
                 s.Start();
                 string box = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField 旧椅子", "click " + Goods + "TopBar/SearchGoodBtn",
                     "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/DeleteBtn", "show UIRoot/MessageBox");
                 Assert.Contains("确定删除：旧椅子", box);
                 Assert.Empty(Names(s.Do("click UIRoot/MessageBox/Action/True/Button", "show " + Goods + "ScrollView")));
-                Assert.Equal(0, (int)s.Post("GetGoodsItems", "keyword", "旧椅子")["Count"]);
+                Assert.Equal(0, (int)s.Call("GetGoodsItems", "keyword", "旧椅子")["Count"]);
             }
         }
 
@@ -164,13 +116,13 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.Post("AddTag", "name", "北欧风");
+                s.Call("AddTag", "name", "北欧风");
                 s.Start();
                 s.UploadModel();
                 Assert.Contains("Content \"北欧风\"", s.Do("click " + Basic + "TagBar/Add", "show " + Basic + "TagPopup"));
                 string screen = s.Do("type " + Basic + "TagPopup/Content/InputField 舒适", "click " + Basic + "TagPopup/Content/Tag(Clone)#2", "click " + Basic + "TagPopup/Confirm", "show " + Basic + "TagBar");
                 Assert.Contains("Content \"舒适\"", screen);
-                Assert.Equal(new[] { "北欧风", "舒适" }, s.Post("GetTags").AsArray().Select(t => (string)t["Name"]));
+                Assert.Equal(new[] { "北欧风", "舒适" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
             }
         }
 
@@ -179,7 +131,7 @@ namespace Lanvafen.Tests
         {
             using (Session s = new Session())
             {
-                s.Post("ApplyForBrand", "category", "102", "brandid", "2");
+                s.Call("ApplyForBrand", "category", "102", "brandid", "2");
                 s.Start();
                 string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/Grid/BrandManager", "show " + Brands);
                 Assert.Contains("BrandName \"木语\"", screen);
@@ -187,7 +139,7 @@ namespace Lanvafen.Tests
                 Assert.Contains("Status \"审核中\"", screen);
                 screen = s.Do("click " + Brands + "ScrollView/Content/Grid/BrandSingleItem(Clone)/RemoveButton", "click UIRoot/MessageBox/Action/True/Button", "show " + Brands);
                 Assert.DoesNotContain("木语", screen);
-                Assert.Empty(s.Post("GetOwnBrands").AsArray());
+                Assert.Empty(s.Call("GetOwnBrands").AsArray());
             }
         }
 
@@ -205,7 +157,7 @@ namespace Lanvafen.Tests
                 screen = s.Do("click " + Apply + "SearchList/Backgroud/Result", "click " + Apply + "Apply", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("BrandApplyView", screen);
                 Assert.Contains("BrandName \"舒居\"", screen);
-                JsonNode brand = s.Post("GetOwnBrands").AsArray().Single();
+                JsonNode brand = s.Call("GetOwnBrands").AsArray().Single();
                 Assert.Equal(101, (int)brand["SecondLevelId"]);
                 Assert.Equal(1, (int)brand["BrandId"]);
             }
@@ -222,7 +174,7 @@ namespace Lanvafen.Tests
                 string screen = s.Do("type " + Forward + "CreateBrandView(Clone)/Name 新品牌", "click " + Forward + "CreateBrandView(Clone)/Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("CreateBrandView", screen);
                 Assert.Contains("BrandApplyView", screen);
-                Assert.Equal("新品牌", (string)s.Post("SearchBrand", "keyword", "新品牌").AsArray().Single()["Name"]);
+                Assert.Equal("新品牌", (string)s.Call("SearchBrand", "keyword", "新品牌").AsArray().Single()["Name"]);
             }
         }
     }

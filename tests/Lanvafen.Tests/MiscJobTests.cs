@@ -2,82 +2,15 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using Xunit;
+using Run = Lanvafen.Tests.JobSession;
 
 namespace Lanvafen.Tests
 {
     // The start's side jobs (update check, quitting, config sync, tips and boxes, log reports, chat, wallet, sample plan) run through the Player.
     public class MiscJobTests
     {
-        const string Phone = "13800000005", Box = "UIRoot/MessageBox/Action/", Mini = "UIRoot/UIBack/MiniView(Clone)/", Forward = "UIRoot/UIForward/";
-
-        // The program started against its own server stand-in and data folder; Dispose stops both and deletes the folder.
-        sealed class Run : IDisposable
-        {
-            public readonly Backend.Server Server = new Backend.Server();
-            public readonly string Api, Data = Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"));
-            public readonly StringWriter Output = new StringWriter();
-            public Player Player;
-
-            public Run()
-            {
-                Api = Server.Start();
-                Directory.CreateDirectory(Data);
-            }
-
-            public Run Start(params string[] args)
-            {
-                if (Player != null) Player.Stop();
-                Player = global::Player.Start(new[] { "--api", Api, "--data", Data }.Concat(args).ToArray(), Output);
-                return this;
-            }
-
-            // An account with a day to use the app, its sign-in stored where the app keeps it.
-            public Run SignIn()
-            {
-                using (HttpClient http = new HttpClient())
-                {
-                    PlayerTests.Post(http, Api + "Api/ApplyAuthCode", "phone", Phone, "type", "1");
-                    JsonNode auth = PlayerTests.Post(http, Api + "Api/Register", "name", "Ann", "phone", Phone, "password", "secret1", "authcode", Server.AuthCode(Phone));
-                    Server.GrantValidPeriod(Phone, 1);
-                    Directory.CreateDirectory(Path.Combine(Data, "persistent"));
-                    File.WriteAllText(Path.Combine(Data, "persistent", "auth.json"), auth.ToJsonString());
-                }
-                return this;
-            }
-
-            // A plan file of the seed's design work (its room and goods, no doors), locked with the password if one is given.
-            public string PlanFile(string password = null)
-            {
-                JsonNode work = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["DesignWorks"][0];
-                work["Plan"]["Doorways"] = new JsonArray();
-                string file = Path.Combine(Data, "room.m3d");
-                File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone(), ["Password"] = password }.ToJsonString());
-                return file;
-            }
-
-            public string Do(params string[] commands)
-            {
-                Output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    Player.Execute(command);
-                return Output.ToString();
-            }
-
-            public string Show(string path)
-            {
-                return Do("show " + path);
-            }
-
-            public void Dispose()
-            {
-                if (Player != null) Player.Stop();
-                Server.Stop();
-                if (Directory.Exists(Data)) Directory.Delete(Data, true);
-            }
-        }
+        const string Box = "UIRoot/MessageBox/Action/", Mini = "UIRoot/UIBack/MiniView(Clone)/", Forward = "UIRoot/UIForward/";
 
         [Fact]
         public void ANewerVersionIsDownloadedIntoTheCacheAndARestartOffered()
@@ -90,7 +23,7 @@ namespace Lanvafen.Tests
                 using (ZipArchive zip = ZipFile.OpenRead(download))
                 using (StreamReader notes = new StreamReader(zip.GetEntry("README.txt").Open()))
                     Assert.StartsWith("Update 1.1", notes.ReadToEnd());
-                string box = run.Show("UIRoot/MessageBox");
+                string box = run.Do("show UIRoot/MessageBox");
                 Assert.Contains("升级提示", box);
                 Assert.Contains("立即重启", box);
             }
@@ -125,7 +58,7 @@ namespace Lanvafen.Tests
                 DateTime[] written = stored.Select(File.GetLastWriteTimeUtc).ToArray();
                 run.Start();
                 Assert.Equal(written, stored.Select(File.GetLastWriteTimeUtc).ToArray());
-                Assert.Contains("HomeLoginView(Clone)", run.Show(Forward));
+                Assert.Contains("HomeLoginView(Clone)", run.Do("show " + Forward));
             }
         }
 
@@ -136,8 +69,8 @@ namespace Lanvafen.Tests
             {
                 // The first sync waits under the spinner; a locked plan file asks for its password in a box with an input field.
                 run.Start("/o", run.PlanFile("1234"));
-                Assert.Contains("请稍后", run.Show("UIRoot/Tips"));
-                string box = run.Show("UIRoot/MessageBox");
+                Assert.Contains("请稍后", run.Do("show UIRoot/Tips"));
+                string box = run.Do("show UIRoot/MessageBox");
                 Assert.Contains("访问验证", box);
                 Assert.Contains("Input [请输入访问密码]", box);
                 string screen = run.Do("type UIRoot/MessageBox/Input 1234", "wait 0.5", "click " + Box + "True/Button", "wait 2", "show UIRoot");
@@ -189,13 +122,13 @@ namespace Lanvafen.Tests
             {
                 // The preview takes the server address and categories an earlier start stored.
                 run.Start().Start("--entry", "Sample").Do("wait 2");
-                string home = run.Show("Homes");
+                string home = run.Do("show Homes");
                 Assert.Contains("example", home);
                 Assert.Contains("floor_r1", home);
-                Assert.Contains("BirdView", run.Show("Views"));
+                Assert.Contains("BirdView", run.Do("show Views"));
                 run.Start("--entry", "Debug");
-                Assert.Equal("Cube", run.Show("Cube").Trim());
-                Assert.Equal("Undestroy", run.Show("Undestroy").Trim());
+                Assert.Equal("Cube", run.Do("show Cube").Trim());
+                Assert.Equal("Undestroy", run.Do("show Undestroy").Trim());
             }
         }
     }

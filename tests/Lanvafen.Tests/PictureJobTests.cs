@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
 using GarreLia;
@@ -20,33 +19,19 @@ namespace Lanvafen.Tests
             Photo = Forward + "PhotoEditorView(Clone)/Panel/", List = Forward + "DecorationListView(Clone)/ScrollView/Content/TopBar/",
             Detail = Forward + "RoomDecoDetailView(Clone)/", Row = Detail + "ScrollView/Grid/DecoDetailItem(Clone)#";
 
-        readonly Backend.Server server = new Backend.Server();
-        readonly string api, data = Path.Combine(Path.GetTempPath(), "pic-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        readonly HttpClient http = new HttpClient();
-        readonly string token, planId, card;
-        Player player;
+        readonly JobSession job = new JobSession();
+        readonly string planId, card;
 
         public PictureJobTests()
         {
-            api = server.Start();
-            string phone = "13900000023";
-            PlayerTests.Post(http, api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
-            JsonNode auth = PlayerTests.Post(http, api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", server.AuthCode(phone));
-            server.GrantValidPeriod(phone, 1);
-            token = (string)auth["Token"];
-            Directory.CreateDirectory(Path.Combine(data, "persistent"));
-            File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
+            job.SignIn();
             planId = SavePlan(null, true);
             card = Forward + "NewMyDesignView(Clone)/DesignList/Grid/" + planId + "/";
         }
 
         public void Dispose()
         {
-            if (player != null) player.Stop();
-            server.Stop();
-            http.Dispose();
-            Directory.Delete(data, true);
+            job.Dispose();
         }
 
         // A 6 × 4 plan, cut in two 3 × 4 rooms when divided, saved through the API under id (a new one for null).
@@ -65,46 +50,30 @@ namespace Lanvafen.Tests
             HousePlanHelper.Plan.Id = id;
             string json = JsonMapper.ToJson(HousePlanHelper.Plan);
             Engine.Reset();
-            Call("SubmitHousePlan", "id", id, "houseplan", Encoding.UTF8.GetBytes(json));
-            Call("ModifyHousePlan", "id", id, "name", "Flat", "innerarea", "24");
+            job.Call("SubmitHousePlan", "id", id, "houseplan", Encoding.UTF8.GetBytes(json));
+            job.Call("ModifyHousePlan", "id", id, "name", "Flat", "innerarea", "24");
             return id;
-        }
-
-        // An API call of the signed-in account: strings are form fields, a byte[] a file part.
-        JsonNode Call(string name, params object[] fields)
-        {
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            for (int i = 0; i < fields.Length; i += 2)
-                if (fields[i + 1] is byte[]) form.Add(new ByteArrayContent((byte[])fields[i + 1]), (string)fields[i], (string)fields[i]);
-                else form.Add(new StringContent((string)fields[i + 1]), (string)fields[i]);
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, api + "Api/" + name) { Content = fields.Length > 0 ? form : new StringContent("") };
-            request.Headers.Add("token", token);
-            JsonNode answer = JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
-            Assert.Equal(0, (int)answer["code"]);
-            return answer["data"];
         }
 
         Texture2D Picture(string path)
         {
             Texture2D texture = new Texture2D(1, 1);
-            Assert.True(texture.LoadImage(http.GetByteArrayAsync(api + "Files/" + path).Result));
+            Assert.True(texture.LoadImage(job.Http.GetByteArrayAsync(job.Api + "Files/" + path).Result));
             return texture;
         }
 
         // Starts the program on the first call; the output of the commands (the "show"s and complaints).
         string Run(params string[] commands)
         {
-            if (player == null) player = Player.Start(new[] { "--api", api, "--data", data }, output);
-            output.GetStringBuilder().Clear();
-            foreach (string command in commands) player.Execute(command);
-            return output.ToString();
+            if (job.Player == null) job.Start();
+            return job.Do(commands);
         }
 
         // The file browser's clicks down to the test's folder (then to a file in it), then OK.
         string[] Browse(string file = null)
         {
             string items = Forward + "FileBrowserView(Clone)/Panel/ScrollRect/Content/";
-            return new[] { "_" }.Concat(data.Split('/', StringSplitOptions.RemoveEmptyEntries)).Concat(file == null ? new string[0] : new[] { file })
+            return new[] { "_" }.Concat(job.Data.Split('/', StringSplitOptions.RemoveEmptyEntries)).Concat(file == null ? new string[0] : new[] { file })
                 .Select(name => "click " + items + name).Concat(new[] { "click " + Forward + "FileBrowserView(Clone)/Panel/OK" }).ToArray();
         }
 
@@ -131,12 +100,12 @@ namespace Lanvafen.Tests
             Run("click " + Capture + "Giveup", "wait 1");
 
             Assert.DoesNotContain("CaptureEditorView", Run("show " + Forward));
-            JsonNode picture = Assert.Single(Call("GetHousePlanGallery", "id", planId).AsArray());
+            JsonNode picture = Assert.Single(job.Call("GetHousePlanGallery", "id", planId).AsArray());
             Assert.Equal("俯视图", (string)picture["Name"]);
             Assert.Equal("Whole flat", (string)picture["Description"]);
             Texture2D saved = Picture((string)picture["Picture"]);
             Assert.Equal(new[] { 1920, 1080 }, new[] { saved.width, saved.height });
-            byte[] jpg = File.ReadAllBytes(Assert.Single(Directory.GetFiles(data, "俯视图*.jpg")));
+            byte[] jpg = File.ReadAllBytes(Assert.Single(Directory.GetFiles(job.Data, "俯视图*.jpg")));
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
         }
 
@@ -153,8 +122,8 @@ namespace Lanvafen.Tests
             finally { Console.SetOut(console); }
 
             string link = opened.ToString().Split('\n').Single(l => l.StartsWith("OpenURL ")).Substring(8).Trim();
-            Assert.StartsWith(api + "Panorama/", link);
-            string page = http.GetStringAsync(link).Result;
+            Assert.StartsWith(job.Api + "Panorama/", link);
+            string page = job.Http.GetStringAsync(link).Result;
             Assert.Equal(6, page.Split("<img ").Length - 1);
             Run("click UIRoot/UIMiddle/PanoramaTipsView(Clone)/Close", "wait 1");
             Assert.DoesNotContain("PanoramaTipsView", Run("show UIRoot/UIMiddle"));
@@ -163,8 +132,8 @@ namespace Lanvafen.Tests
         [Fact]
         public void ADesignsPicturesTakeTheCoverAreDownloadedDescribedAndDeleted()
         {
-            string kitchen = (string)Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Kitchen", "description", "Kitchen view", "picture", new Texture2D(8, 4).EncodeToPNG())["Thumb"];
-            Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Hall", "description", "Hall view", "picture", new Texture2D(8, 4).EncodeToPNG());
+            string kitchen = (string)job.Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Kitchen", "description", "Kitchen view", "picture", new Texture2D(8, 4).EncodeToPNG())["Thumb"];
+            job.Call("UploadEffectPicture", "planid", planId, "roomid", "", "name", "Hall", "description", "Hall view", "picture", new Texture2D(8, 4).EncodeToPNG());
             Run("click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Pic", "click " + Photo + "SetCover", "click " + Photo + "Download");
             Run(Browse());
             string shown = Run("type " + Photo + "Descript Bright kitchen", "show " + Photo + "Descript", "click " + Photo + "Delete", "show " + Photo);
@@ -172,25 +141,25 @@ namespace Lanvafen.Tests
             Assert.Contains("Descript [Bright kitchen]", shown);
             Assert.Contains("PicName \"Hall\"", shown);
             Assert.Contains("Descript [Hall view]", shown);
-            JsonNode hall = Assert.Single(Call("GetHousePlanGallery", "id", planId).AsArray());
+            JsonNode hall = Assert.Single(job.Call("GetHousePlanGallery", "id", planId).AsArray());
             Assert.Equal("Hall", (string)hall["Name"]);
-            Assert.Equal(kitchen, (string)Call("GetHousePlans").AsArray().Single()["Thumb"]);
+            Assert.Equal(kitchen, (string)job.Call("GetHousePlans").AsArray().Single()["Thumb"]);
             Texture2D downloaded = new Texture2D(1, 1);
-            Assert.True(downloaded.LoadImage(File.ReadAllBytes(Assert.Single(Directory.GetFiles(data, "Kitchen*.jpg")))));
+            Assert.True(downloaded.LoadImage(File.ReadAllBytes(Assert.Single(Directory.GetFiles(job.Data, "Kitchen*.jpg")))));
             Assert.Equal(new[] { 8, 4 }, new[] { downloaded.width, downloaded.height });
         }
 
         [Fact]
         public void TheCropToolCutsAPhotoToASquareAvatar()
         {
-            File.WriteAllBytes(Path.Combine(data, "photo.png"), new Texture2D(300, 200).EncodeToPNG());
+            File.WriteAllBytes(Path.Combine(job.Data, "photo.png"), new Texture2D(300, 200).EncodeToPNG());
             Run("click " + Forward + "PurePersonalView(Clone)/Avatar", "click " + Forward + "MyInfoView(Clone)/Content/SetAvatar", "click " + Forward + "SetAvatarView(Clone)/SelectPhoto");
             Run(Browse("photo.png"));
             Assert.Contains("Corner", Run("show " + Forward + "CropToolView(Clone)"));
             Run("click " + Forward + "CropToolView(Clone)/Complete", "wait 1");
 
             Assert.DoesNotContain("CropToolView", Run("show " + Forward));
-            Texture2D avatar = Picture((string)Call("GetUserInfo")["Avatar"]);
+            Texture2D avatar = Picture((string)job.Call("GetUserInfo")["Avatar"]);
             Assert.Equal(new[] { 200, 200 }, new[] { avatar.width, avatar.height });
         }
 
@@ -221,7 +190,7 @@ namespace Lanvafen.Tests
             Assert.DoesNotContain("¥1375", bill);
             Assert.Contains("PriceText \"¥2170\"", bill);
             Assert.Contains("TotalPrice \"¥4590\"", bill);
-            Assert.Single(Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"].AsArray());
+            Assert.Single(job.Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"].AsArray());
         }
 
         [Fact]
@@ -231,7 +200,7 @@ namespace Lanvafen.Tests
             Run("click " + List + "Price/DownloadListButton");
             Run(Browse());
 
-            string csv = File.ReadAllText(Path.Combine(data, "Flat-装修清单.csv"));
+            string csv = File.ReadAllText(Path.Combine(job.Data, "Flat-装修清单.csv"));
             Assert.Equal(2, csv.Split("地面找平").Length - 1);
             Assert.Contains("垃圾清运", csv);
         }
@@ -240,7 +209,7 @@ namespace Lanvafen.Tests
         public void TheOrderNumberIsBoundChangedAndCleared()
         {
             Run(Bill());
-            Func<string> order = () => (string)Call("GetDecoList", "id", planId, "rebuild", "0")["BindOrderNum"];
+            Func<string> order = () => (string)job.Call("GetDecoList", "id", planId, "rebuild", "0")["BindOrderNum"];
             Run("type " + List + "ERP/InputField ERP-7", "click " + List + "ERP/Create");
             Assert.Equal("ERP-7", order());
             Assert.Contains("InputField [ERP-7]", Run("show " + List + "ERP"));
@@ -264,7 +233,7 @@ namespace Lanvafen.Tests
                 "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "3/Delete", "wait 1");
             Run("click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
 
-            JsonNode room = Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0];
+            JsonNode room = job.Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0];
             JsonArray items = room["PublicDecoItems"].AsArray();
             Assert.Equal(3, items.Count);
             Assert.Equal(40, (float)items[0]["Price"]);

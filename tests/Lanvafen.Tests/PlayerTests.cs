@@ -49,35 +49,14 @@ namespace Lanvafen.Tests
         [Fact]
         public void StoredSignInOpensThePersonalCentre()
         {
-            Backend.Server server = new Backend.Server();
-            string api = server.Start();
-            string data = NewFolder();
-            Player player = null;
-            try
+            using (JobSession s = new JobSession())
             {
                 // An account made through the API, its sign-in stored where the app keeps it.
-                using (HttpClient http = new HttpClient())
-                {
-                    string phone = "13800000001";
-                    Post(http, api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
-                    JsonNode auth = Post(http, api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", server.AuthCode(phone));
-                    server.GrantValidPeriod(phone, 1);
-                    Directory.CreateDirectory(Path.Combine(data, "persistent"));
-                    File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
-                }
-                StringWriter output = new StringWriter();
-                player = Player.Start(new[] { "--api", api, "--data", data }, output);
-                string screen = Show(player, output, "UIRoot/UIForward");
+                string screen = s.SignIn().Start().Do("show UIRoot/UIForward");
                 Assert.Contains("PurePersonalView(Clone)", screen);
                 Assert.DoesNotContain("HomeLoginView", screen);
                 // The stored token was taken: the user's details came back and were stored.
-                Assert.Contains("Ann", File.ReadAllText(Path.Combine(data, "persistent", "user.json")));
-            }
-            finally
-            {
-                if (player != null) player.Stop();
-                server.Stop();
-                Directory.Delete(data, true);
+                Assert.Contains("Ann", File.ReadAllText(Path.Combine(s.Data, "persistent", "user.json")));
             }
         }
 

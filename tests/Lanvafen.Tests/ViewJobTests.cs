@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -14,51 +13,17 @@ namespace Lanvafen.Tests
     {
         const string Mini = "UIRoot/UIBack/MiniView(Clone)/";
 
-        sealed class View : IDisposable
+        // The server stand-in's sample design (a 4 x 3 m room), without its door and goods, opened from a .m3d file.
+        sealed class View : JobSession
         {
-            readonly string data = Path.Combine(Path.GetTempPath(), "view-" + Guid.NewGuid().ToString("N"));
-            readonly StringWriter output = new StringWriter();
-            public readonly Player Player;
-            readonly AssemblyLoadContext context;
-
-            // The server stand-in's sample design (a 4 x 3 m room), without its door and goods, as a .m3d file.
             public View()
             {
-                Directory.CreateDirectory(data);
-                JsonNode work = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["DesignWorks"][0];
-                JsonNode plan = work["Plan"].DeepClone();
-                plan["Doorways"] = new JsonArray();
-                plan["DecorateList"] = new JsonArray();
-                string file = Path.Combine(data, "room.m3d");
-                File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = plan }.ToJsonString());
-                Player = Player.Start(new[] { "--data", data, "/o", file }, output);
-                Delegate execute = (Delegate)typeof(Player).GetField("execute", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player);
-                context = AssemblyLoadContext.GetLoadContext(execute.Target.GetType().Assembly);
-                Do("wait 2");
-            }
-
-            public string Do(params string[] commands)
-            {
-                output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    Player.Execute(command);
-                return output.ToString();
-            }
-
-            public JsonNode Plan
-            {
-                get { return JsonNode.Parse(Player.Plan()); }
+                Start("/o", PlanFile(furnished: false)).Do("wait 2");
             }
 
             public string Config
             {
-                get { return File.ReadAllText(Path.Combine(data, "persistent", "localconfig.json")); }
-            }
-
-            // A type of the running program (it runs in the Player's own load context).
-            public Type Type(string name)
-            {
-                return context.Assemblies.Select(a => a.GetType(name)).First(t => t != null);
+                get { return File.ReadAllText(Path.Combine(Data, "persistent", "localconfig.json")); }
             }
 
             // The active object at a scene path, else null.
@@ -82,12 +47,6 @@ namespace Lanvafen.Tests
             public dynamic Vector(float x, float y, float z)
             {
                 return Activator.CreateInstance(Type("UnityEngine.Vector3"), x, y, z);
-            }
-
-            public void Dispose()
-            {
-                Player.Stop();
-                if (Directory.Exists(data)) Directory.Delete(data, true);
             }
         }
 

@@ -106,6 +106,14 @@ namespace UnityEngine
                 if (c == null) throw new ArgumentException("Layout: no " + type.Name + " on '" + (string)v + "'");
                 return c;
             }
+            // A mesh named after a primitive (Cube, Plane) is Unity's built-in one.
+            if (type == typeof(Mesh) && Enum.IsDefined(typeof(PrimitiveType), (string)v))
+            {
+                GameObject primitive = GameObject.CreatePrimitive((PrimitiveType)Enum.Parse(typeof(PrimitiveType), (string)v));
+                Mesh mesh = primitive.GetComponent<MeshFilter>().sharedMesh;
+                Object.DestroyImmediate(primitive);
+                return mesh;
+            }
             if (typeof(Object).IsAssignableFrom(type)) return Resources.Load((string)v, type);
             if (type == typeof(string)) return v.IsString ? (string)v : v.ToString();
             if (type == typeof(bool)) return (bool)v;
