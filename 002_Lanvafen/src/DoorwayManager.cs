@@ -105,6 +105,38 @@ public class DoorwayManager : Singleton<DoorwayManager>
             face.polygon_fr.Add(Opening(doorway, (Vector2)doorway.Position - side, along));
             face.CreateWallFace();
         }
+        Casing(doorway, wall, along, side);
+    }
+
+    /// <summary>
+    /// The opening's casing, DoorwayBoxs/&lt;id&gt;/box under the plan: its sill (Buttom) and its
+    /// head (Top), each as long as the opening and as deep as the wall. Built once, then moved.
+    /// </summary>
+    private static void Casing(Doorway doorway, Wall wall, Vector2 along, Vector2 side)
+    {
+        Transform plan = GlobalValue.PlanRoot.Find(DataController.PlanId);
+        Transform box = plan.Find(GlobalValue.doorwayBoxsParent + "/" + doorway.Id + "/box");
+        if (box == null)
+        {
+            Transform boxes = plan.Find(GlobalValue.doorwayBoxsParent) ?? new GameObject(GlobalValue.doorwayBoxsParent).transform;
+            boxes.SetParent(plan, false);
+            box = new GameObject("box").transform;
+            box.SetParent(new GameObject(doorway.Id).transform, false);
+            box.parent.SetParent(boxes, false);
+            foreach (string name in new[] { "Buttom", "Top" })
+            {
+                Transform piece = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
+                piece.name = name;
+                piece.SetParent(box, false);
+            }
+        }
+        box.position = ((Vector2)doorway.Position).Vec2ToVec3(0);
+        box.rotation = Quaternion.LookRotation(side.Vec2ToVec3(0));
+        foreach (Transform piece in box)
+        {
+            piece.localPosition = new Vector3(0, piece.name == "Top" ? doorway.Distance + doorway.Size.Y : doorway.Distance, 0);
+            piece.localScale = new Vector3(along.magnitude * 2, 0.02f, wall.Width);
+        }
     }
 
     private static Polygon Opening(Doorway doorway, Vector2 middle, Vector2 along)

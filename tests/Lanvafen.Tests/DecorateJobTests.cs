@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -16,80 +13,54 @@ namespace Lanvafen.Tests
         const string Sort = "UIRoot/UIBack/DecorateSortView(Clone)/";
         const string GoodsList = "UIRoot/UIBack/DecorateGoodsView(Clone)/ScrollViewPage/Page/";
         const string Menu = "UIRoot/UIMiddle/DecorateControl/", Mini = "UIRoot/UIBack/MiniView(Clone)/";
-        // Screen points in the bird view the plan opens in: on the sofa, on the floor and on the right wall.
-        const string Sofa = "960 687", Floor = "778 475", Wall = "1356 763";
+        // Screen points in the bird view the plan opens in: on the sofa, on the floor, on the right wall, on the door and on
+        // the floor where the door is not in front of it.
+        const string Sofa = "960 687", Floor = "778 475", Wall = "1356 763", Door = "709 451", FloorPastDoor = "1180 620";
         // The mini-map's menu, opened; points on it: the living room alone, and the living room and the bedroom beside it.
         static readonly string[] MiniMenu = { "click " + Mini + "Display/Toggle", "click " + Mini + "Group/Arraw", "wait 1" };
         const string LivingRoom = "1738 827", LivingRoomOfTwo = "1682 827", Bedroom = "1813 827";
 
-        // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D.
-        sealed class Decorating : IDisposable
+        // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D: furnished
+        // as the sample is, else bare; with a bare 3 m by 3 m bedroom (r2) beside it, or with the sample's door (d1, in
+        // the front wall) and a door in it (g3), if asked; goods are catalogue entries added to the server stand-in's
+        // data, each with a blank bundle.
+        sealed class Decorating : JobSession
         {
-            public readonly Backend.Server Server;
-            public readonly HttpClient Http = new HttpClient();
-            public readonly string Api, Token;
-            readonly string data = Path.Combine(Path.GetTempPath(), "decorate-" + Guid.NewGuid().ToString("N"));
-            readonly StringWriter output = new StringWriter();
-            readonly Player player;
-
-            // furnished: the room as the sample has it, else bare; bedroom: a bare 3 m by 3 m bedroom (r2) beside it;
-            // goods: catalogue entries added to the server stand-in's data, each with a blank bundle.
-            public Decorating(bool furnished = true, bool bedroom = false, params JsonObject[] goods)
+            public Decorating(bool furnished = true, bool bedroom = false, bool door = false, params JsonObject[] goods)
+                : base(seed => AddGoods(seed, goods))
             {
-                JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-                foreach (JsonObject g in goods)
+                string file = SignIn().PlanFile(null, furnished);
+                if (bedroom || door)
                 {
-                    seed["Goods"].AsArray().Add(g);
-                    seed["Bundles"][(string)g["Bundle"]] = new JsonObject { ["Asset"] = (int)g["ResType"] <= 10 ? new JsonObject { ["type"] = "Material" }
-                        : JsonNode.Parse("{\"name\":\"Asset\",\"components\":[{\"type\":\"MeshFilter\"},{\"type\":\"MeshRenderer\",\"fields\":{\"sharedMaterial\":\"Asset\"}},{\"type\":\"BoxCollider\"}]}") };
+                    JsonNode plan = JsonNode.Parse(File.ReadAllText(file));
+                    if (bedroom) AddBedroom(plan["Plan"]);
+                    if (door)
+                    {
+                        plan["Plan"]["Doorways"] = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["DesignWorks"][0]["Plan"]["Doorways"].DeepClone();
+                        plan["Plan"]["DecorateList"].AsArray().Add(JsonNode.Parse("{\"Id\":\"g3\",\"GoodsId\":\"117\",\"RoomId\":\"r1\",\"AttachId\":\"doorbox_d1\",\"Position\":{\"X\":0,\"Y\":0,\"Z\":0},"
+                            + "\"Angle\":{\"X\":0,\"Y\":0,\"Z\":0},\"Scale\":{\"X\":1,\"Y\":1,\"Z\":1},\"Size\":{\"X\":90,\"Y\":210,\"Z\":24},\"Path\":\"default/door.lanvafen\",\"Layer\":11,\"ResType\":11,\"Param\":\"\"}"));
+                    }
+                    File.WriteAllText(file, plan.ToJsonString());
                 }
-                Directory.CreateDirectory(data);
-                File.WriteAllText(Path.Combine(data, "seed.json"), seed.ToJsonString());
-                Server = new Backend.Server(Path.Combine(data, "seed.json"));
-                Api = Server.Start();
-                string phone = "13800000022";
-                PlayerTests.Post(Http, Api + "Api/ApplyAuthCode", "phone", phone, "type", "1");
-                JsonNode auth = PlayerTests.Post(Http, Api + "Api/Register", "name", "Ann", "phone", phone, "password", "secret1", "authcode", Server.AuthCode(phone));
-                Server.GrantValidPeriod(phone, 1);
-                Token = (string)auth["Token"];
-                Directory.CreateDirectory(Path.Combine(data, "persistent"));
-                File.WriteAllText(Path.Combine(data, "persistent", "auth.json"), auth.ToJsonString());
-                JsonNode work = seed["DesignWorks"][0];
-                work["Plan"]["Doorways"] = new JsonArray();
-                if (!furnished) work["Plan"]["DecorateList"] = new JsonArray();
-                if (bedroom) AddBedroom(work["Plan"]);
-                string file = Path.Combine(data, "room.m3d");
-                File.WriteAllText(file, new JsonObject { ["Info"] = work["Info"].DeepClone(), ["Plan"] = work["Plan"].DeepClone() }.ToJsonString());
-                player = Player.Start(new[] { "--api", Api, "--data", data, "/o", file }, output);
-                Do("wait 1");
-            }
-
-            public string Do(params string[] commands)
-            {
-                output.GetStringBuilder().Clear();
-                foreach (string command in commands)
-                    player.Execute(command);
-                return output.ToString();
-            }
-
-            // An API call with the signed-in user's token; its data.
-            public JsonNode Post(string name, params string[] fields)
-            {
-                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Api + "Api/" + name) { Content = new FormUrlEncodedContent(fields.Chunk(2).ToDictionary(p => p[0], p => p[1])) };
-                request.Headers.Add("token", Token);
-                JsonNode answer = JsonNode.Parse(Http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-                Assert.Equal(0, (int)answer["code"]);
-                return answer["data"];
+                Start("/o", file).Do("wait 1");
             }
 
             public JsonArray Goods
             {
-                get { return JsonNode.Parse(player.Plan())["DecorateList"].AsArray(); }
+                get { return Plan["DecorateList"].AsArray(); }
             }
 
             public JsonNode Item(string id)
             {
                 return Goods.FirstOrDefault(g => (string)g["Id"] == id);
+            }
+
+            // The door stands open: its box lets things through while it is.
+            public bool DoorOpen()
+            {
+                object box = Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "Walls/wf1/doors/doorbox_d1" });
+                object collider = box.GetType().GetMethods().First(m => m.Name == "GetComponent" && m.IsGenericMethod).MakeGenericMethod(Type("UnityEngine.Collider")).Invoke(box, null);
+                return (bool)collider.GetType().GetProperty("isTrigger").GetValue(collider);
             }
 
             // The objects in a room of the scene.
@@ -100,18 +71,14 @@ namespace Lanvafen.Tests
                 return lines.Skip(at + 1).TakeWhile(l => l.StartsWith("        ")).Select(l => l.Trim()).ToArray();
             }
 
-            public Type T(string name)
+            static void AddGoods(JsonNode seed, JsonObject[] goods)
             {
-                Delegate execute = (Delegate)typeof(Player).GetField("execute", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
-                return AssemblyLoadContext.GetLoadContext(execute.Target.GetType().Assembly).Assemblies.Select(a => a.GetType(name)).First(t => t != null);
-            }
-
-            public void Dispose()
-            {
-                player.Stop();
-                Server.Stop();
-                Http.Dispose();
-                if (Directory.Exists(data)) Directory.Delete(data, true);
+                foreach (JsonObject g in goods)
+                {
+                    seed["Goods"].AsArray().Add(g);
+                    seed["Bundles"][(string)g["Bundle"]] = new JsonObject { ["Asset"] = (int)g["ResType"] <= 10 ? new JsonObject { ["type"] = "Material" }
+                        : JsonNode.Parse("{\"name\":\"Asset\",\"components\":[{\"type\":\"MeshFilter\"},{\"type\":\"MeshRenderer\",\"fields\":{\"sharedMaterial\":\"Asset\"}},{\"type\":\"BoxCollider\"}]}") };
+                }
             }
         }
 
@@ -147,6 +114,24 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void ASelectedDoorIsTurnedToFaceTheOtherWayAndOpened()
+        {
+            using (Decorating d = new Decorating(true, false, true))
+            {
+                string menu = d.Do("mouse " + Door + " down", "mouse " + Door + " up", "wait 0.5", "show " + Menu.TrimEnd('/'));
+                Assert.Contains("Face", menu);
+                Assert.Contains("Switch", menu);
+                d.Do("click " + Menu + "Face", "wait 0.5");
+                Assert.Equal(1, (int)Assert.Single(d.Plan["Doorways"].AsArray())["AngleRotate"]);
+                d.Do("click " + Menu + "Switch", "wait 0.5");
+                Assert.True(d.DoorOpen());
+                // Space switches it back.
+                d.Do("key Space", "wait 0.5");
+                Assert.False(d.DoorOpen());
+            }
+        }
+
+        [Fact]
         public void TheDeleteKeyRemovesTheSelectedSofa()
         {
             using (Decorating d = new Decorating())
@@ -178,7 +163,7 @@ namespace Lanvafen.Tests
         {
             using (Decorating d = new Decorating())
             {
-                string id = d.Post("AddGoods", "name", "皮质沙发", "categorys", "101", "length", "200", "width", "95", "height", "80", "model", "goods/sofa.lanvafen")["Id"].ToString();
+                string id = d.Call("AddGoods", "name", "皮质沙发", "categorys", "101", "length", "200", "width", "95", "height", "80", "model", "goods/sofa.lanvafen")["Id"].ToString();
                 string list = d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Replace", "wait 1", "show " + GoodsList);
                 Assert.Contains("Name \"布艺沙发\"", list);
                 Assert.Contains("Name \"皮质沙发\"", list);
@@ -191,21 +176,26 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
-        public void FinishesGoOnTheWallsFloorAndCeilingAndCtrlPaintsEveryWall()
+        public void FinishesGoOnTheWallsFloorCeilingAndDoorAndCtrlPaintsEveryWall()
         {
-            using (Decorating d = new Decorating(true, false, Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
+            using (Decorating d = new Decorating(true, false, true, Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
             {
                 d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1",
-                    "key LeftControl down", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "key LeftControl up", "wait 1");
-                Assert.Equal(new[] { "wf1", "wf2", "wf3", "wf4" }, d.Goods.Where(g => (string)g["GoodsId"] == "3").Select(g => (string)g["AttachId"]).OrderBy(w => w));
+                    "key LeftControl down", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "key LeftControl up", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) " + Door, "wait 1");
+                JsonNode[] paint = d.Goods.Where(g => (string)g["GoodsId"] == "3").ToArray();
+                Assert.Equal(new[] { "wf1", "wf2", "wf3", "wf4" }, paint.Where(g => (int)g["Layer"] == 12).Select(g => (string)g["AttachId"]).OrderBy(w => w));
+                // Paint on the door goes on its head.
+                Assert.Equal("doorbox_d1", (string)Assert.Single(paint, g => (int)g["Layer"] == 102)["AttachId"]);
                 d.Do("click UIRoot/UIBack/DecorateGoodsView(Clone)/Back", "wait 1", "click " + Sort + "Categorys/Seconds/202", "click " + Sort + "Categorys/Thirds/20202", "wait 1",
-                    "drag " + GoodsList + "GoodsItem(Clone)#1 " + Floor, "drag " + GoodsList + "GoodsItem(Clone)#2 " + Floor, "drag " + GoodsList + "GoodsItem(Clone)#3 " + Wall,
-                    "click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "drag " + GoodsList + "GoodsItem(Clone)#4 642 1018", "wait 1");
-                // The tile takes the oak floor's place; the pattern lies on the floor, the skirting along the wall, the ceiling above.
+                    "drag " + GoodsList + "GoodsItem(Clone)#1 " + Door, "drag " + GoodsList + "GoodsItem(Clone)#1 " + FloorPastDoor, "drag " + GoodsList + "GoodsItem(Clone)#2 " + FloorPastDoor,
+                    "drag " + GoodsList + "GoodsItem(Clone)#3 " + Wall, "click UIRoot/UIMiddle/CameraControl/view/RoamingView", "wait 2", "drag " + GoodsList + "GoodsItem(Clone)#4 642 1018", "wait 1");
+                // A tile on the door goes on its sill, another takes the oak floor's place; the pattern lies on the floor,
+                // the skirting along the wall, the ceiling above.
+                Assert.Equal("doorbox_d1", (string)d.Goods.Single(g => (int)g["Layer"] == 100 && (string)g["GoodsId"] == "11")["AttachId"]);
                 Assert.Null(d.Item("g2"));
-                string[] placed = new[] { "11", "12", "13", "14" }.Select(id => (string)d.Goods.Single(g => (string)g["GoodsId"] == id)["AttachId"]).ToArray();
-                Assert.Equal(new[] { "floor_r1", "floor_r1", "wf2", "ceiling_r1" }, placed);
-                Assert.Equal(new[] { 10, 23, 16, 14 }, new[] { "11", "12", "13", "14" }.Select(id => (int)d.Goods.Single(g => (string)g["GoodsId"] == id)["Layer"]));
+                JsonNode[] placed = new[] { "11", "12", "13", "14" }.Select(id => d.Goods.Single(g => (string)g["GoodsId"] == id && (int)g["Layer"] != 100)).ToArray();
+                Assert.Equal(new[] { "floor_r1", "floor_r1", "wf2", "ceiling_r1" }, placed.Select(g => (string)g["AttachId"]));
+                Assert.Equal(new[] { 10, 23, 16, 14 }, placed.Select(g => (int)g["Layer"]));
                 Assert.Equal(2, d.InRoom().Length);
             }
         }
@@ -315,9 +305,9 @@ namespace Lanvafen.Tests
                 d.Do(MiniMenu);
                 Assert.Contains("Input [简约客厅副本]", d.Do("click " + Mini + "Group/Menu/Save", "show UIRoot/MessageBox"));
                 Assert.Contains("Name \"简约客厅副本\"", d.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1", "show " + Main + "PlanBg"));
-                JsonNode saved = Assert.Single(d.Post("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "").AsArray());
+                JsonNode saved = Assert.Single(d.Call("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "").AsArray());
                 Assert.Equal("简约客厅副本", (string)saved["Name"]);
-                JsonNode plan = d.Post("GetHousePlan", "id", (string)saved["Id"]);
+                JsonNode plan = d.Call("GetHousePlan", "id", (string)saved["Id"]);
                 Assert.Contains(plan["DecorateList"].AsArray(), g => (string)g["Id"] == "g1");
             }
         }
@@ -338,69 +328,6 @@ namespace Lanvafen.Tests
         {
             return new JsonObject { ["Id"] = id, ["Name"] = name, ["Thumb"] = "thumb/blank.png", ["Layer"] = layer, ["ResType"] = resType, ["Bundle"] = "test/" + id + ".lanvafen",
                 ["Size"] = new JsonObject { ["X"] = 60, ["Y"] = 60, ["Z"] = 10 }, ["StyleId"] = "1", ["ModelConfig"] = "", ["Categorys"] = "202", ["ThirdLevel"] = 20202 };
-        }
-
-        [Fact]
-        public void Scratch()
-        {
-            StringWriter err = new StringWriter(); Console.SetError(err); Console.SetOut(err);
-            StringWriter output = new StringWriter();
-            using (Decorating d = new Decorating(!File.Exists("/tmp/jobdeco/bare"), File.Exists("/tmp/jobdeco/tworooms"), Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
-            {
-                try
-                {
-                    foreach (string cmd in File.ReadAllLines("/tmp/jobdeco/cmds.txt"))
-                    {
-                        output.WriteLine("> " + cmd);
-                        if (cmd == "#goods") foreach (JsonNode g in d.Goods) output.WriteLine(g.ToJsonString());
-                        else if (cmd == "#room") output.WriteLine(string.Join(",", d.InRoom()));
-                        else if (cmd.StartsWith("#post "))
-                        {
-                            string[] w = cmd.Substring(6).Split(' ');
-                            var req = new HttpRequestMessage(HttpMethod.Post, d.Api + "Api/" + w[0]) { Content = new FormUrlEncodedContent(Enumerable.Range(0, (w.Length - 1) / 2).Select(i => new System.Collections.Generic.KeyValuePair<string, string>(w[1 + 2 * i], w[2 + 2 * i]))) };
-                            req.Headers.Add("token", d.Token);
-                            output.WriteLine(d.Http.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
-                        }
-                        else if (cmd.StartsWith("#get "))
-                        {
-                            string[] w = cmd.Substring(5).Split(' ');
-                            Type t = d.T(w[0]);
-                            object v = (object)t.GetProperty(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) ?? t.GetField(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null);
-                            for (int i = 2; i < w.Length && v != null; i++)
-                                v = (object)v.GetType().GetProperty(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v) ?? v.GetType().GetField(w[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
-                            output.WriteLine(cmd.Substring(5) + " = " + (v == null ? "null" : v.ToString()));
-                        }
-                        else if (cmd.StartsWith("#inv "))
-                        {
-                            string[] w = cmd.Substring(5).Split(' ');
-                            Delegate dl = (Delegate)d.T(w[0]).GetField(w[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-                            foreach (Delegate x in dl.GetInvocationList()) output.WriteLine(x.Method.DeclaringType + "." + x.Method.Name);
-                        }
-                        else if (cmd.StartsWith("#kids "))
-                        {
-                            dynamic go = d.T("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { cmd.Substring(6) });
-                            for (int i = 0; go != null && i < go.transform.childCount; i++)
-                            {
-                                dynamic c = go.transform.GetChild(i);
-                                output.WriteLine(c.name + " " + c.position.ToString() + " " + c.eulerAngles.ToString() + " " + c.localScale.ToString() + " active " + c.gameObject.activeSelf);
-                            }
-                        }
-                        else if (cmd.StartsWith("#ws "))
-                        {
-                            float[] v = cmd.Substring(4).Split(' ').Select(float.Parse).ToArray();
-                            Type vt = d.T("UnityEngine.Vector3");
-                            object cam = v.Length > 3 ? d.T("CameraControl").GetProperty("Instance").GetValue(null).GetType().GetProperty("NavViewCamera").GetValue(d.T("CameraControl").GetProperty("Instance").GetValue(null)) : d.T("UnityEngine.Camera").GetProperty("main").GetValue(null);
-                            object p = Activator.CreateInstance(vt, v[0], v[1], v[2]);
-                            output.WriteLine(cam.GetType().GetMethod("WorldToScreenPoint", new[] { vt }).Invoke(cam, new[] { p }).ToString());
-                        }
-                        else output.Write(d.Do(cmd));
-                    }
-                }
-                finally
-                {
-                    File.WriteAllText("/tmp/jobdeco/out.txt", output.ToString() + "\n---ERR---\n" + err.ToString());
-                }
-            }
         }
     }
 }

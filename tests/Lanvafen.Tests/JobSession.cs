@@ -15,17 +15,26 @@ namespace Lanvafen.Tests
     {
         public const string Phone = "13800000001";
         const string Forward = "UIRoot/UIForward/";
-        public readonly Backend.Server Server = new Backend.Server();
+        public readonly Backend.Server Server;
         public readonly HttpClient Http = new HttpClient();
         public readonly string Api, Data = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
         readonly StringWriter output = new StringWriter();
         string token;
         public Player Player;
 
-        public JobSession()
+        // seed: changes made to the server stand-in's data before it starts.
+        public JobSession(Action<JsonNode> seed = null)
         {
-            Api = Server.Start();
             Directory.CreateDirectory(Data);
+            string path = null;
+            if (seed != null)
+            {
+                JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+                seed(data);
+                File.WriteAllText(path = Path.Combine(Data, "seed.json"), data.ToJsonString());
+            }
+            Server = new Backend.Server(path);
+            Api = Server.Start();
         }
 
         // An account made through the API, with the days of time given: its sign-in, which the caller may store as the app does.

@@ -131,6 +131,8 @@ namespace House.Wall
         {
             GameObject box = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
             box.AddComponent<BoxCollider>();
+            // A door's box is on the door layer (MD); DoorWay moves a window's to CK.
+            box.layer = LayerMask.NameToLayer("MD");
             Vector3[] corners = new Vector3[8];
             for (int i = 0; i < 8; i++)
             {
