@@ -135,17 +135,7 @@ public class DecorateGoodsController : UIController
             }
             int count = list.Items == null ? 0 : list.Items.Count;
             goodsView.noneResult.SetActive(list.Count == 0);
-            scroll.MaxPageCount = Mathf.CeilToInt(list.Count * 1f / scroll.pageSize);
-            if (nextPage)
-            {
-                scroll.FillNextPage(count);
-            }
-            else
-            {
-                scroll.CurPageIndex = 1;
-                scroll.FillCurPage(count);
-            }
-            RectTransform target = nextPage ? scroll.NextPage : scroll.CurPage;
+            RectTransform target = scroll.FillPage(count, list.Count, nextPage);
             for (int i = 0; i < count; i++)
             {
                 Transform cell = target.GetChild(i);
@@ -166,17 +156,7 @@ public class DecorateGoodsController : UIController
 
     private void BeginChangePage(bool forward)
     {
-        ScrollViewPage scroll = (view as DecorateGoodsView).scrollViewPage;
-        int index = forward ? scroll.CurPageIndex - 1 : scroll.CurPageIndex + 1;
-        if (index < 1)
-        {
-            index = scroll.MaxPageCount;
-        }
-        else if (index > scroll.MaxPageCount)
-        {
-            index = 1;
-        }
-        FillGoods(true, index);
+        FillGoods(true, (view as DecorateGoodsView).scrollViewPage.TurnedIndex(forward));
     }
 
     private void GoodsClick(GameObject go)

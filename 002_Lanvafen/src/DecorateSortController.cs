@@ -182,17 +182,7 @@ public class DecorateSortController : UIController
                 return;
             }
             int count = list.Items == null ? 0 : list.Items.Count;
-            scroll.MaxPageCount = Mathf.CeilToInt(list.Count * 1f / scroll.pageSize);
-            if (nextPage)
-            {
-                scroll.FillNextPage(count);
-            }
-            else
-            {
-                scroll.CurPageIndex = 1;
-                scroll.FillCurPage(count);
-            }
-            RectTransform target = nextPage ? scroll.NextPage : scroll.CurPage;
+            RectTransform target = scroll.FillPage(count, list.Count, nextPage);
             for (int i = 0; i < count; i++)
             {
                 Transform cell = target.GetChild(i);
@@ -205,16 +195,6 @@ public class DecorateSortController : UIController
 
     private void BeginChangePage(bool forward)
     {
-        ScrollViewPage scroll = (view as DecorateSortView).sampleScroll;
-        int index = forward ? scroll.CurPageIndex - 1 : scroll.CurPageIndex + 1;
-        if (index < 1)
-        {
-            index = scroll.MaxPageCount;
-        }
-        else if (index > scroll.MaxPageCount)
-        {
-            index = 1;
-        }
-        FillSamples(true, index);
+        FillSamples(true, (view as DecorateSortView).sampleScroll.TurnedIndex(forward));
     }
 }

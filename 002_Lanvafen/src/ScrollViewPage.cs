@@ -90,6 +90,34 @@ public class ScrollViewPage : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         Fill(nextPage, count);
     }
 
+    /// <summary>
+    /// Takes one answered page of total items: the first page goes on the current page, a turned
+    /// one on the next page. Returns the page whose first count cells now show.
+    /// </summary>
+    public RectTransform FillPage(int count, int total, bool turned)
+    {
+        MaxPageCount = Mathf.CeilToInt(total * 1f / pageSize);
+        if (!turned)
+        {
+            CurPageIndex = 1;
+        }
+        Fill(turned ? nextPage : curPage, count);
+        return turned ? nextPage : curPage;
+    }
+
+    /// <summary>
+    /// The page a turn leads to, wrapping round at both ends.
+    /// </summary>
+    public int TurnedIndex(bool forward)
+    {
+        int index = forward ? CurPageIndex - 1 : CurPageIndex + 1;
+        if (index < 1)
+        {
+            return MaxPageCount;
+        }
+        return index > MaxPageCount ? 1 : index;
+    }
+
     private void Fill(RectTransform page, int count)
     {
         for (int i = 0; i < page.childCount; i++)
