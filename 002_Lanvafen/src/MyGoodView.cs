@@ -411,6 +411,9 @@ public class MyGoodView : PersonalNextView, IScrollView {
     }
 
     public void OnEditGoodBtnClick(GameObject go) {
+        UIManager.Instance.ShowUI(UIType.InfoHandleView, () => {
+            UIManager.Instance.HideUI(UIType.MyGoodView);
+        }, 1, go.transform.parent.GetComponent<GoodBase>().id);
     }
 
     private void LoadBottomAction(List<Transform> list, int oldEndChildIndex) {
@@ -867,6 +870,7 @@ public class MyGoodView : PersonalNextView, IScrollView {
         // The handler is assigned, not added, so a reused slot never collects duplicate delete
         // handlers.
         UIClickListener.Get(deleteGoodBtn).ClickHandler = OnDeleteGoodBtnClick;
+        UIClickListener.Get(good.Find("EditBtn").gameObject).ClickHandler = OnEditGoodBtnClick;
     }
 
     private void ChildToPoolAction(GameObject child) {

@@ -314,7 +314,7 @@ namespace Backend
                 string path = Save("upload", file, suffix.Length == 0 ? null : suffix);
                 return O("Link", FileLink(path), "Data", Convert.ToBase64String(file));
             });
-            // A model file is kept; this stand-in can't read its geometry, so its bundle holds one empty object named after the kept file.
+            // A model file is kept; this stand-in can't read its geometry, so its bundle holds one object named after the kept file: a placeholder box with a blank material.
             On("UploadGoodsFile", true, r =>
             {
                 byte[] file = r.B("file");
@@ -322,7 +322,7 @@ namespace Backend
                     throw Fail(9, "缺少文件");
                 string name = Path.GetFileNameWithoutExtension(Save("model", file, string.IsNullOrEmpty(r.S("suffix")) ? "bin" : r.S("suffix")));
                 string link = "model/" + name + ".lanvafen";
-                files[link] = Encoding.UTF8.GetBytes(O(name, O("name", name, "components", new JsonArray(O("type", "MeshFilter"), O("type", "MeshRenderer")))).ToJsonString());
+                files[link] = Encoding.UTF8.GetBytes(O(name, O("name", name, "components", new JsonArray(O("type", "MeshFilter", "fields", O("sharedMesh", "Cube")), O("type", "MeshRenderer", "fields", O("sharedMaterial", "Materials/" + name))))).ToJsonString());
                 return O("Link", link, "Data", "");
             });
             On("CheckForUpdates", false, r =>

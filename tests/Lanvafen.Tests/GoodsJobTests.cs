@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -96,6 +97,29 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void APickedPartOfTheUploadedModelTakesANewAlphaAndTexture()
+        {
+            using (Session s = new Session())
+            {
+                s.Start();
+                s.UploadModel();
+                File.WriteAllBytes(Path.Combine(s.Data, "models", "wood.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABQAAAAKCAIAAAA7N+mxAAAAFUlEQVR42mP4z8BANmIY1TyqmRACADFExzlExWpRAAAAAElFTkSuQmCC"));
+                string panel = Edit + "Panels/AddTypePanel/MaterialPanel/";
+                // The uploaded model stands in the middle of the screen.
+                string screen = s.Do("click " + Edit + "RightBar/AddType", "mouse 960 540 down", "mouse 960 540 up", "show " + panel.TrimEnd('/'));
+                Assert.Contains("AlphaInput [255]", screen);
+                Assert.Contains("BaseColorInput [#FFFFFFFF]", screen);
+                s.Do("type " + panel + "AlphaInput 128", "click " + panel + "UploadBaseTexture");
+                s.Pick("models", "wood.png", null);
+                dynamic model = s.Type("UploadModelManager").BaseType.GetProperty("Instance").GetValue(null);
+                model = model.model;
+                dynamic material = ((object)model).GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.MeshRenderer")).Invoke(model, null).sharedMaterial;
+                Assert.Equal(128 / 255f, (float)material.color.a, 3);
+                Assert.Equal(20, (int)material.mainTexture.width);
+            }
+        }
+
+        [Fact]
         public void TheBasicInfoPanelTakesANameAndACategoryFromTheClassifyPopup()
         {
             using (Session s = new Session())
@@ -123,6 +147,25 @@ namespace Lanvafen.Tests
                 string screen = s.Do("type " + Basic + "TagPopup/Content/InputField 舒适", "click " + Basic + "TagPopup/Content/Tag(Clone)#2", "click " + Basic + "TagPopup/Confirm", "show " + Basic + "TagBar");
                 Assert.Contains("Content \"舒适\"", screen);
                 Assert.Equal(new[] { "北欧风", "舒适" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
+            }
+        }
+
+        [Fact]
+        public void EditingAGoodsItemsInfoSavesItOnTheServer()
+        {
+            using (Session s = new Session())
+            {
+                s.Call("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90", "model", "model/chair.lanvafen");
+                s.Start();
+                string info = Forward + "InfoHandleView(Clone)/ScrollView/Content/";
+                string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField 旧椅子", "click " + Goods + "TopBar/SearchGoodBtn",
+                    "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1", "show " + info);
+                Assert.Contains("Name [旧椅子]", screen);
+                Assert.Contains("Height [90]", screen);
+                screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
+                Assert.DoesNotContain("InfoHandleView", screen);
+                JsonNode good = s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single();
+                Assert.Equal(95, (int)s.Call("GetOwnGoodsDetail", "id", good["Id"].ToString())["Height"]);
             }
         }
 
