@@ -236,6 +236,9 @@ namespace Lanvafen.Tests
             using (Editor editor = new Editor())
             {
                 editor.Rectangle(-2, -1, 2, 1.5);
+                // The field takes decimal numbers only: letters are kept out.
+                editor.Do("type " + Back + "SetFloorHeightView(Clone)/Height abc");
+                Assert.DoesNotContain(editor.Server.Logs, log => log.Contains("FormatException"));
                 editor.Do("type " + Back + "SetFloorHeightView(Clone)/Height 3.2", "wait 0.5", "click " + Box + "Action/True/Button");
                 JsonNode plan = editor.Plan;
                 Assert.Equal(3.2, (double)plan["FloorHeight"], 3);

@@ -93,7 +93,7 @@ namespace Lanvafen.Tests
                 run.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close",
                     "click " + Forward + "SearchView(Clone)/NewDesign", "click " + Mini + "GoDraw");
                 Assert.DoesNotContain(run.Server.Logs, log => log.Contains("FormatException"));
-                Assert.True(run.Player.Execute("type UIRoot/UIBack/SetFloorHeightView(Clone)/Height abc"));
+                Assert.True(run.Player.Execute("type UIRoot/UIBack/SetFloorHeightView(Clone)/Height -"));
                 Assert.Contains(run.Server.Logs, log => log.Contains("FormatException") && log.Contains("SetFloorHeightView"));
             }
         }
