@@ -105,6 +105,16 @@ namespace Lanvafen.Tests
                 editor.Click(5, 2);
                 editor.Do("click " + Tools + "Draw/Line");
                 Assert.Equal(new[] { "0,0 3,0", "3.35,0.35 5,2" }, Walls(editor.Plan));
+                // A wall shorter than a point marker's old reach (0.8 m) is drawn by two clicks; a click back on the first
+                // corner closes the room.
+                editor.Do("click " + Tools + "Draw/Line");
+                editor.Click(-5.5, -3);
+                editor.Click(-4.7, -3);
+                editor.Click(-4.7, -2);
+                editor.Click(-5.5, -2);
+                editor.Click(-5.5, -3);
+                editor.Do("click " + Tools + "Draw/Line");
+                Assert.Equal(new[] { "-4.7,-2", "-4.7,-3", "-5.5,-2", "-5.5,-3" }, Corners(editor.Plan));
             }
         }
 
