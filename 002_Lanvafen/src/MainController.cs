@@ -252,6 +252,7 @@ public class MainController : UIController {
         }
 
         isAnim = true;
+        int current = Singleton<MainModel>.Instance.selectIndex;
         bool existsCurrent = false;
         if (Singleton<MainModel>.Instance.selectIndex == index) {
             existsCurrent = true;
@@ -269,9 +270,12 @@ public class MainController : UIController {
         var buttons = new System.Collections.Generic.List<ToggleButton>((view as MainView).housePlans.GetComponentsInChildren<ToggleButton>());
         var button = buttons[index];
         buttons.RemoveAt(index);
-        // Deleting the selected plan selects the first remaining one.
+        // Deleting the selected plan selects the first remaining one; deleting another selects the
+        // selected one again (DeletePlan left none current), one place lower if it came after.
         if (existsCurrent && buttons.Count > 0) {
             buttons[0].OnClick();
+        } else if (buttons.Count > 0) {
+            Singleton<MainModel>.Instance.SelectPlan(current > index ? current - 1 : current);
         }
         var group = button.transform.GetComponent<CanvasGroup>();
         group.DOFade(0, 0.3f).OnComplete(() => {
