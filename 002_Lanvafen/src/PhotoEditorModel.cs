@@ -219,5 +219,12 @@ public class PhotoEditorModel : Singleton<PhotoEditorModel>
     public void Descript(string s)
     {
         curPic.Description = s;
+
+        // 已保存的图片（没有未保存的截图）才存到服务器；截图的介绍随 Save 上传.
+        if (tex == null)
+        {
+            APIHelper.DoWaiting();
+            APIHelper.ModifyEffectPicture(curPic.Id, curPic.Name, s, null);
+        }
     }
 }

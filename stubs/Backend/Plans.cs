@@ -243,6 +243,15 @@ namespace Backend
                 p.Pictures.RemoveAll(i => Int(i["Id"]) == r.I("id"));
                 return new JsonObject();
             });
+            On("ModifyEffectPicture", true, r =>
+            {
+                JsonObject picture = plans.Where(x => x.Owner == r.User).SelectMany(x => x.Pictures).FirstOrDefault(i => Int(i["Id"]) == r.I("id"));
+                if (picture == null)
+                    throw Fail(6, "图片不存在");
+                picture["Name"] = r.S("name") ?? "";
+                picture["Description"] = r.S("description") ?? "";
+                return new JsonObject();
+            });
             On("ApplyHousePlanCover", true, r =>
             {
                 Plan p = Own(r, r.S("planid"));

@@ -137,12 +137,16 @@ namespace Lanvafen.Tests
             Run("click " + Forward + "PurePersonalView(Clone)/Design", "click " + card + "Pic", "click " + Photo + "SetCover", "click " + Photo + "Download");
             Run(Browse());
             string shown = Run("type " + Photo + "Descript Bright kitchen", "show " + Photo + "Descript", "click " + Photo + "Delete", "show " + Photo);
+            // The hall's description is stored: the editor, closed by a click beside it and opened again, shows it.
+            string reopened = Run("type " + Photo + "Descript Bright hall", "mouse 5 5 down", "mouse 5 5 up", "wait 1", "click " + card + "Pic", "show " + Photo + "Descript");
 
             Assert.Contains("Descript [Bright kitchen]", shown);
             Assert.Contains("PicName \"Hall\"", shown);
             Assert.Contains("Descript [Hall view]", shown);
             JsonNode hall = Assert.Single(job.Call("GetHousePlanGallery", "id", planId).AsArray());
             Assert.Equal("Hall", (string)hall["Name"]);
+            Assert.Equal("Bright hall", (string)hall["Description"]);
+            Assert.Contains("Descript [Bright hall]", reopened);
             Assert.Equal(kitchen, (string)job.Call("GetHousePlans").AsArray().Single()["Thumb"]);
             Texture2D downloaded = new Texture2D(1, 1);
             Assert.True(downloaded.LoadImage(File.ReadAllBytes(Assert.Single(Directory.GetFiles(job.Data, "Kitchen*.jpg")))));
