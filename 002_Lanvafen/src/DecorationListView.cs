@@ -109,9 +109,9 @@ public class DecorationListView : PersonalNextView {
 	}
 
 	/// <summary>
-	/// On return from the detail view, only the column that was opened is rebuilt, and only if the
-	/// detail view flagged a change. The entry fields are then reset so the next enable does
-	/// nothing.
+	/// On return from the detail view, only the column that was opened is rebuilt (and the top total
+	/// recounted), and only if the detail view flagged a change. The entry fields are then reset so
+	/// the next enable does nothing.
 	/// </summary>
 	private void OnEnable ()
 	{
@@ -120,6 +120,7 @@ public class DecorationListView : PersonalNextView {
 			// the columns keep the order they had when the detail view opened.
 			Transform room = bottomBarGrid.transform.GetChild (enterRoomIndex);
 			RefreshRoom (room, enterRoomDeco, enterPublicDeco);
+			RefreshDecorationTotalPrice ();
 			ResetEnterParam ();
 		}
 	}
@@ -550,7 +551,7 @@ public class DecorationListView : PersonalNextView {
 		OnCategoryBtnClick ();
 	}
 
-	private void OnCategoryBtnClick ()
+	public void OnCategoryBtnClick ()
 	{
 		int count = bottomBarGrid.transform.childCount;
 		for (int i = 0; i < count; i++) {

@@ -96,7 +96,12 @@ public class RoomDecoDetailController : UIController
                     });
             }, () =>
             {
-                (view as RoomDecoDetailView).transform.parent.Find("DecorationListView(Clone)").GetComponent<DecorationListView>().inventory = JsonMapper.ToObject<DecoList>((view as RoomDecoDetailView).initialDecoListJson);
+                DecorationListView list = (view as RoomDecoDetailView).transform.parent.Find("DecorationListView(Clone)").GetComponent<DecorationListView>();
+                list.inventory = JsonMapper.ToObject<DecoList>((view as RoomDecoDetailView).initialDecoListJson);
+                // The columns are redrawn from the restored list (their detail buttons then open it), and
+                // the return leaves the edited room alone.
+                list.enterRoomIndex = -1;
+                list.OnCategoryBtnClick();
                 Singleton<UIManager>.Instance.BackUI();
             }, null);
         }

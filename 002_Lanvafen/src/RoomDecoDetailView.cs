@@ -56,7 +56,8 @@ public class RoomDecoDetailView : PersonalNextView
 		public GameObject btnGraySave;
 
 		/// <summary>
-		/// JSON of latestDecoList taken right after the rows are built in WhenStart.
+		/// JSON of latestDecoList taken right after the rows are built in WhenStart, and again after
+		/// each successful save.
 		/// </summary>
 		public string initialDecoListJson = string.Empty;
 
@@ -137,6 +138,7 @@ public class RoomDecoDetailView : PersonalNextView
 				HousePlanHelper.SubmitDecoList (planID, latestDecoList, (Empty r, HTTPStatus s) => {
 						if (s == HTTPStatus.OK) {
 								isTipSave = false;
+								isSaveBtnHighlight = false;
 								btnBlueSave.SetActive (false);
 								btnGraySave.SetActive (true);
 								// Marks the list view behind this one as changed, looked up by its
@@ -149,6 +151,7 @@ public class RoomDecoDetailView : PersonalNextView
 								} else if (publicDeco != null) {
 										oldJson = JsonMapper.ToJson (publicDeco);
 								}
+								initialDecoListJson = JsonMapper.ToJson (latestDecoList);
 						}
 				});
 		}

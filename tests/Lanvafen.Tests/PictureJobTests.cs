@@ -227,7 +227,8 @@ namespace Lanvafen.Tests
         public void ARoomsEditedLineItemsAreSaved()
         {
             Run(Bill());
-            Run("click " + Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid/RoomItemOfDecorationList(Clone)/Title/DetailButton");
+            string button = Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid/RoomItemOfDecorationList(Clone)/Title/DetailButton";
+            Run("click " + button);
             // Price of the first row, the second hidden, the hidden rows shown and folded again, one item added and
             // filled in, another added and deleted.
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 40", "click " + Row + "2/OpenEye", "wait 1",
@@ -235,17 +236,25 @@ namespace Lanvafen.Tests
                 "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "2/NameMask",
                 "type " + Row + "2/Name 吊顶", "type " + Row + "2/Count 2", "type " + Row + "2/Price 150",
                 "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "3/Delete", "wait 1");
-            Run("click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
+            Run("click " + Detail + "Room/Save");
+            // A second change is saved too; a third is given up on the way back.
+            Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 50", "click " + Detail + "Room/Save");
+            Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 60", "click " + Detail + "Back", "click UIRoot/MessageBox/Action/False/Button", "wait 1");
 
             JsonNode room = job.Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0];
             JsonArray items = room["PublicDecoItems"].AsArray();
             Assert.Equal(3, items.Count);
-            Assert.Equal(40, (float)items[0]["Price"]);
+            Assert.Equal(50, (float)items[0]["Price"]);
             Assert.True((bool)items[1]["Hide"]);
             Assert.Equal(new object[] { -1, "吊顶", 2f, 150f }, new object[] { (int)items[2]["Id"], (string)items[2]["Name"], (float)items[2]["Amount"], (float)items[2]["Price"] });
             string bill = Run("show " + Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar");
             Assert.Contains("Name \"吊顶\"", bill);
-            Assert.Contains("Price \"¥480\"", bill);
+            Assert.Contains("Price \"¥600\"", bill);
+            // Opened again the room holds what was saved; a change saved there is in the top total on return
+            // (¥5710 before it: ¥1915 + ¥1375 + ¥2420).
+            Assert.Contains("Price [50]", Run("click " + button, "show " + Detail + "ScrollView"));
+            Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 70", "click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
+            Assert.Contains("TotalPrice \"¥5950\"", Run("show " + List + "Price"));
         }
     }
 }
