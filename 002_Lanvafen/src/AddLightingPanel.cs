@@ -228,10 +228,28 @@ public class AddLightingPanel : MonoBehaviour {
 
     private void RangeInputFieldEndEdit(string value)
     {
+        float _value = 0;
+        if (float.TryParse(value, out _value))
+        {
+            if (selectedLight != null)
+            {
+                SetRange(selectedLight, _value);
+            }
+            rangeInputField.text = value;
+        }
     }
 
     private void AngleInputFieldEndEdit(string value)
     {
+        float _value = 0;
+        if (float.TryParse(value, out _value))
+        {
+            if (selectedLight != null)
+            {
+                SetAngle(selectedLight, _value);
+            }
+            spotAngleInputField.text = value;
+        }
     }
 
     private void AddIntensitySliderListener()
