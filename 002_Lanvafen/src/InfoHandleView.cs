@@ -248,7 +248,7 @@ public class InfoHandleView : PersonalNextView
             APIHelper.DoWaiting();
             // The first argument is operatingType, which is -1 here. The picture is sent as raw
             // bytes along with its suffix, which includes the leading dot.
-            APIHelper.AddGoods(operatingType, nameInputField.text, GetCategorysID(), selectedStyleID, selectedColorID, length, width, height, modelLink, null, string.Empty, string.Empty, imageFileByte, ImageSuffix, 0, ownBrandDic.ContainsKey(brandInputField.text) ? ownBrandDic[brandInputField.text] : -1, string.Empty, 1, (result, status) =>
+            APIHelper.AddGoods(operatingType, nameInputField.text, GetCategorysID(), selectedStyleID, selectedColorID, length, width, height, modelLink, null, string.Empty, string.Empty, imageFileByte, ImageSuffix, 0, ownBrandDic.ContainsKey(brandInputField.text) ? ownBrandDic[brandInputField.text] : -1, string.Join("_", addTagList.ToArray()), 1, (result, status) =>
             {
                 if (status == HTTPStatus.OK)
                 {
@@ -261,7 +261,7 @@ public class InfoHandleView : PersonalNextView
             APIHelper.DoWaiting();
             // Keeps the existing picture link unless a new picture was picked. When one was, the
             // link is cleared and the new bytes and suffix are sent instead.
-            APIHelper.AddGoods(oldGoodID, nameInputField.text, GetCategorysID(), selectedStyleID, selectedColorID, length, width, height, modelLink, null, string.Empty, isPictureChanged == true ? string.Empty : imageLink, isPictureChanged == true ? imageFileByte : null, isPictureChanged == true ? ImageSuffix : string.Empty, 0, ownBrandDic.ContainsKey(brandInputField.text) ? ownBrandDic[brandInputField.text] : -1, string.Empty, 1, (result, status) =>
+            APIHelper.AddGoods(oldGoodID, nameInputField.text, GetCategorysID(), selectedStyleID, selectedColorID, length, width, height, modelLink, null, string.Empty, isPictureChanged == true ? string.Empty : imageLink, isPictureChanged == true ? imageFileByte : null, isPictureChanged == true ? ImageSuffix : string.Empty, 0, ownBrandDic.ContainsKey(brandInputField.text) ? ownBrandDic[brandInputField.text] : -1, string.Join("_", addTagList.ToArray()), 1, (result, status) =>
             {
                 if (status == HTTPStatus.OK)
                 {
