@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Lanvafen.MelvoVio;
+using Lanvafen.Http;
 
 /// <summary>
 /// Editing screen for an uploaded model: side buttons switch one panel at a time under Panels, and
@@ -124,6 +126,10 @@ public class EditModelView : ViewPresenter {
 	}
 
 	private void OnReuploadBtnClick(GameObject go){
+		//回到上传步骤
+		DropModel();
+		Singleton<UIManager>.Instance.DestroyUI(UIType.EditModelView);
+		Singleton<UIManager>.Instance.ShowUI(UIType.UploadModelView);
 	}
 
 	private void OnAddTypeBtnClick(GameObject go){
@@ -152,5 +158,25 @@ public class EditModelView : ViewPresenter {
 	}
 
 	private void OnSaveBtnClick(GameObject go){
+		GoodBasicInfoPanel info = basicInfoPanel.GetComponent<GoodBasicInfoPanel>();
+		if (string.IsNullOrEmpty(info.Name)) {
+			HTTPEvents.ErrorHandle(-1, "名称不能为空！");
+			return;
+		}
+		APIHelper.DoWaiting();
+		APIHelper.AddGoods(-1, info.Name, info.Categorys, info.StyleId, info.ColorType, info.Length, info.Width, info.Height, Singleton<UploadModelManager>.Instance.modelLink, null, string.Empty, string.Empty, null, string.Empty, 0, info.BrandId, info.Tags, 1, (result, status) => {
+			if (status == HTTPStatus.OK) {
+				//我的物品重新载入, 列出新物品
+				DropModel();
+				Singleton<UIManager>.Instance.DestroyUI(UIType.MyGoodView);
+				Singleton<UIManager>.Instance.BackUI();
+			}
+		});
+	}
+
+	//离开编辑时移走上传的模型和它的辅助物体
+	private void DropModel(){
+		Destroy(EditModelManager.instance.AiderRoot.gameObject);
+		Destroy(Singleton<UploadModelManager>.Instance.model);
 	}
 }

@@ -41,6 +41,23 @@ public class GoodBasicInfoPanel : MonoBehaviour
     private float emptyOptionWidth = 87;//空隔文本
     private float wordWidth = 31;//文本宽度
     private List<OwnBrand> myBrands = new List<OwnBrand>();
+
+    //-----------保存时交给EditModelView的值-----------
+    /// <summary>
+    /// The second-level id of the picked category, kept on the classify popup's confirm.
+    /// </summary>
+    public string Categorys { get; private set; }
+    /// <summary>
+    /// The confirmed tags joined with '_'.
+    /// </summary>
+    public string Tags { get; private set; } = string.Empty;
+    public string Name { get { return nameInputField.text; } }
+    public int StyleId { get { int i = PickedIndex(styleBar); return i == -1 ? 0 : ConfigHelper.Category.Styles[i].Id; } }
+    public int ColorType { get { int i = PickedIndex(toneBar); return i == -1 ? 0 : ConfigHelper.Category.Colors[i].Id; } }
+    public int Length { get { int v; int.TryParse(lengthInputField.text, out v); return v; } }
+    public int Width { get { int v; int.TryParse(widthInputField.text, out v); return v; } }
+    public int Height { get { int v; int.TryParse(heightInputField.text, out v); return v; } }
+    public int BrandId { get { OwnBrand brand = myBrands.Find(x => x.Name == brandInputField.text); return brand != null ? brand.BrandId : -1; } }
     //-----------Unity回调及生命周期-----------------
     private void Update()
     {
@@ -131,6 +148,7 @@ public class GoodBasicInfoPanel : MonoBehaviour
             }
         }
         AddTag(tags);
+        Tags = string.Join("_", tags.ToArray());
     }
 
     private void ShowInfo()
@@ -254,6 +272,7 @@ public class GoodBasicInfoPanel : MonoBehaviour
         // Example: first "A", second "B" and third "C" give the label "A-B-C".
         var str = string.Format("{0}-{1}-{2}", firstLevel.Name, secondLevel.Name, thirdLevel.Name);
         AddClassify(str);
+        Categorys = secondLevel.Id.ToString();
     }
     #endregion
     private void AddClassify(string content)
@@ -341,6 +360,12 @@ public class GoodBasicInfoPanel : MonoBehaviour
         go.GetComponentInChildren<Text>().text = text;
         // Example: a 2-character name gets a width of 87 + 2 * 31 = 149.
         go.GetComponent<LayoutElement>().preferredWidth = emptyOptionWidth + text.Length * wordWidth;
+    }
+
+    // The index of the option on in a bar of ToggleGroup, -1 when none is.
+    private int PickedIndex(Transform bar)
+    {
+        return bar.GetChild(0).GetComponent<ToggleButton>().group.GetIsOnIndex();
     }
 
     private void ToggleGroup(Transform group)

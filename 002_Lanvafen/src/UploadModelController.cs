@@ -39,6 +39,7 @@ public class UploadModelController : UIController
         {
             if (status == HTTPStatus.OK)
             {
+                Singleton<UploadModelManager>.Instance.modelLink = url.Link;
                 AssetBundleManager.LoadAsset<GameObject>(ConfigHelper.WebConfig.BundlePath + url.Link, "UploadModel", Edit);
             }
         });

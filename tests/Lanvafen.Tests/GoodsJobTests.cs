@@ -74,25 +74,51 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
-        public void AnUploadedModelOpensInItsEditorWithOrientationSizeLightingAndProductPanels()
+        public void AnUploadedModelEditedInItsPanelsAndSavedIsListedInMyGoods()
         {
             using (Session s = new Session())
             {
                 s.Start();
                 s.UploadModel();
-                Assert.Contains("BasicInfoPanel", s.Do("show " + Edit + "Panels"));
-                string screen = s.Do("click " + Edit + "RightBar/Orientation", "show " + Edit);
+                dynamic upload = s.Type("UploadModelManager").BaseType.GetProperty("Instance").GetValue(null);
+                string first = upload.model.name, screen = s.Do("click " + Edit + "RightBar/Reupload", "show UIRoot");
+                Assert.Contains("UploadModelView(Clone)", screen);
+                Assert.DoesNotContain("EditModelView", screen);
+                Assert.Contains("no such active object", s.Do("show " + first));
+                s.Do("click " + Forward + "UploadModelView(Clone)/Select");
+                s.Pick("models", "chair.fbx", null);
+                Assert.Contains("名称不能为空！", s.Do("click " + Edit + "RightBar/Save", "show UIRoot/Tips"));
+                string popup = Basic + "ClassifyPopup/Bg/";
+                screen = s.Do("type " + Basic + "NameInputField 新椅子", "click " + Basic + "ClassifyBar/Modify", "click " + popup + "FirstLevelsBg/Grid/Item(Clone)#1",
+                    "click " + popup + "SecondLevelsBg/Grid/Item(Clone)#1", "click " + popup + "ThirdLevelsBg/Grid/Item(Clone)#2", "click " + popup + "ConfirmBtn",
+                    "type " + Basic + "LengthInputField 60", "type " + Basic + "WidthInputField 55", "type " + Basic + "HeighInputField 90", "show " + Basic);
+                Assert.Contains("Content \"家具-沙发-单人沙发\"", screen.Substring(screen.IndexOf("ClassifyBar")));
+                Assert.DoesNotContain("ClassifyPopup", screen);
+                screen = s.Do("click " + Edit + "RightBar/Orientation", "show " + Edit);
                 Assert.Contains("AdjustOrientationPanel", screen);
                 Assert.Contains("Length", screen);
                 Assert.Contains("AssistPlane(Clone)", s.Do("show aider"));
-                string lamp = s.Do("click " + Edit + "RightBar/Lighting", "click " + Edit + "Panels/AddLightingPanel/Bg/Type/PointLight",
-                    "click " + Edit + "Panels/AddLightingPanel/CreateLight", "show Lamp(Clone)");
-                Assert.Contains("LampAxis(Clone)", lamp);
-                Assert.Contains("Light", lamp);
+                string lighting = Edit + "Panels/AddLightingPanel/";
+                Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
+                // The new lamp selected (a click on it needs the goods view's camera, which the editor doesn't turn on) takes the range and angle typed.
+                dynamic manager = s.Type("EditModelManager").GetField("instance").GetValue(null);
+                manager.SelectedLight = manager.lightsList[0];
+                s.Do("type " + lighting + "Bg/Range/InputField 3", "type " + lighting + "Bg/Angle/InputField 60");
+                object light = manager.lightsList[0].transform.Find("Light").gameObject;
+                dynamic lamp = light.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(light, null);
+                Assert.Equal(3f, (float)lamp.range);
+                Assert.Equal(60f, (float)lamp.spotAngle);
                 screen = s.Do("click " + Edit + "RightBar/ProductInfo", "type " + Edit + "Panels/ProductInfoPanel/ProductPriceInputField 200",
                     "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
                 Assert.Contains("Commission \"30元\"", screen);
                 Assert.Contains("MaterialPanel", s.Do("click " + Edit + "RightBar/AddType", "show " + Edit + "Panels"));
+                screen = s.Do("click " + Edit + "RightBar/Save", "wait 1", "show UIRoot");
+                Assert.DoesNotContain("EditModelView", screen);
+                Assert.Contains("Name \"新椅子\"", screen.Substring(screen.IndexOf("MyGoodView(Clone)")));
+                JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
+                Assert.Equal("101", (string)good["Categorys"]);
+                Assert.Equal(new[] { 60, 55, 90 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
+                Assert.Matches("^model/.+\\.lanvafen$", (string)good["Model"]);
             }
         }
 
@@ -120,22 +146,6 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
-        public void TheBasicInfoPanelTakesANameAndACategoryFromTheClassifyPopup()
-        {
-            using (Session s = new Session())
-            {
-                s.Start();
-                s.UploadModel();
-                string popup = Basic + "ClassifyPopup/Bg/";
-                string screen = s.Do("type " + Basic + "NameInputField 椅子", "click " + Basic + "ClassifyBar/Modify", "click " + popup + "FirstLevelsBg/Grid/Item(Clone)#1",
-                    "click " + popup + "SecondLevelsBg/Grid/Item(Clone)#1", "click " + popup + "ThirdLevelsBg/Grid/Item(Clone)#2", "click " + popup + "ConfirmBtn", "show " + Basic);
-                Assert.Contains("NameInputField [椅子]", screen);
-                Assert.Contains("Content \"家具-沙发-单人沙发\"", screen.Substring(screen.IndexOf("ClassifyBar")));
-                Assert.DoesNotContain("ClassifyPopup", screen);
-            }
-        }
-
-        [Fact]
         public void TheTagPanelListsTheTagsAndAddsOne()
         {
             using (Session s = new Session())
@@ -156,16 +166,22 @@ namespace Lanvafen.Tests
             using (Session s = new Session())
             {
                 s.Call("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90", "model", "model/chair.lanvafen");
+                s.Call("AddTag", "name", "北欧风");
                 s.Start();
-                string info = Forward + "InfoHandleView(Clone)/ScrollView/Content/";
+                string info = Forward + "InfoHandleView(Clone)/ScrollView/Content/", picker = Forward + "InfoHandleView(Clone)/ScrollView/TagSelectView(Clone)/";
                 string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField 旧椅子", "click " + Goods + "TopBar/SearchGoodBtn",
                     "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1", "show " + info);
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
+                // A tag picked in the tag picker shows among the item's tags.
+                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)",
+                    "click " + picker + "ConfirmButton", "click " + picker + "CancelButton", "show " + info + "Tags");
+                Assert.Contains("SelectText \"北欧风\"", screen);
                 screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("InfoHandleView", screen);
-                JsonNode good = s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single();
-                Assert.Equal(95, (int)s.Call("GetOwnGoodsDetail", "id", good["Id"].ToString())["Height"]);
+                JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
+                Assert.Equal(95, (int)good["Height"]);
+                Assert.Equal("北欧风", (string)good["Tags"]);
             }
         }
 
