@@ -69,7 +69,13 @@ public class GlobalFunc {
         }
     }
 
-    public static void NewPlan(HousePlanInfo info = null, HousePlan plan = null, bool go3d = false) {
+    // A blank plan opens in 2D to be drawn; a given one opens in 3D, where PlansManager.OnCreatePlan
+    // has its saved decoration read.
+    public static void NewPlan() {
+        NewPlan(null, null, false);
+    }
+
+    public static void NewPlan(HousePlanInfo info, HousePlan plan = null, bool go3d = true) {
         bool playDraw = false;
         if (plan != null) {
             HousePlanHelper.Create(info, plan);

@@ -15,11 +15,14 @@ namespace Lanvafen.Tests
 
         static readonly byte[] Blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFElEQVR42mP4TyJgGNUwqmH4agAAr639H23ooMoAAAAASUVORK5CYII=");
 
-        // A plan saved with a body: the sample design work's rooms under a new id and name.
+        // A plan saved with a body: the sample design work's rooms, its sofa and floor and a ceiling lamp (l1), under a new id and name.
         static void Saved(Session s, string id, string name)
         {
             JsonNode body = s.Call("GetDesignWorkPlan", "id", "work-1");
             body["Id"] = id;
+            body["DecorateList"].AsArray().Add(JsonNode.Parse("{\"Id\":\"l1\",\"GoodsId\":\"-1001\",\"RoomId\":\"r1\",\"AttachId\":\"ceiling_r1\",\"Position\":{\"X\":0,\"Y\":0,\"Z\":0},"
+                + "\"Angle\":{\"X\":0,\"Y\":0,\"Z\":0},\"Scale\":{\"X\":1,\"Y\":1,\"Z\":1},\"Size\":{\"X\":1,\"Y\":1,\"Z\":1},\"Path\":\"Re:Perfab/pointlight/point\",\"Layer\":110,\"ResType\":11,\"Param\":\"\"}"));
+            body["Lights"].AsArray().Add(JsonNode.Parse("{\"Id\":\"l1\",\"Type\":0,\"Angle\":30,\"Color\":{\"R\":1,\"G\":1,\"B\":1,\"A\":1},\"Intensity\":1,\"Range\":5,\"Power\":true,\"Primary\":false}"));
             s.Call("SubmitHousePlan", "id", id, "flag", "", "houseplan", System.Text.Encoding.UTF8.GetBytes(body.ToJsonString()));
             s.Call("ModifyHousePlan", "id", id, "name", name);
         }
@@ -142,6 +145,9 @@ namespace Lanvafen.Tests
             }))
             {
                 Assert.Contains("Plan0\n      Name \"Plan 1\"", Open(s, "p1").Replace("\r", ""));
+                // It opens in 3D with its saved goods and lamp, and no more.
+                Assert.Equal(new[] { "g1", "g2", "l1" }, s.Plan["DecorateList"].AsArray().Select(g => (string)g["Id"]));
+                Assert.Equal(new[] { "g1", "l1" }, s.Do("show Homes/p1/Rooms/r1").Split('\n').Where(l => l.StartsWith("  ") && !l.StartsWith("    ")).Select(l => l.Trim()).OrderBy(l => l));
                 Open(s, "p2");
                 Assert.Contains("Name \"Plan 3\"", Open(s, "p3"));
                 string fourth = Open(s, "p4");
