@@ -167,6 +167,16 @@ public class LightManager : ISingleton<LightManager>
         PlanLights.Remove(planid);
     }
 
+    /// <summary>
+    /// The current plan saved as a copy: its lights are filed under the new id.
+    /// </summary>
+    internal void MovePlanLight(string oldid, string newid)
+    {
+        PlanLights.Add(newid, PlanLights[oldid]);
+        PlanLights.Remove(oldid);
+        curplan = newid;
+    }
+
     internal void ClearRoomLight(string roomid)
     {
         PlanLights[curplan].Remove(roomid);

@@ -23,6 +23,8 @@ public static class ManagerHelper
         Dictionary<CameraBehaviour, CameraParameter> parameters;
         if (cameraParameters.TryGetValue(oldId, out parameters))
             cameraParameters[newId] = new Dictionary<CameraBehaviour, CameraParameter>(parameters);
+        cameraParameters.Remove(oldId);
         DataController.MovePlan(oldId, newId);
+        ISingleton<LightManager>.Instance.MovePlanLight(oldId, newId);
     }
 }

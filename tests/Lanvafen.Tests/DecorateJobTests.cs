@@ -63,6 +63,13 @@ namespace Lanvafen.Tests
                 return (bool)collider.GetType().GetProperty("isTrigger").GetValue(collider);
             }
 
+            // The plans whose house is in view (a plan put aside has its house moved 1000 m away).
+            public string[] ShownHouses()
+            {
+                dynamic homes = Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "Homes" });
+                return Enumerable.Range(0, (int)homes.transform.childCount).Select(i => homes.transform.GetChild(i)).Where(h => (float)h.position.z == 0f).Select(h => (string)h.name).ToArray();
+            }
+
             // The objects in a room of the scene.
             public string[] InRoom(string room = "r1")
             {
@@ -309,6 +316,9 @@ namespace Lanvafen.Tests
                 Assert.Equal("简约客厅副本", (string)saved["Name"]);
                 JsonNode plan = d.Call("GetHousePlan", "id", (string)saved["Id"]);
                 Assert.Contains(plan["DecorateList"].AsArray(), g => (string)g["Id"] == "g1");
+                // A new plan's tab, then the copy's again: only the copy is in view.
+                d.Do("click " + Main + "PlanAdd", "wait 0.5", "click UIRoot/UIForward/SearchView(Clone)/NewDesign", "wait 1", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1");
+                Assert.Equal(new[] { (string)saved["Id"] }, d.ShownHouses());
             }
         }
 
