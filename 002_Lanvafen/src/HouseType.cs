@@ -160,6 +160,8 @@ public class HouseType
 
 	public void WallFactory1()
 	{
+		// The walls of an earlier build go, as in ClearHouse, before the new ones are made.
+		walls.ForEach(w => w.Destroy());
 		walls.Clear();
 		foreach (Map_Side mapside in mapsides)
 		{

@@ -69,11 +69,15 @@ namespace Lanvafen.Tests
                 Assert.NotNull(view.Find("Views/LayoutView"));
                 Assert.Null(view.Find("Views/BirdView"));
 
+                // A second room, 3 m by 2 m, drawn apart from the first with the rectangle tool: the walls are built afresh, 4 and 4.
+                string rect = "click UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
+                view.Do(rect, "mouse 462 291 move", "mouse 462 291 down", "mouse 586 374 move", "mouse 711 457 move", "mouse 711 457 up", "mouse 1708 125 move", rect);
+                Assert.Equal(8, view.Plan["Walls"].AsArray().Count);
                 screen = view.Do("click " + Mini + "GoDecorate", "wait 2", "show UIRoot");
                 Assert.DoesNotContain("DrawView(Clone)", screen);
                 Assert.Contains("CameraControl", screen);
                 Assert.NotNull(view.Find("Views/BirdView"));
-                Assert.Equal(4, (int)view.Find("Homes").transform.GetChild(0).Find("Walls").childCount);
+                Assert.Equal(8, (int)view.Find("Homes").transform.GetChild(0).Find("Walls").childCount);
             }
         }
 
