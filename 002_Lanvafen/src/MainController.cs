@@ -270,9 +270,11 @@ public class MainController : UIController {
         var buttons = new System.Collections.Generic.List<ToggleButton>((view as MainView).housePlans.GetComponentsInChildren<ToggleButton>());
         var button = buttons[index];
         buttons.RemoveAt(index);
-        // Deleting the selected plan selects the first remaining one; deleting another selects the
+        // Deleting the selected plan selects the first remaining one (its tab is renumbered first, as the
+        // fade renumbers the rest later); deleting another selects the
         // selected one again (DeletePlan left none current), one place lower if it came after.
         if (existsCurrent && buttons.Count > 0) {
+            buttons[0].index = 0;
             buttons[0].OnClick();
         } else if (buttons.Count > 0) {
             Singleton<MainModel>.Instance.SelectPlan(current > index ? current - 1 : current);

@@ -367,8 +367,12 @@ namespace Lanvafen.Tests
                 Assert.DoesNotContain("Plan0", tabs);
                 Assert.Contains("Plan2", tabs);
                 Assert.Empty(editor.Plan["Walls"].AsArray());
+                // The first remaining tab's plan is the one selected: what is drawn now stays out of Plan2.
+                editor.Rectangle(-2, -1, 2, 1.5);
+                editor.Do("click " + Tabs + "Plan2", "wait 0.5");
+                Assert.Empty(editor.Plan["Walls"].AsArray());
                 // Closing a tab that isn't selected leaves the selected plan current, and drawing goes on.
-                editor.Do("click " + Tabs + "Plan2", "wait 0.5", "click " + Tabs + "Plan1/Close", "wait 1");
+                editor.Do("click " + Tabs + "Plan1/Close", "wait 1");
                 Assert.DoesNotContain("Plan1", editor.Do("show " + Tabs));
                 editor.Rectangle(-2, -1, 2, 1.5);
                 Assert.Equal(4, editor.Plan["Walls"].AsArray().Count);
