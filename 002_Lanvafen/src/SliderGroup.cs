@@ -83,8 +83,9 @@ public class SliderGroup
 
     public SliderGroup(Transform target, int initValue, int minValue, int maxValue, Action<int> onValueChanged)
     {
-        slider = target.GetComponentInChildren<Slider>();
-        input = target.GetComponentInChildren<InputField>();
+        // The panel may still be hidden: Rotate builds GoodsControlView's groups before More shows it.
+        slider = target.GetComponentInChildren<Slider>(true);
+        input = target.GetComponentInChildren<InputField>(true);
         slider.wholeNumbers = true;
         input.contentType = InputField.ContentType.IntegerNumber;
 
