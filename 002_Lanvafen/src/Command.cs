@@ -52,7 +52,8 @@ public class Command : ICommand, IUndoRedoCommand
     }
 
     /// <summary>
-    /// undoredo stays set until the behaviour has run, so the move also applies while the pointer is over the UI.
+    /// undoredo stays set until the behaviour has run, so the move also applies while the pointer is over the UI;
+    /// the item's record in the plan then takes what the scene shows.
     /// </summary>
     protected void Behave(object param)
     {
@@ -64,6 +65,7 @@ public class Command : ICommand, IUndoRedoCommand
         CommandManager.undoredo = 1;
         com.SetParam(objbehaviour, param);
         com.ExeBehaviour(objbehaviour);
+        com.SaveParam();
     }
 
     /// <summary>
