@@ -102,8 +102,10 @@ namespace Lanvafen.Tests
         {
             using (Decorating d = new Decorating())
             {
-                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate", "click " + Menu + "More",
-                    "type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate");
+                // More opens its panel on the first click.
+                Assert.Contains("GoodsControlView", d.Do("click " + Menu + "More", "wait 1", "show UIRoot/UIMiddle"));
+                d.Do("type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
                 // Dragged 120 pixels to the left, then clicked again, which lets it go.
                 d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
                 JsonNode sofa = d.Item("g1");
@@ -282,6 +284,11 @@ namespace Lanvafen.Tests
             using (Decorating d = new Decorating())
             {
                 const string Plan = "UIRoot/UIMiddle/MenuBar/Plan/mask/menus/";
+                // A move of the sofa taken back is taken back in the plan too.
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "mouse " + Sofa + " down", "mouse 960 720 move", "mouse 960 760 move", "mouse 960 760 up");
+                Assert.True((float)d.Item("g1")["Position"]["Y"] > 0.1f);
+                d.Do("key LeftControl+Z", "wait 0.5");
+                Assert.Equal(0f, (float)d.Item("g1")["Position"]["Y"], 3);
                 d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
                 Assert.Null(d.Item("g1"));
                 d.Do("key LeftControl+Z", "wait 0.5");
