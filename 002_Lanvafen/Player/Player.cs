@@ -128,7 +128,7 @@ public class Player
                 case "":
                     break;
                 case "click":
-                    Check(HostPointer.Click(Find(rest)), command);
+                    Check(HostPointer.Click(Find(rest), Tick), command);
                     break;
                 case "scroll":
                     int cut = rest.LastIndexOf(' ');

@@ -105,13 +105,17 @@ namespace Lanvafen.Tests
                 d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate");
                 // More opens its panel on the first click.
                 Assert.Contains("GoodsControlView", d.Do("click " + Menu + "More", "wait 1", "show UIRoot/UIMiddle"));
+                // The menu's edits reach the design saved next, with no click in the scene between.
                 d.Do("type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
-                // Dragged 120 pixels to the left, then clicked again, which lets it go.
-                d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
-                JsonNode sofa = d.Item("g1");
+                d.Do(MiniMenu);
+                d.Do("click " + Mini + "Group/Menu/Save", "click UIRoot/MessageBox/Action/True/Button", "wait 1");
+                JsonNode saved = d.Call("GetHousePlan", "id", (string)d.Call("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "")[0]["Id"]);
+                JsonNode sofa = saved["DecorateList"].AsArray().First(g => (string)g["Id"] == "g1");
                 Assert.Equal(270, (float)sofa["Angle"]["X"]);
                 Assert.Equal(new[] { -1.5f, 1.5f, 1.5f }, new[] { (float)sofa["Scale"]["X"], (float)sofa["Scale"]["Y"], (float)sofa["Scale"]["Z"] });
-                Assert.True((float)sofa["Position"]["X"] < -0.3f);
+                // Dragged 120 pixels to the left, then clicked again, which lets it go.
+                d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
+                Assert.True((float)d.Item("g1")["Position"]["X"] < -0.3f);
             }
         }
 

@@ -15,15 +15,22 @@ namespace UnityEngine.EventSystems
         internal static GameObject target { get; private set; }
 
         // Pointer down, up and click at the middle of target, each delivered up the hierarchy as Unity's
-        // input module does. False when target is inactive or a canvas group turns the pointer away.
-        public static bool Click(GameObject target)
+        // input module does. As in Unity a click on the UI is also the left button pressed and let go, which
+        // every script's Update sees through Input: frame runs the frame in which the button goes down and the
+        // one in which it goes up, the events coming after the scripts' Update as the event system's does.
+        // False when target is inactive or a canvas group turns the pointer away.
+        public static bool Click(GameObject target, Action frame)
         {
             if (!Reachable(target)) return false;
             InputField.EndFocusedEdit(target);
             PointerEventData data = Press(target, Middle(target));
             Act(target, () =>
             {
+                Input.SetMouseButton(0, true);
+                frame();
                 GameObject press = Down(target, data);
+                Input.SetMouseButton(0, false);
+                frame();
                 Release(target, press, data);
             });
             return true;
