@@ -146,7 +146,8 @@ public class RoomController : ISelect
     }
 
     /// <summary>
-    /// Hides the end faces of the room's walls, which stand inside the walls they meet.
+    /// Hides the end faces of the room's walls, which stand inside the walls they meet; their bk side, left only to
+    /// cast shadows, takes no pick, which the room's wall faces (WallsSurfaces) take.
     /// </summary>
     public void HideSideFace()
     {
@@ -155,6 +156,7 @@ public class RoomController : ISelect
             WallController controller = Singleton<WallManager>.Instance.walls[DataController.PlanId][wall.Id];
             controller.UnVisibleWallEnabled(false, 0);
             controller.UnVisibleWallEnabled(false, 2);
+            Object.Destroy(controller.Obj.transform.Find(GlobalValue.BK).GetComponent<Collider>());
         }
     }
 

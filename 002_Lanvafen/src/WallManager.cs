@@ -97,11 +97,14 @@ public class WallManager : Singleton<WallManager>
             WallSurfacesController face;
             Wall model = faces.TryGetValue(wall.WallFaceId, out face) ? face.Model : new Wall();
             model.Id = wall.WallFaceId;
-            // A face turned round (HousePlanHelper.ReverseWallFace) keeps its direction.
+            // A face turned round (HousePlanHelper.ReverseWallFace) keeps its direction; another runs as its room's
+            // corners do (round with the room on their left, as bk lies), so the face of a wall drawn the other way
+            // round its only room, as a rectangle's, is turned to face into it.
             if (model.StartId != wall.EndId || model.EndId != wall.StartId)
             {
-                model.StartId = wall.StartId;
-                model.EndId = wall.EndId;
+                bool turned = !plan.Rooms.Exists(r => Runs(r, wall.StartId, wall.EndId)) && plan.Rooms.Exists(r => Runs(r, wall.EndId, wall.StartId));
+                model.StartId = turned ? wall.EndId : wall.StartId;
+                model.EndId = turned ? wall.StartId : wall.EndId;
             }
             model.StartVertex = plan.GetVertex(model.StartId);
             model.EndVertex = plan.GetVertex(model.EndId);
@@ -120,6 +123,12 @@ public class WallManager : Singleton<WallManager>
         }
         Remove(controllers, wallIds);
         Remove(faces, faceIds);
+    }
+
+    // The room's corners go from a straight to b.
+    private static bool Runs(Lanvafen.MelvoVio.Models.Room room, string a, string b)
+    {
+        return room.VertexIds.Contains(a) && room.VertexIds.IndexOf(b) == (room.VertexIds.IndexOf(a) + 1) % room.VertexIds.Count;
     }
 
     private static void Remove<T>(Dictionary<string, T> controllers, HashSet<string> keep) where T : WallSurfacesController

@@ -207,6 +207,26 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void AWallOfARoomJustDrawnIsPickedAndPainted()
+        {
+            using (JobSession d = new JobSession())
+            {
+                const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
+                // A 4 m by 3 m rectangle drawn round (0, 0) in a new design (13 m across the screen's height), then 3D.
+                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign",
+                    "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 960 540 move", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
+                    "click " + Mini + "GoDecorate", "wait 2");
+                string right = (string)d.Plan["Walls"].AsArray().Single(w => (float)w["StartVertex"]["Data"]["X"] == 2 && (float)w["EndVertex"]["Data"]["X"] == 2)["WallFaceId"];
+                // The right wall, seen from the bird view, is picked.
+                d.Do("mouse 1374 745 move", "mouse 1374 745 down", "mouse 1374 745 up", "wait 0.5");
+                dynamic picked = d.Type("GameobjectManager").GetField("curpickedobj").GetValue(null);
+                Assert.Equal(right, (string)picked.transform.parent.name);
+                d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) 1374 745", "wait 1");
+                Assert.Equal(right, (string)Assert.Single(d.Plan["DecorateList"].AsArray(), g => (string)g["GoodsId"] == "3")["AttachId"]);
+            }
+        }
+
+        [Fact]
         public void TheCloseUpViewEditsAPickedMaterialsMetallicAndSmoothness()
         {
             using (Decorating d = new Decorating())
