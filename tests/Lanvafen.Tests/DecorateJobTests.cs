@@ -223,6 +223,10 @@ namespace Lanvafen.Tests
                 Assert.Equal(right, (string)picked.transform.parent.name);
                 d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) 1374 745", "wait 1");
                 Assert.Equal(right, (string)Assert.Single(d.Plan["DecorateList"].AsArray(), g => (string)g["GoodsId"] == "3")["AttachId"]);
+                // A click on the room in the mini-map, as every pick before it, picks no side of a 2D wall, which no 3D wall goes by.
+                d.Do(MiniMenu);
+                d.Do("mouse 1737 826 move", "mouse 1737 826 down", "mouse 1737 826 up", "wait 1");
+                Assert.DoesNotContain(d.Server.Logs, log => log.Contains("NullReferenceException"));
             }
         }
 
