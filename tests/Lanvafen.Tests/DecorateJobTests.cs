@@ -109,14 +109,20 @@ namespace Lanvafen.Tests
         {
             using (Decorating d = new Decorating())
             {
-                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate", "click " + Menu + "More",
-                    "type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
-                // Dragged 120 pixels to the left, then clicked again, which lets it go.
-                d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
-                JsonNode sofa = d.Item("g1");
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "click " + Menu + "Mirroring", "click " + Menu + "Rotate");
+                // More opens its panel on the first click.
+                Assert.Contains("GoodsControlView", d.Do("click " + Menu + "More", "wait 1", "show UIRoot/UIMiddle"));
+                // The menu's edits reach the design saved next, with no click in the scene between.
+                d.Do("type UIRoot/UIMiddle/GoodsControlView/Properties/Length/Input 315");
+                d.Do(MiniMenu);
+                d.Do("click " + Mini + "Group/Menu/Save", "click UIRoot/MessageBox/Action/True/Button", "wait 1");
+                JsonNode saved = d.Call("GetHousePlan", "id", (string)d.Call("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "")[0]["Id"]);
+                JsonNode sofa = saved["DecorateList"].AsArray().First(g => (string)g["Id"] == "g1");
                 Assert.Equal(270, (float)sofa["Angle"]["X"]);
                 Assert.Equal(new[] { -1.5f, 1.5f, 1.5f }, new[] { (float)sofa["Scale"]["X"], (float)sofa["Scale"]["Y"], (float)sofa["Scale"]["Z"] });
-                Assert.True((float)sofa["Position"]["X"] < -0.3f);
+                // Dragged 120 pixels to the left, then clicked again, which lets it go.
+                d.Do("mouse " + Sofa + " down", "mouse 900 687 move", "mouse 840 687 move", "mouse 840 687 up", "mouse 840 687 down", "mouse 840 687 up");
+                Assert.True((float)d.Item("g1")["Position"]["X"] < -0.3f);
             }
         }
 
@@ -208,6 +214,30 @@ namespace Lanvafen.Tests
         }
 
         [Fact]
+        public void AWallOfARoomJustDrawnIsPickedAndPainted()
+        {
+            using (JobSession d = new JobSession())
+            {
+                const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
+                // A 4 m by 3 m rectangle drawn round (0, 0) in a new design (13 m across the screen's height), then 3D.
+                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign",
+                    "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 960 540 move", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
+                    "click " + Mini + "GoDecorate", "wait 2");
+                string right = (string)d.Plan["Walls"].AsArray().Single(w => (float)w["StartVertex"]["Data"]["X"] == 2 && (float)w["EndVertex"]["Data"]["X"] == 2)["WallFaceId"];
+                // The right wall, seen from the bird view, is picked.
+                d.Do("mouse 1374 745 move", "mouse 1374 745 down", "mouse 1374 745 up", "wait 0.5");
+                dynamic picked = d.Type("GameobjectManager").GetField("curpickedobj").GetValue(null);
+                Assert.Equal(right, (string)picked.transform.parent.name);
+                d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) 1374 745", "wait 1");
+                Assert.Equal(right, (string)Assert.Single(d.Plan["DecorateList"].AsArray(), g => (string)g["GoodsId"] == "3")["AttachId"]);
+                // A click on the room in the mini-map, as every pick before it, picks no side of a 2D wall, which no 3D wall goes by.
+                d.Do(MiniMenu);
+                d.Do("mouse 1737 826 move", "mouse 1737 826 down", "mouse 1737 826 up", "wait 1");
+                Assert.DoesNotContain(d.Server.Logs, log => log.Contains("NullReferenceException"));
+            }
+        }
+
+        [Fact]
         public void TheCloseUpViewEditsAPickedMaterialsMetallicAndSmoothness()
         {
             using (Decorating d = new Decorating())
@@ -289,6 +319,11 @@ namespace Lanvafen.Tests
             using (Decorating d = new Decorating())
             {
                 const string Plan = "UIRoot/UIMiddle/MenuBar/Plan/mask/menus/";
+                // A move of the sofa taken back is taken back in the plan too.
+                d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "mouse " + Sofa + " down", "mouse 960 720 move", "mouse 960 760 move", "mouse 960 760 up");
+                Assert.True((float)d.Item("g1")["Position"]["Y"] > 0.1f);
+                d.Do("key LeftControl+Z", "wait 0.5");
+                Assert.Equal(0f, (float)d.Item("g1")["Position"]["Y"], 3);
                 d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
                 Assert.Null(d.Item("g1"));
                 d.Do("key LeftControl+Z", "wait 0.5");
