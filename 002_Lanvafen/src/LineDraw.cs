@@ -916,8 +916,8 @@ public partial class LineDraw : MonoBehaviour
             }
 
             Singleton<DataGenerator>.Instance.ClickPosCheck(ref lastMousePos);
-            // newLine toggles between waiting for the first corner and waiting for the second.
-            newLine = !newLine;
+            // newLine is set while a first corner waits for the second.
+            newLine = lastMousePos != GlobalValue.initVec2;
             return;
         }
         else
@@ -949,7 +949,7 @@ public partial class LineDraw : MonoBehaviour
             if (Vector2.Distance(lastMousePos, v) < 0.5f * Camera.main.orthographicSize * 0.2f) { return; }
 
             DrawRectEnd();
-            newLine = !newLine;
+            newLine = false;
         }
     }
 
@@ -1093,6 +1093,7 @@ public partial class LineDraw : MonoBehaviour
 
         // Resetting to initVec2 marks that no segment has been started.
         lastMousePos = startPos = endPos = GlobalValue.initVec2;
+        newLine = false;
     }
 
     #region 对齐操作
@@ -1102,8 +1103,8 @@ public partial class LineDraw : MonoBehaviour
             return;
 
         Vector2 v;
-        // The first vertex within 0.05 × orthographicSize wins. If the vertex list is empty, the
-        // flags keep their previous values.
+        // The first vertex within 0.05 × orthographicSize wins; with none, no guide is shown.
+        displayAlignX = displayAlignY = false;
         for (int i = 0; i < Singleton<DataGenerator>.Instance.AllVertexList.Count; i++)
         {
             v = Singleton<DataGenerator>.Instance.AllVertexList[i];

@@ -188,7 +188,7 @@ public class MainController : UIController {
     }
 
     public void UpdatePlanName(int index) {
-        (view as MainView).planGroup.childrens[index].text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
+        System.Array.Find((view as MainView).planGroup.childrens, b => b.gameObject.activeSelf && b.index == index).text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
     }
 
     /// <summary>

@@ -555,10 +555,8 @@ public class MiniModel
     {
         UnityEngine.Events.UnityAction action = delegate ()
          {
-             // Appending a suffix means this name is never empty, so the check below cannot fire;
-             // SaveAs reads the typed name from the input box instead.
-             string plan_name = HousePlanHelper.PlanInfo.Name + "副本";
-             if (string.IsNullOrEmpty(plan_name)) { HTTPEvents.ErrorHandle(-1, InfoStr.Empty_PlanName); }
+             string plan_name = MessageBoxView.Instance.input.TextContent;
+             if (string.IsNullOrEmpty(plan_name)) { HTTPEvents.ErrorHandle(-1, InfoStr.Empty_PlanName); return; }
              SaveAs();
 
              //保存菜单跳转

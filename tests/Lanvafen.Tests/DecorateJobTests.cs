@@ -345,6 +345,9 @@ namespace Lanvafen.Tests
             using (Decorating d = new Decorating())
             {
                 d.Do(MiniMenu);
+                // With the name emptied nothing is saved.
+                d.Do("click " + Mini + "Group/Menu/Save", "type UIRoot/MessageBox/Input", "click UIRoot/MessageBox/Action/True/Button", "wait 1");
+                Assert.Empty(d.Call("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "").AsArray());
                 Assert.Contains("Input [简约客厅副本]", d.Do("click " + Mini + "Group/Menu/Save", "show UIRoot/MessageBox"));
                 Assert.Contains("Name \"简约客厅副本\"", d.Do("click UIRoot/MessageBox/Action/True/Button", "wait 1", "show " + Main + "PlanBg"));
                 JsonNode saved = Assert.Single(d.Call("GetHousePlans", "type", "1", "curpage", "1", "pagesize", "10", "sort", "0", "styleid", "-1", "keyword", "").AsArray());

@@ -123,6 +123,10 @@ namespace Lanvafen.Tests
         {
             using (Editor editor = new Editor())
             {
+                // A click with the tool, turned off and on: the rectangle is the one dragged, not one from the clicked corner.
+                editor.Do("click " + Tools + "Draw/Rect");
+                editor.Click(3, 3);
+                editor.Do("click " + Tools + "Draw/Rect");
                 editor.Rectangle(-2, -1, 2, 1.5);
                 JsonNode plan = editor.Plan;
                 Assert.Equal(new[] { "-2,-1", "-2,1.5", "2,-1", "2,1.5" }, Corners(plan));
@@ -279,11 +283,15 @@ namespace Lanvafen.Tests
             using (Editor editor = new Editor())
             {
                 editor.Rectangle(-2, -1, 2, 1.5);
+                editor.Do("click " + Tools + "Draw/Rect", "mouse " + Screen(2, 1.5) + " move", "click " + Tools + "Draw/Rect");
                 editor.Do("click " + Menu + "clear", "wait 0.5", "click " + Box + "Action/True/Button");
                 JsonNode plan = editor.Plan;
                 Assert.Empty(plan["Rooms"].AsArray());
                 Assert.Empty(plan["Walls"].AsArray());
                 Assert.Empty(plan["Vertexs"].AsArray());
+                // The mouse last stood on a cleared corner, whose guide no longer holds the next rectangle's corners.
+                editor.Rectangle(-1, -1, 1, 1);
+                Assert.Equal(new[] { "-1,-1", "-1,1", "1,-1", "1,1" }, Corners(editor.Plan));
             }
         }
 
@@ -377,6 +385,9 @@ namespace Lanvafen.Tests
                 editor.Rectangle(-2, -1, 2, 1.5);
                 Assert.Equal(4, editor.Plan["Walls"].AsArray().Count);
                 Assert.DoesNotContain(editor.Server.Logs, log => log.Contains("NullReferenceException"));
+                // Saved under a name, the plan's own tab shows it.
+                editor.Do("click " + Menu + "save", "wait 0.5", "type " + Box + "Input T3", "click " + Box + "Action/True/Button", "wait 1");
+                Assert.Contains("Name \"T3\"", editor.Do("show " + Tabs + "Plan2"));
             }
         }
     }
