@@ -56,7 +56,7 @@ public class MyDesignModel : Singleton<MyDesignModel>
     {
 		// A plan that is already open is not synced again; the current page and the personal page
 		// are closed to show it.
-		if (Singleton<MainModel>.Instance.planInfos.Contains(info))
+		if (Singleton<MainModel>.Instance.planInfos.Exists(p => p.Id == info.Id))
         {
 			HTTPEvents.InfoTipsHandle(InfoStr.Plan_Has_Open);
             Singleton<UIManager>.Instance.DestroyUI(Singleton<UIManager>.Instance.currentUI);
@@ -127,7 +127,7 @@ public class MyDesignModel : Singleton<MyDesignModel>
 	public void DeletePlan(HousePlanInfo info, System.Action callback)
 	{		
 		// Open plans cannot be trashed; the check happens before any request is sent.
-		if(Singleton<MainModel>.Instance.planInfos.Contains(info))
+		if(Singleton<MainModel>.Instance.planInfos.Exists(p => p.Id == info.Id))
 		{
 			HTTPEvents.ErrorHandle(-1, InfoStr.Plan_Has_Open_To_Delete);
 			return;

@@ -220,6 +220,10 @@ namespace Lanvafen.Tests
                 Assert.DoesNotContain("Plan 2", list);
                 Assert.Contains("Plan 1", list);
                 Assert.True((bool)Info(s, "p2")["Removed"]);
+                // Shown again, the reloaded list gives new cards for the same designs: p1 is still known as open.
+                Assert.Contains("请关闭方案后删除", s.Do("wait 4", "click " + Centre + "Home", "click " + Centre + "Design", "click " + grid + "p1/More", "click " + grid + "p1/MoreIcon/Delete", "show UIRoot/Tips"));
+                Assert.False((bool)Info(s, "p1")["Removed"]);
+                Assert.Contains("该方案已经打开了\"", Open(s, "p1"));
             }
         }
 
