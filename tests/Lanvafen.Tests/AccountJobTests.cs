@@ -181,6 +181,9 @@ namespace Lanvafen.Tests
                 Assert.Contains("Name [Ann Lee]", page);
                 Assert.Contains("\"厦门\"", page);
                 Assert.Contains("IDNumber [350200199001011234]", page);
+                // Its fields take no input, but Back still closes it.
+                Assert.Contains("Name [Ann Lee]", s.Do("type " + d + "Name Bob", "show " + d + "Name"));
+                Assert.DoesNotContain("AuthenticationView", s.Do("click " + Forward + "AuthenticationView(Clone)/Back", "wait 1", "show " + Forward));
             }
         }
 
@@ -205,6 +208,7 @@ namespace Lanvafen.Tests
                 Assert.DoesNotContain("Designer", page);
                 Assert.Contains("CompanyName [Acme]", page);
                 Assert.Contains("Introduction [Homes]", page);
+                Assert.DoesNotContain("AuthenticationView", s.Do("click " + Forward + "AuthenticationView(Clone)/Close", "wait 1", "show " + Forward));
             }
         }
 

@@ -18,7 +18,7 @@ namespace UnityEngine.EventSystems
         // input module does. As in Unity a click on the UI is also the left button pressed and let go, which
         // every script's Update sees through Input: frame runs the frame in which the button goes down and the
         // one in which it goes up, the events coming after the scripts' Update as the event system's does.
-        // False when target is inactive or a canvas group turns the pointer away.
+        // False when target is inactive or under a canvas group that blocks no raycasts (interactable only turns off Selectables).
         public static bool Click(GameObject target, Action frame)
         {
             if (!Reachable(target)) return false;
@@ -107,7 +107,7 @@ namespace UnityEngine.EventSystems
 
         static bool Reachable(GameObject go)
         {
-            return go != null && go.activeInHierarchy && CanvasGroup.Allows(go.transform, true, true);
+            return go != null && go.activeInHierarchy && CanvasGroup.Allows(go.transform, false, true);
         }
 
         static void Act(GameObject go, Action action)
