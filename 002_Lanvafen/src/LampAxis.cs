@@ -2,8 +2,8 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// Drag handle named "x", "y" or "z" under a lamp. Dragging it moves the parent along that world
-/// axis only.
+/// Drag handle named "x", "y" or "z" under a lamp's axes. Dragging it moves the lamp along that
+/// world axis only.
 /// </summary>
 public class LampAxis : MonoBehaviour {
     private bool isUpdate = false;
@@ -14,9 +14,9 @@ public class LampAxis : MonoBehaviour {
     //-------------生命周期方法------------------
     // Use this for initialization
     void Start () {
-        lamp = transform.parent.gameObject;
+        lamp = transform.parent.parent.gameObject;
         goName = gameObject.name;
-        bb = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>();
+        bb = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>(true);
     }
 	
 	// Update is called once per frame
@@ -34,7 +34,7 @@ public class LampAxis : MonoBehaviour {
         bb.isDisableCamera = true;
         // The offset is kept from the press so the lamp keeps its grab point instead of jumping to
         // the cursor.
-        offset = Singleton<UploadModelManager>.Instance.lamp.transform.position - transform.position;
+        offset = lamp.transform.position - transform.position;
         isUpdate = true;
     }
 
@@ -47,7 +47,7 @@ public class LampAxis : MonoBehaviour {
     //转换坐标系更新灯的位置
     private void UpdateLampPos()
     {
-        var lampPos = Singleton<UploadModelManager>.Instance.lamp.transform.position;
+        var lampPos = lamp.transform.position;
         // The depth from WorldToScreenPoint keeps the cursor point on the plane at the handle's
         // distance from the camera.
         var m = Camera.main.ScreenToWorldPoint(new Vector3(
@@ -73,6 +73,6 @@ public class LampAxis : MonoBehaviour {
             newPos.x = lampPos.x;
             newPos.y = lampPos.y;
         }
-        transform.parent.position = newPos;
+        lamp.transform.position = newPos;
     }
 }

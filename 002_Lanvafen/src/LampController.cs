@@ -22,7 +22,7 @@ public class LampController : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        bb = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>();
+        bb = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>(true);
         CreateLampAxis();
     }
 

@@ -293,12 +293,12 @@ public class ModelController : MonoBehaviour
     /// </summary>
     void DisableCamera()
     {
-        BirdViewBehaviour birdViewBehaviour = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>();
+        BirdViewBehaviour birdViewBehaviour = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>(true);
         birdViewBehaviour.isDisableCamera = true;
     }
     void EnableCamera()
     {
-        BirdViewBehaviour birdViewBehaviour = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>();
+        BirdViewBehaviour birdViewBehaviour = CameraControl.Instance.GetCameraBehaviour(CameraView.GoodsView).GetComponentInChildren<BirdViewBehaviour>(true);
         birdViewBehaviour.isDisableCamera = false;
     }
 }

@@ -35,7 +35,6 @@ public class SetOrientationPanel : MonoBehaviour
     void Start()
     {
         model = Singleton<UploadModelManager>.Instance.model;
-        model.AddComponent<ModelController>();
 
         Transform childTrans = transform.Find("Btns");
         forward = childTrans.Find("Forward").gameObject;

@@ -8,7 +8,6 @@ public class UploadModelManager : Singleton<UploadModelManager>
     public GameObject model;
     // The link UploadGoodsFile answered for the model; EditModelView saves the goods item with it.
     public string modelLink;
-    public GameObject lamp;
     public Vector3 modelSize;
     public AssistPlaneType assistPlaneType;
 

@@ -9,13 +9,14 @@ namespace UnityEngine
         /// <summary>Raised each frame after Update and before coroutines and LateUpdate.</summary>
         public static event Action FrameUpdate;
 
-        /// <summary>Runs one frame: Start, FixedUpdate, Update, FrameUpdate, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate, mouse messages, Update, FrameUpdate, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void Tick(float deltaTime)
         {
             Time.Advance(deltaTime);
             Scene.RunStarts();
             Scene.Call(m => m.FixedUpdate);
             Coroutines.Resume(Phase.Fixed);
+            Scene.SendMouse();
             Scene.Call(m => m.Update);
             Invokes.Run();
             if (FrameUpdate != null) FrameUpdate();

@@ -10,7 +10,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
 
-        public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
+        public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause,
+            OnMouseDown, OnMouseDrag, OnMouseUp;
 
         internal static Messages For(Type type)
         {
@@ -21,7 +22,8 @@ namespace UnityEngine
                 Awake = Find(type, "Awake", 0), OnEnable = Find(type, "OnEnable", 0), Start = Find(type, "Start", 0),
                 Update = Find(type, "Update", 0), LateUpdate = Find(type, "LateUpdate", 0), FixedUpdate = Find(type, "FixedUpdate", 0),
                 OnDisable = Find(type, "OnDisable", 0), OnDestroy = Find(type, "OnDestroy", 0),
-                OnApplicationQuit = Find(type, "OnApplicationQuit", 0), OnApplicationPause = Find(type, "OnApplicationPause", 1)
+                OnApplicationQuit = Find(type, "OnApplicationQuit", 0), OnApplicationPause = Find(type, "OnApplicationPause", 1),
+                OnMouseDown = Find(type, "OnMouseDown", 0), OnMouseDrag = Find(type, "OnMouseDrag", 0), OnMouseUp = Find(type, "OnMouseUp", 0)
             };
             cache[type] = m;
             return m;
@@ -42,6 +44,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Object> pending = new List<Object>();
+        static GameObject mouseDown;
 
         internal static object Send(MonoBehaviour b, MethodInfo m, params object[] args)
         {
@@ -217,6 +220,28 @@ namespace UnityEngine
                 if (b.m_Started && b.m_EnabledState && !b.m_Destroyed) Send(b, message(b.messages));
         }
 
+        // Unity's mouse messages: the left button's press sends OnMouseDown to the scripts of the object whose collider the main
+        // camera's ray under the mouse hits first, OnMouseDrag goes to that object each later frame the button is held, OnMouseUp on release.
+        internal static void SendMouse()
+        {
+            Camera cam = Camera.main;
+            RaycastHit hit;
+            if (Input.GetMouseButtonDown(0))
+            {
+                mouseDown = cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cam.cullingMask & Physics.DefaultRaycastLayers) ? hit.collider.gameObject : null;
+                SendTo(mouseDown, m => m.OnMouseDown);
+            }
+            else if (!Input.GetMouseButton(0)) { SendTo(mouseDown, m => m.OnMouseUp); mouseDown = null; }
+            else SendTo(mouseDown, m => m.OnMouseDrag);
+        }
+
+        static void SendTo(GameObject go, Func<Messages, MethodInfo> message)
+        {
+            if (go != null && go.activeInHierarchy)
+                foreach (Component c in go.m_Components.ToArray())
+                    if (c is MonoBehaviour && !c.m_Destroyed) Send((MonoBehaviour)c, message(((MonoBehaviour)c).messages));
+        }
+
         internal static void Clear()
         {
             for (int pass = 0; roots.Count > 0 && pass < 10; pass++)
@@ -227,6 +252,7 @@ namespace UnityEngine
             roots.Clear();
             behaviours.Clear();
             pending.Clear();
+            mouseDown = null;
         }
     }
 }
