@@ -164,7 +164,7 @@ public class EditModelView : ViewPresenter {
 			return;
 		}
 		APIHelper.DoWaiting();
-		APIHelper.AddGoods(-1, info.Name, info.Categorys, info.StyleId, info.ColorType, info.Length, info.Width, info.Height, Singleton<UploadModelManager>.Instance.modelLink, null, string.Empty, string.Empty, null, string.Empty, 0, info.BrandId, info.Tags, 1, (result, status) => {
+		APIHelper.AddGoods(-1, info.Name, info.Categorys, info.StyleId, info.ColorType, info.Length, info.Width, info.Height, Singleton<UploadModelManager>.Instance.modelLink, null, string.Empty, string.Empty, null, string.Empty, 0, info.BrandId, info.Tags, info.AccessLevel, (result, status) => {
 			if (status == HTTPStatus.OK) {
 				//我的物品重新载入, 列出新物品
 				DropModel();

@@ -54,6 +54,8 @@ public class GoodBasicInfoPanel : MonoBehaviour
     public string Name { get { return nameInputField.text; } }
     public int StyleId { get { int i = PickedIndex(styleBar); return i == -1 ? 0 : ConfigHelper.Category.Styles[i].Id; } }
     public int ColorType { get { int i = PickedIndex(toneBar); return i == -1 ? 0 : ConfigHelper.Category.Colors[i].Id; } }
+    // The picked AuthorityBar toggle's index + 1 (1 public, 2 private), public when none is picked.
+    public int AccessLevel { get { int i = PickedIndex(authorityBar); return i == -1 ? 1 : i + 1; } }
     public int Length { get { int v; int.TryParse(lengthInputField.text, out v); return v; } }
     public int Width { get { int v; int.TryParse(widthInputField.text, out v); return v; } }
     public int Height { get { int v; int.TryParse(heightInputField.text, out v); return v; } }
