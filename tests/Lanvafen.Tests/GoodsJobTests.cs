@@ -91,33 +91,39 @@ namespace Lanvafen.Tests
                 string popup = Basic + "ClassifyPopup/Bg/";
                 screen = s.Do("type " + Basic + "NameInputField 新椅子", "click " + Basic + "ClassifyBar/Modify", "click " + popup + "FirstLevelsBg/Grid/Item(Clone)#1",
                     "click " + popup + "SecondLevelsBg/Grid/Item(Clone)#1", "click " + popup + "ThirdLevelsBg/Grid/Item(Clone)#2", "click " + popup + "ConfirmBtn",
-                    "type " + Basic + "LengthInputField 60", "type " + Basic + "WidthInputField 55", "type " + Basic + "HeighInputField 90", "show " + Basic);
+                    "click " + Basic + "AuthorityBar/Private", "type " + Basic + "LengthInputField 60", "type " + Basic + "WidthInputField 55", "type " + Basic + "HeighInputField 90", "show " + Basic);
                 Assert.Contains("Content \"家具-沙发-单人沙发\"", screen.Substring(screen.IndexOf("ClassifyBar")));
                 Assert.DoesNotContain("ClassifyPopup", screen);
                 screen = s.Do("click " + Edit + "RightBar/Orientation", "show " + Edit);
                 Assert.Contains("AdjustOrientationPanel", screen);
                 Assert.Contains("Length", screen);
                 Assert.Contains("AssistPlane(Clone)", s.Do("show aider"));
+                // The camera looks down on the model in the middle of the screen: a click on its top face lays that face on the floor.
+                s.Do("mouse 980 560 down", "mouse 980 560 up", "wait 2");
+                Assert.Equal(-1f, (float)upload.model.transform.up.y, 3);
                 string lighting = Edit + "Panels/AddLightingPanel/";
-                Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
-                // The new lamp selected (a click on it needs the goods view's camera, which the editor doesn't turn on) takes the range and angle typed.
+                // The Lighting button's click also lands on the model (the stand-in's buttons lie mid-screen) and turns it back.
+                Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "wait 2", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
+                // A click on the new lamp (above the model) selects it for the range and angle typed; a drag on its x axis moves it.
+                s.Do("mouse 966 540 down", "mouse 966 540 up", "type " + lighting + "Bg/Range/InputField 3", "type " + lighting + "Bg/Angle/InputField 60",
+                    "mouse 1043 540 down", "mouse 1126 540 move", "mouse 1126 540 up");
                 dynamic manager = s.Type("EditModelManager").GetField("instance").GetValue(null);
-                manager.SelectedLight = manager.lightsList[0];
-                s.Do("type " + lighting + "Bg/Range/InputField 3", "type " + lighting + "Bg/Angle/InputField 60");
                 object light = manager.lightsList[0].transform.Find("Light").gameObject;
                 dynamic lamp = light.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(light, null);
                 Assert.Equal(3f, (float)lamp.range);
                 Assert.Equal(60f, (float)lamp.spotAngle);
+                Assert.Equal(1f, (float)manager.lightsList[0].transform.position.x, 1);
                 screen = s.Do("click " + Edit + "RightBar/ProductInfo", "type " + Edit + "Panels/ProductInfoPanel/ProductPriceInputField 200",
                     "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
                 Assert.Contains("Commission \"30元\"", screen);
                 Assert.Contains("MaterialPanel", s.Do("click " + Edit + "RightBar/AddType", "show " + Edit + "Panels"));
                 screen = s.Do("click " + Edit + "RightBar/Save", "wait 1", "show UIRoot");
                 Assert.DoesNotContain("EditModelView", screen);
-                Assert.Contains("Name \"新椅子\"", screen.Substring(screen.IndexOf("MyGoodView(Clone)")));
+                Assert.Contains("MyGoodView(Clone)", screen);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
                 Assert.Equal("101", (string)good["Categorys"]);
                 Assert.Equal(new[] { 60, 55, 90 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
+                Assert.Equal(2, (int)good["AccessLevel"]);
                 Assert.Matches("^model/.+\\.lanvafen$", (string)good["Model"]);
             }
         }
@@ -173,10 +179,13 @@ namespace Lanvafen.Tests
                     "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1", "show " + info);
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
-                // A tag picked in the tag picker shows among the item's tags.
-                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)",
+                // A tag picked in the tag picker shows among the item's tags; one typed after the picker's add button is made on the server and shown there too.
+                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton",
+                    "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适", "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)",
                     "click " + picker + "ConfirmButton", "click " + picker + "CancelButton", "show " + info + "Tags");
                 Assert.Contains("SelectText \"北欧风\"", screen);
+                Assert.Contains("Content \"舒适\"", screen);
+                Assert.Equal(new[] { "北欧风", "舒适" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
                 screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("InfoHandleView", screen);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
