@@ -102,8 +102,7 @@ namespace Lanvafen.Tests
                 s.Do("mouse 980 560 down", "mouse 980 560 up", "wait 2");
                 Assert.Equal(-1f, (float)upload.model.transform.up.y, 3);
                 string lighting = Edit + "Panels/AddLightingPanel/";
-                // The Lighting button's click also lands on the model (the stand-in's buttons lie mid-screen) and turns it back.
-                Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "wait 2", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
+                Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
                 // A click on the new lamp (above the model) selects it for the range and angle typed; a drag on its x axis moves it.
                 s.Do("mouse 966 540 down", "mouse 966 540 up", "type " + lighting + "Bg/Range/InputField 3", "type " + lighting + "Bg/Angle/InputField 60",
                     "mouse 1043 540 down", "mouse 1126 540 move", "mouse 1126 540 up");
