@@ -367,6 +367,7 @@ public static class HousePlanHelper
             targetRoomId = same.Id;
         }
         List<Goods> copies = srcRoom == null ? new List<Goods>() : src.DecorateList.FindAll(m => m.RoomId == srcRoomId);
+        Lanvafen.MelvoVio.Models.Room target = Plan.Rooms.Find(m => m.Id == targetRoomId);
         Plan.DecorateList.RemoveAll(m => m.RoomId == targetRoomId);
         foreach (Goods goods in copies)
         {
@@ -377,6 +378,23 @@ public static class HousePlanHelper
             foreach (string prefix in new[] { string.Empty, "floor_", "ceiling_" })
             {
                 if (copy.AttachId == prefix + srcRoomId) copy.AttachId = prefix + targetRoomId;
+            }
+            // A face of the source room's i-th wall (from its i-th corner) becomes the target room's i-th, round as many
+            // as it has; its side in the room is bk when it runs as the room's corners do (WallManager.Sync), else fr.
+            int i = (srcRoom.WallSurfaces ?? new List<Wall>()).FindIndex(w => w.Id == copy.AttachId);
+            if (i >= 0)
+            {
+                i %= target.WallSurfaces.Count;
+                copy.AttachId = target.WallSurfaces[i].Id;
+                if (copy.Param == "FR" || copy.Param == "BK") copy.Param = target.WallSurfaces[i].StartId == target.VertexIds[i] ? "BK" : "FR";
+            }
+            // A lamp's light, stored under the lamp's id, goes with it.
+            Lighting light = src.Lights.Find(l => l.Id == goods.Id);
+            if (light != null)
+            {
+                light = light.Clone();
+                light.Id = copy.Id;
+                WriteLighting(light);
             }
             Plan.DecorateList.Add(copy);
         }

@@ -271,16 +271,33 @@ namespace Lanvafen.Tests
         [Fact]
         public void ARoomsDecorationIsCopiedAndPastedIntoAnotherRoom()
         {
-            using (Decorating d = new Decorating(true, true))
+            // Two new designs, each a 4 m by 3 m room drawn round (0, 0) with its default paint, skirting and lamp (lit).
+            using (JobSession d = new JobSession(s => s["Bundles"]["default/lamp.lanvafen"]["CeilingLamp"]["children"] = JsonNode.Parse("[{\"name\":\"lightpoint\"}]")))
             {
+                const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
+                string[] draw = { "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
+                    "click " + Mini + "GoDecorate", "wait 2" };
+                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign");
+                d.Do(draw);
+                d.Do("click " + Main + "PlanAdd", "wait 0.5", "click " + Forward + "SearchView(Clone)/NewDesign", "wait 1");
+                d.Do(draw);
+                // The second design's copied, pasted into the first's room (the mini-map picks a room of the first design only).
                 d.Do(MiniMenu);
-                d.Do("mouse " + LivingRoomOfTwo + " down", "mouse " + LivingRoomOfTwo + " up", "click " + Mini + "Group/Menu/Copy",
-                    "mouse " + Bedroom + " down", "mouse " + Bedroom + " up", "click " + Mini + "Group/Menu/Praste", "wait 1");
-                JsonNode[] pasted = d.Goods.Where(g => (string)g["RoomId"] == "r2").OrderBy(g => (string)g["GoodsId"]).ToArray();
-                Assert.Equal(new[] { "1", "4" }, pasted.Select(g => (string)g["GoodsId"]));
-                Assert.All(pasted, g => Assert.Equal("floor_r2", (string)g["AttachId"]));
-                Assert.NotNull(d.Item("g2"));
-                Assert.Equal(new[] { (string)pasted[0]["Id"] }, d.InRoom("r2"));
+                d.Do("click " + Mini + "Group/Menu/Copy", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1", "mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up",
+                    "click " + Mini + "Group/Menu/Praste", "wait 1", "click " + Mini + "Group/Menu/Rotate", "wait 1");
+                JsonNode plan = d.Plan, room = plan["Rooms"][0];
+                JsonNode[] pasted = plan["DecorateList"].AsArray().ToArray();
+                string lamp = (string)pasted.Single(g => (string)g["GoodsId"] == "113")["Id"];
+                Assert.DoesNotContain(d.Server.Logs, log => log.Contains("NullReferenceException"));
+                Assert.Equal(room["WallSurfaces"].AsArray().Select(w => (string)w["Id"]).OrderBy(w => w), pasted.Where(g => (int)g["Layer"] == 12).Select(g => (string)g["AttachId"]).OrderBy(w => w));
+                Assert.All(pasted.Where(g => (int)g["Layer"] > 14), g => Assert.Equal((string)room["WallSurfaces"][0]["Id"], (string)g["AttachId"]));
+                Assert.Equal("floor_" + room["Id"], (string)pasted.Single(g => (int)g["Layer"] == 10)["AttachId"]);
+                Assert.Contains(plan["Lights"].AsArray(), l => (string)l["Id"] == lamp);
+                Assert.Equal(90, (float)pasted.Single(g => (string)g["Id"] == lamp)["Angle"]["X"]);
+                // Clearing the room takes the lamp, its light and the skirting out, and the paint off.
+                d.Do("click " + Mini + "Group/Menu/Clear", "click UIRoot/MessageBox/Action/True/Button", "wait 1");
+                Assert.All(d.Plan["DecorateList"].AsArray(), g => Assert.Equal("local", (string)g["Path"]));
+                Assert.DoesNotContain(d.Plan["Lights"].AsArray(), l => (string)l["Id"] == lamp);
             }
         }
 
