@@ -16,30 +16,25 @@ namespace Lanvafen.Tests
         // Screen points in the bird view the plan opens in: on the sofa, on the floor, on the right wall, on the door and on
         // the floor where the door is not in front of it.
         const string Sofa = "960 687", Floor = "778 475", Wall = "1356 763", Door = "709 451", FloorPastDoor = "1180 620";
-        // The mini-map's menu, opened; points on it: the living room alone, and the living room and the bedroom beside it.
+        // The mini-map's menu, opened; a point on it: the living room.
         static readonly string[] MiniMenu = { "click " + Mini + "Display/Toggle", "click " + Mini + "Group/Arraw", "wait 1" };
-        const string LivingRoom = "1738 827", LivingRoomOfTwo = "1682 827", Bedroom = "1813 827";
+        const string LivingRoom = "1738 827";
 
         // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D: furnished
-        // as the sample is, else bare; with a bare 3 m by 3 m bedroom (r2) beside it, or with the sample's door (d1, in
-        // the front wall) and a door in it (g3), if asked; goods are catalogue entries added to the server stand-in's
+        // as the sample is, else bare; with the sample's door (d1, in the front wall) and a door in it (g3), if asked; goods are catalogue entries added to the server stand-in's
         // data, each with a blank bundle.
         sealed class Decorating : JobSession
         {
-            public Decorating(bool furnished = true, bool bedroom = false, bool door = false, params JsonObject[] goods)
+            public Decorating(bool furnished = true, bool door = false, params JsonObject[] goods)
                 : base(seed => AddGoods(seed, goods))
             {
                 string file = SignIn().PlanFile(null, furnished);
-                if (bedroom || door)
+                if (door)
                 {
                     JsonNode plan = JsonNode.Parse(File.ReadAllText(file));
-                    if (bedroom) AddBedroom(plan["Plan"]);
-                    if (door)
-                    {
-                        plan["Plan"]["Doorways"] = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["DesignWorks"][0]["Plan"]["Doorways"].DeepClone();
-                        plan["Plan"]["DecorateList"].AsArray().Add(JsonNode.Parse("{\"Id\":\"g3\",\"GoodsId\":\"117\",\"RoomId\":\"r1\",\"AttachId\":\"doorbox_d1\",\"Position\":{\"X\":0,\"Y\":0,\"Z\":0},"
-                            + "\"Angle\":{\"X\":0,\"Y\":0,\"Z\":0},\"Scale\":{\"X\":1,\"Y\":1,\"Z\":1},\"Size\":{\"X\":90,\"Y\":210,\"Z\":24},\"Path\":\"default/door.lanvafen\",\"Layer\":11,\"ResType\":11,\"Param\":\"\"}"));
-                    }
+                    plan["Plan"]["Doorways"] = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["DesignWorks"][0]["Plan"]["Doorways"].DeepClone();
+                    plan["Plan"]["DecorateList"].AsArray().Add(JsonNode.Parse("{\"Id\":\"g3\",\"GoodsId\":\"117\",\"RoomId\":\"r1\",\"AttachId\":\"doorbox_d1\",\"Position\":{\"X\":0,\"Y\":0,\"Z\":0},"
+                        + "\"Angle\":{\"X\":0,\"Y\":0,\"Z\":0},\"Scale\":{\"X\":1,\"Y\":1,\"Z\":1},\"Size\":{\"X\":90,\"Y\":210,\"Z\":24},\"Path\":\"default/door.lanvafen\",\"Layer\":11,\"ResType\":11,\"Param\":\"\"}"));
                     File.WriteAllText(file, plan.ToJsonString());
                 }
                 Start("/o", file).Do("wait 1");
@@ -129,7 +124,7 @@ namespace Lanvafen.Tests
         [Fact]
         public void ASelectedDoorIsTurnedToFaceTheOtherWayAndOpened()
         {
-            using (Decorating d = new Decorating(true, false, true))
+            using (Decorating d = new Decorating(true, true))
             {
                 string menu = d.Do("mouse " + Door + " down", "mouse " + Door + " up", "wait 0.5", "show " + Menu.TrimEnd('/'));
                 Assert.Contains("Face", menu);
@@ -191,7 +186,7 @@ namespace Lanvafen.Tests
         [Fact]
         public void FinishesGoOnTheWallsFloorCeilingAndDoorAndCtrlPaintsEveryWall()
         {
-            using (Decorating d = new Decorating(true, false, true, Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
+            using (Decorating d = new Decorating(true, true, Tile(11, "仿古砖", "DM", 2), Tile(12, "拼花", "PH", 2), Tile(13, "踢脚线", "TJ", 11), Tile(14, "石膏吊顶", "DD", 1)))
             {
                 d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Thirds/20101", "wait 1",
                     "key LeftControl down", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "key LeftControl up", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) " + Door, "wait 1");
@@ -271,8 +266,8 @@ namespace Lanvafen.Tests
         [Fact]
         public void ARoomsDecorationIsCopiedAndPastedIntoAnotherRoom()
         {
-            // Two new designs, each a 4 m by 3 m room drawn round (0, 0) with its default paint, skirting and lamp (lit).
-            using (JobSession d = new JobSession(s => s["Bundles"]["default/lamp.lanvafen"]["CeilingLamp"]["children"] = JsonNode.Parse("[{\"name\":\"lightpoint\"}]")))
+            // Two new designs, each a 4 m by 3 m room drawn round (0, 0) with its default paint, skirting and lamp.
+            using (JobSession d = new JobSession())
             {
                 const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
                 string[] draw = { "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
@@ -375,17 +370,6 @@ namespace Lanvafen.Tests
                 d.Do("click " + Main + "PlanAdd", "wait 0.5", "click UIRoot/UIForward/SearchView(Clone)/NewDesign", "wait 1", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1");
                 Assert.Equal(new[] { (string)saved["Id"] }, d.ShownHouses());
             }
-        }
-
-        // A second room, r2, east of the living room, sharing its wall w2.
-        static void AddBedroom(JsonNode plan)
-        {
-            plan["Vertexs"].AsArray().Add(JsonNode.Parse("{\"Id\":\"v5\",\"Data\":{\"X\":7,\"Y\":0}}"));
-            plan["Vertexs"].AsArray().Add(JsonNode.Parse("{\"Id\":\"v6\",\"Data\":{\"X\":7,\"Y\":3}}"));
-            foreach (string[] w in new[] { "w5 v2 v5 4 0 7 0 0", "w6 v5 v6 7 0 7 3 90", "w7 v6 v3 7 3 4 3 180" }.Select(w => w.Split(' ')))
-                plan["Walls"].AsArray().Add(JsonNode.Parse(string.Format("{{\"Id\":\"{0}\",\"StartId\":\"{1}\",\"EndId\":\"{2}\",\"StartVertex\":{{\"Id\":\"{1}\",\"Data\":{{\"X\":{3},\"Y\":{4}}}}},"
-                    + "\"EndVertex\":{{\"Id\":\"{2}\",\"Data\":{{\"X\":{5},\"Y\":{6}}}}},\"Width\":0.24,\"Height\":2.8,\"Angle\":{7},\"Type\":1,\"WallFaceId\":\"f{0}\"}}", w)));
-            plan["Rooms"].AsArray().Add(JsonNode.Parse("{\"Id\":\"r2\",\"VertexIds\":[\"v2\",\"v5\",\"v6\",\"v3\"],\"Name\":\"卧室\",\"MidVert\":{\"X\":5.5,\"Y\":1.5},\"Size\":{\"X\":3,\"Y\":3},\"WallSurfaces\":[]}"));
         }
 
         // A catalogue entry of the tile list (third level 20202).
