@@ -19,10 +19,14 @@ namespace Lanvafen.Tests
         // The mini-map's menu, opened; a point on it: the living room.
         static readonly string[] MiniMenu = { "click " + Mini + "Display/Toggle", "click " + Mini + "Group/Arraw", "wait 1" };
         const string LivingRoom = "1738 827";
+        // From the search page: a new design, a 4 m by 3 m rectangle drawn round (0, 0) in it (13 m across the screen's height), then 3D.
+        const string Forward = "UIRoot/UIForward/", Rect = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
+        static readonly string[] DrawnDesign = { "click " + Forward + "SearchView(Clone)/NewDesign", "wait 1", "click " + Rect, "mouse 794 415 move", "mouse 794 415 down",
+            "mouse 960 540 move", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Rect, "click " + Mini + "GoDecorate", "wait 2" };
 
         // A signed-in user with the sample 4 m by 3 m living room (sofa, oak floor) opened from a file, in 3D: furnished
-        // as the sample is, else bare; with the sample's door (d1, in the front wall) and a door in it (g3), if asked; goods are catalogue entries added to the server stand-in's
-        // data, each with a blank bundle.
+        // as the sample is, else bare; with the sample's door (d1, in the front wall) and a door in it (g3), if asked;
+        // goods are catalogue entries added to the server stand-in's data, each with a blank bundle.
         sealed class Decorating : JobSession
         {
             public Decorating(bool furnished = true, bool door = false, params JsonObject[] goods)
@@ -213,11 +217,8 @@ namespace Lanvafen.Tests
         {
             using (JobSession d = new JobSession())
             {
-                const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
-                // A 4 m by 3 m rectangle drawn round (0, 0) in a new design (13 m across the screen's height), then 3D.
-                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign",
-                    "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 960 540 move", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
-                    "click " + Mini + "GoDecorate", "wait 2");
+                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close");
+                d.Do(DrawnDesign);
                 string right = (string)d.Plan["Walls"].AsArray().Single(w => (float)w["StartVertex"]["Data"]["X"] == 2 && (float)w["EndVertex"]["Data"]["X"] == 2)["WallFaceId"];
                 // The right wall, seen from the bird view, is picked.
                 d.Do("mouse 1374 745 move", "mouse 1374 745 down", "mouse 1374 745 up", "wait 0.5");
@@ -269,13 +270,10 @@ namespace Lanvafen.Tests
             // Two new designs, each a 4 m by 3 m room drawn round (0, 0) with its default paint, skirting and lamp.
             using (JobSession d = new JobSession())
             {
-                const string Forward = "UIRoot/UIForward/", Tools = "UIRoot/UIBack/DrawView(Clone)/Draw/Rect";
-                string[] draw = { "click " + Tools, "mouse 794 415 move", "mouse 794 415 down", "mouse 1126 665 move", "mouse 1126 665 up", "mouse 1708 125 move", "click " + Tools,
-                    "click " + Mini + "GoDecorate", "wait 2" };
-                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close", "click " + Forward + "SearchView(Clone)/NewDesign");
-                d.Do(draw);
-                d.Do("click " + Main + "PlanAdd", "wait 0.5", "click " + Forward + "SearchView(Clone)/NewDesign", "wait 1");
-                d.Do(draw);
+                d.SignIn().Start().Do("click " + Forward + "PurePersonalView(Clone)/Home", "click " + Forward + "RichHomeView(Clone)/Close");
+                d.Do(DrawnDesign);
+                d.Do("click " + Main + "PlanAdd", "wait 0.5");
+                d.Do(DrawnDesign);
                 // The second design's copied, pasted into the first's room (the mini-map picks a room of the first design only).
                 d.Do(MiniMenu);
                 d.Do("click " + Mini + "Group/Menu/Copy", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1", "mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up",
@@ -367,7 +365,7 @@ namespace Lanvafen.Tests
                 JsonNode plan = d.Call("GetHousePlan", "id", (string)saved["Id"]);
                 Assert.Contains(plan["DecorateList"].AsArray(), g => (string)g["Id"] == "g1");
                 // A new plan's tab, then the copy's again: only the copy is in view.
-                d.Do("click " + Main + "PlanAdd", "wait 0.5", "click UIRoot/UIForward/SearchView(Clone)/NewDesign", "wait 1", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1");
+                d.Do("click " + Main + "PlanAdd", "wait 0.5", "click " + Forward + "SearchView(Clone)/NewDesign", "wait 1", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1");
                 Assert.Equal(new[] { (string)saved["Id"] }, d.ShownHouses());
             }
         }
