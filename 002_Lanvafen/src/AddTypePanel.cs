@@ -1441,17 +1441,15 @@ public class AddTypePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Input that int.TryParse rejects returns opaque white.
+    /// Reads the "#RRGGBBAA" text the colour fields show. Input that ColorUtility.TryParseHtmlString
+    /// rejects returns opaque white.
     /// </summary>
     private Color HexToRGB(string hex)
     {
-        int i = 0;
-        if (int.TryParse(hex, out i))
+        Color color;
+        if (ColorUtility.TryParseHtmlString(hex, out color))
         {
-            int r = (i >> 16) & 0xFF;
-            int g = (i >> 8) & 0xFF;
-            int b = i & 0xFF;
-            return new Color(r, g, b, 1);
+            return color;
         }
         return new Color(1, 1, 1, 1);
     }

@@ -101,6 +101,9 @@ namespace Lanvafen.Tests
                 // The camera looks down on the model in the middle of the screen: a click on its top face lays that face on the floor.
                 s.Do("mouse 980 560 down", "mouse 980 560 up", "wait 2");
                 Assert.Equal(-1f, (float)upload.model.transform.up.y, 3);
+                // The panels lie beside the right bar: a click on their controls leaves the model as it lies.
+                s.Do("click " + Edit + "RightBar/BasicInfo", "click " + Basic + "AuthorityBar/Public", "click " + Basic + "AuthorityBar/Private", "wait 2");
+                Assert.Equal(-1f, (float)upload.model.transform.up.y, 3);
                 string lighting = Edit + "Panels/AddLightingPanel/";
                 Assert.Contains("LampAxis(Clone)", s.Do("click " + Edit + "RightBar/Lighting", "click " + lighting + "Bg/Type/SpotLight", "click " + lighting + "CreateLight", "show Lamp(Clone)"));
                 // A click on the new lamp (above the model) selects it for the range and angle typed; a drag on its x axis moves it.
@@ -147,6 +150,12 @@ namespace Lanvafen.Tests
                 dynamic material = ((object)model).GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.MeshRenderer")).Invoke(model, null).sharedMaterial;
                 Assert.Equal(128 / 255f, (float)material.color.a, 3);
                 Assert.Equal(20, (int)material.mainTexture.width);
+                // A colour typed as the fields show it goes on the material, and on the colour button that seeds the palette.
+                s.Do("type " + panel + "BaseColorInput #FF8000FF", "click " + panel + "SpecularCheck", "type " + panel + "SpecularColorInput #FF8000FF", "type " + panel + "Advanced/SelfLuminusInput #FF8000FF");
+                foreach (string name in new[] { "_Color", "_SpecColor", "_EmissionColor" })
+                    Assert.Equal(0.5f, (float)material.GetColor(name).g, 2);
+                Assert.Equal(128 / 255f, (float)material.color.a, 3);
+                Assert.Contains("HexColorValue [FF8000]", s.Do("click " + panel + "BaseColorBtn", "show " + Edit + "Panels/AddTypePanel/PalettePanel"));
             }
         }
 
