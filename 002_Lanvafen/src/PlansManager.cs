@@ -554,6 +554,7 @@ public class HomePlan
         // paired or the house drifts.
         housetype.HouseObj.transform.position += new Vector3(0, 0, -1000f);
         HouseType.House = "Homes/" + planid;
+        GlobalValue.JZ = housetype.HouseObj.transform;
         plantime = DataManager.GetPlanTime();
         ISingleton<LightManager>.Instance.SwichPlanLighs(planid, false);
         EnterTimeManager(plantime);

@@ -143,6 +143,11 @@ public class RoomManager : Singleton<RoomManager>
         {
             if (!plan.Rooms.Exists(r => r.Id == id))
             {
+                if (DecorateMenuModel.curSelectRoomId == id)
+                {
+                    ViewHelper.Close();
+                    DecorateMenuModel.curSelectRoomId = string.Empty;
+                }
                 controllers[id].Destroy();
                 controllers.Remove(id);
             }

@@ -274,10 +274,15 @@ namespace Lanvafen.Tests
                 d.Do(DrawnDesign);
                 d.Do("click " + Main + "PlanAdd", "wait 0.5");
                 d.Do(DrawnDesign);
-                // The second design's copied, pasted into the first's room (the mini-map picks a room of the first design only).
+                // The first design's room picked on the mini-map, turned and copied, pasted into the second's room picked in its
+                // tab and turned again.
+                string[] pick = { "mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up" };
                 d.Do(MiniMenu);
-                d.Do("click " + Mini + "Group/Menu/Copy", "click " + Main + "PlanBg/HousePlans/Plan0", "wait 1", "mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up",
-                    "click " + Mini + "Group/Menu/Praste", "wait 1", "click " + Mini + "Group/Menu/Rotate", "wait 1");
+                d.Do("click " + Main + "PlanBg/HousePlans/Plan0", "wait 1");
+                d.Do(pick);
+                d.Do("click " + Mini + "Group/Menu/Rotate", "wait 1", "click " + Mini + "Group/Menu/Copy", "click " + Main + "PlanBg/HousePlans/Plan1", "wait 1");
+                d.Do(pick);
+                d.Do("click " + Mini + "Group/Menu/Praste", "wait 1", "click " + Mini + "Group/Menu/Rotate", "wait 1");
                 JsonNode plan = d.Plan, room = plan["Rooms"][0];
                 JsonNode[] pasted = plan["DecorateList"].AsArray().ToArray();
                 string lamp = (string)pasted.Single(g => (string)g["GoodsId"] == "113")["Id"];
@@ -286,7 +291,7 @@ namespace Lanvafen.Tests
                 Assert.All(pasted.Where(g => (int)g["Layer"] > 14), g => Assert.Equal((string)room["WallSurfaces"][0]["Id"], (string)g["AttachId"]));
                 Assert.Equal("floor_" + room["Id"], (string)pasted.Single(g => (int)g["Layer"] == 10)["AttachId"]);
                 Assert.Contains(plan["Lights"].AsArray(), l => (string)l["Id"] == lamp);
-                Assert.Equal(90, (float)pasted.Single(g => (string)g["Id"] == lamp)["Angle"]["X"]);
+                Assert.Equal(180, (float)pasted.Single(g => (string)g["Id"] == lamp)["Angle"]["X"]);
                 // Clearing the room takes the lamp, its light and the skirting out, and the paint off.
                 d.Do("click " + Mini + "Group/Menu/Clear", "click UIRoot/MessageBox/Action/True/Button", "wait 1");
                 Assert.All(d.Plan["DecorateList"].AsArray(), g => Assert.Equal("local", (string)g["Path"]));

@@ -143,6 +143,23 @@ namespace Lanvafen.Tests
                 editor.Do("drag " + Tools + "Sharp/Top " + Screen(1, 1));
                 editor.Click(1, 1);
                 Assert.Equal(new[] { "-1,-0.5", "-1,2.5", "0,2.5", "0,3.5", "2,2.5", "2,3.5", "3,-0.5", "3,2.5" }, Corners(editor.Plan));
+                // A rectangle dropped exactly onto an equal one is merged into it: no panel or selection is left on the
+                // dropped room, and the room left is named, a design added and a tab closed.
+                editor.Do("drag " + Tools + "Sharp/Rect " + Screen(3, -3));
+                editor.Click(3, -3);
+                editor.Click(-5, -3);
+                editor.Do("drag " + Tools + "Sharp/Rect " + Screen(3, -3));
+                editor.Click(3, -3);
+                Assert.Equal(2, editor.Plan["Rooms"].AsArray().Count);
+                Assert.DoesNotContain("RoomControlView", editor.Do("show " + Middle));
+                editor.Click(3, -3);
+                editor.Do("type " + Middle + "RoomControlView/Type/Custom 书房");
+                Assert.Contains(editor.Plan["Rooms"].AsArray(), r => (string)r["Name"] == "书房");
+                editor.Do("click " + Back + "MainView(Clone)/PlanAdd", "wait 0.5", "click " + Forward + "SearchView(Clone)/NewDesign", "wait 0.5");
+                Assert.Empty(editor.Plan["Rooms"].AsArray());
+                editor.Do("click " + Tabs + "Plan0/Close", "wait 0.5", "click " + Box + "Action/False/Button", "wait 1");
+                Assert.DoesNotContain("Plan0", editor.Do("show " + Tabs));
+                Assert.DoesNotContain(editor.Server.Logs, log => log.Contains("Exception"));
             }
         }
 
