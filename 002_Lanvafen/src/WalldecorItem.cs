@@ -94,6 +94,7 @@ class WalldecorItem : DecorateItem, IBoundsArea, ITransable
         //不知为何需要此处旋转
         itemgameobj.transform.localEulerAngles = new Vector3(270, GetAngle(wf.Normal, Vector3.back) - 180, 0);
         RenewPosition();
+        SaveParam();
     }
     /// <summary>
     /// Steps to the previous face in the room's list, wrapping from index 0 to the last.

@@ -305,6 +305,7 @@ namespace Backend
                 JsonNode deco = ReadJson(r.B("decosdata"));
                 if (!(deco is JsonObject))
                     throw Fail(7, "清单数据无效");
+                deco["BindOrderNum"] = p.Deco == null ? "" : Str(p.Deco["BindOrderNum"]);
                 p.Deco = deco.AsObject();
                 return new JsonObject();
             });

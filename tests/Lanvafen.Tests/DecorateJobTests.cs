@@ -297,8 +297,10 @@ namespace Lanvafen.Tests
         [Fact]
         public void RotatingTheSelectedRoomTurnsItsDecoration()
         {
-            using (Decorating d = new Decorating())
+            using (Decorating d = new Decorating(true, false, Tile(15, "挂画", "QM", 11)))
             {
+                // A picture hung on the right wall.
+                d.Do("click " + Main + "MenuBg/DecorateMenu/硬装", "click " + Sort + "Categorys/Seconds/202", "click " + Sort + "Categorys/Thirds/20202", "wait 1", "drag " + GoodsList + "GoodsItem(Clone) " + Wall, "wait 1");
                 d.Do(MiniMenu);
                 d.Do("mouse " + LivingRoom + " down", "mouse " + LivingRoom + " up", "click " + Mini + "Group/Menu/Rotate", "wait 1");
                 JsonNode sofa = d.Item("g1");
@@ -306,6 +308,16 @@ namespace Lanvafen.Tests
                 Assert.Equal(270, (float)sofa["Angle"]["X"]);
                 Assert.True((float)sofa["Position"]["X"] > 0.3f);
                 Assert.Equal(0f, (float)sofa["Position"]["Z"], 3);
+                // The picture goes on to the front wall, where the plan opened again hangs it.
+                string picture = (string)d.Goods.Single(g => (string)g["GoodsId"] == "15")["Id"], file = Path.Combine(d.Data, "room.m3d");
+                Func<string> at = () => ((dynamic)d.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { picture })).transform.position.ToString();
+                Assert.Equal("wf1", (string)d.Item(picture)["AttachId"]);
+                string hung = at();
+                JsonNode m3d = JsonNode.Parse(File.ReadAllText(file));
+                m3d["Plan"] = d.Plan;
+                File.WriteAllText(file, m3d.ToJsonString());
+                d.Start("/o", file).Do("wait 1");
+                Assert.Equal(hung, at());
             }
         }
 

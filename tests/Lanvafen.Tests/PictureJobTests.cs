@@ -228,7 +228,8 @@ namespace Lanvafen.Tests
         {
             Run(Bill());
             string button = Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid/RoomItemOfDecorationList(Clone)/Title/DetailButton";
-            Run("click " + button);
+            // An order number bound first stays bound through the room's saves.
+            Run("type " + List + "ERP/InputField ERP-9", "click " + List + "ERP/Create", "click " + button);
             // Price of the first row, the second hidden, the hidden rows shown and folded again, one item added and
             // filled in, another added and deleted.
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 40", "click " + Row + "2/OpenEye", "wait 1",
@@ -241,7 +242,8 @@ namespace Lanvafen.Tests
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 50", "click " + Detail + "Room/Save");
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 60", "click " + Detail + "Back", "click UIRoot/MessageBox/Action/False/Button", "wait 1");
 
-            JsonNode room = job.Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0];
+            JsonNode deco = job.Call("GetDecoList", "id", planId, "rebuild", "0"), room = deco["RoomDecos"][0];
+            Assert.Equal("ERP-9", (string)deco["BindOrderNum"]);
             JsonArray items = room["PublicDecoItems"].AsArray();
             Assert.Equal(3, items.Count);
             Assert.Equal(50, (float)items[0]["Price"]);
