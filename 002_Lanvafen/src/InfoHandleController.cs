@@ -12,8 +12,8 @@ public class InfoHandleController : UIController
     }
 
     /// <summary>
-    /// args: the view's operatingType (-1 new, 1 edit) and, to edit, the product id. Read when the
-    /// view starts, so they count on the opening call only.
+    /// args: the view's operatingType (-1 new, 1 edit) and, to edit, the product id; given, the view
+    /// fills its fields for them anew, also when it is shown again after Close hid it.
     /// </summary>
     public override void PassValue(params object[] args)
     {
@@ -24,6 +24,10 @@ public class InfoHandleController : UIController
         if (args.Length > 1)
         {
             (view as InfoHandleView).oldGoodID = (int)args[1];
+        }
+        if (args.Length > 0)
+        {
+            (view as InfoHandleView).ShowGoodInfo();
         }
     }
 

@@ -156,6 +156,40 @@ public class InfoHandleView : PersonalNextView
     {
         base.WhenStart();
         uploadSlider.SetActive(false);
+    }
+
+    /// <summary>
+    /// Fills the fields for operatingType and oldGoodID on each opening call (the controller's
+    /// PassValue), after clearing those of the item shown before: empty to create, the product's
+    /// own to edit.
+    /// </summary>
+    public void ShowGoodInfo()
+    {
+        for (int i = classifyGrid.transform.childCount - 1; i >= 0; i--)
+        {
+            DestroyImmediate(classifyGrid.transform.GetChild(i).gameObject);
+        }
+        for (int i = tagGrid.transform.childCount - 1; i >= 0; i--)
+        {
+            DestroyImmediate(tagGrid.transform.GetChild(i).gameObject);
+        }
+        for (int i = 0; i < styleTBS.Length; i++)
+        {
+            styleTBS[i].IsOn(false);
+        }
+        for (int i = 0; i < toneTBS.Length; i++)
+        {
+            toneTBS[i].IsOn(false);
+        }
+        nameInputField.text = brandInputField.text = lengthInputField.text = widthInputField.text = heightInputField.text = string.Empty;
+        selectedCategorys.Clear();
+        categorysDic.Clear();
+        addTagList.Clear();
+        myTags.Clear();
+        selectedStyleID = selectedColorID = 0;
+        oldTags = modelLink = imageLink = null;
+        imageFileByte = null;
+        isPictureChanged = isModelChanged = false;
         // The create mode starts with one empty "add" slot in the category grid. The edit mode
         // builds its slots from the product data once the server replies.
         if (operatingType == -1)
@@ -167,7 +201,6 @@ public class InfoHandleView : PersonalNextView
             var go = Instantiate(Resources.Load("UI/Prefabs/InfoViewClassfySingleItem")) as GameObject;
             go.transform.SetParent(classifyGrid.transform, false);
             ShowAddButtonOfTag(go.transform);
-            UIClickListener.Get(go.GetComponentInChildren<Button>().gameObject).ClickHandler = OnAddClassifyButtonClick;
         }
         else if (operatingType == 1)
         {
@@ -177,8 +210,8 @@ public class InfoHandleView : PersonalNextView
             uploadedModelBg.SetActive(true);
             ShowOldGoodInfo();
         }
-        // oldTags is only set inside the asynchronous detail callback. Tags shown here come from
-        // whatever oldTags holds at this moment, and an empty value gives only the "add" slot.
+        // oldTags, cleared above, is only set inside the asynchronous detail callback, so the tag
+        // grid gets only its "add" slot here.
         ShowGoodTag(oldTags);
         CacheMyTags();
     }

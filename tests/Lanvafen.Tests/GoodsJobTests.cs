@@ -119,6 +119,9 @@ namespace Lanvafen.Tests
                 screen = s.Do("click " + Edit + "RightBar/Save", "wait 1", "show UIRoot");
                 Assert.DoesNotContain("EditModelView", screen);
                 Assert.Contains("MyGoodView(Clone)", screen);
+                // Private, it is listed to its owner only.
+                Assert.Contains("新椅子", Names(screen));
+                Assert.Equal(0, (int)PlayerTests.Post(s.Http, s.Api + "Api/GetGoodsItems", "keyword", "新椅子")["Count"]);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
                 Assert.Equal("101", (string)good["Categorys"]);
                 Assert.Equal(new[] { 60, 55, 90 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
@@ -171,11 +174,22 @@ namespace Lanvafen.Tests
             using (Session s = new Session())
             {
                 s.Call("AddGoods", "name", "旧椅子", "categorys", "101", "length", "50", "width", "50", "height", "90", "model", "model/chair.lanvafen");
+                s.Call("AddGoods", "name", "旧桌子", "categorys", "102", "length", "120", "width", "60", "height", "75", "model", "model/desk.lanvafen");
                 s.Call("AddTag", "name", "北欧风");
                 s.Start();
                 string info = Forward + "InfoHandleView(Clone)/ScrollView/Content/", picker = Forward + "InfoHandleView(Clone)/ScrollView/TagSelectView(Clone)/";
-                string screen = s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField 旧椅子", "click " + Goods + "TopBar/SearchGoodBtn",
+                Func<string, string> edit = name => s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField " + name, "click " + Goods + "TopBar/SearchGoodBtn",
                     "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1", "show " + info);
+                // An item opened and closed before, then the view shown again for a new item and left by Back, leave nothing behind.
+                Assert.Contains("Name [旧桌子]", edit("旧桌子"));
+                dynamic ui = s.Type("UIManager").BaseType.GetProperty("Instance").GetValue(null);
+                s.Do("click " + Forward + "InfoHandleView(Clone)/Close", "wait 1");
+                ui.ShowUI((dynamic)Enum.Parse(s.Type("UIType"), "InfoHandleView"), null, new object[] { -1 });
+                string screen = s.Do("wait 1", "show " + info);
+                Assert.Contains("Name []", screen);
+                Assert.DoesNotContain("桌几", screen);
+                s.Do("click " + Forward + "InfoHandleView(Clone)/Back", "wait 1");
+                screen = edit("旧椅子");
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
                 // A tag picked in the tag picker shows among the item's tags; one typed after the picker's add button is made on the server and shown there too.
@@ -188,8 +202,9 @@ namespace Lanvafen.Tests
                 screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("InfoHandleView", screen);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
-                Assert.Equal(95, (int)good["Height"]);
+                Assert.Equal(new[] { 50, 50, 95 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
                 Assert.Equal("北欧风", (string)good["Tags"]);
+                Assert.Equal("model/chair.lanvafen", (string)good["Model"]);
             }
         }
 

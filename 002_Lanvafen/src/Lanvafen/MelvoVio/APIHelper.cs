@@ -285,14 +285,15 @@ namespace Lanvafen.MelvoVio
 
 		/// <summary>
 		/// The key "secondevel" is sent exactly as spelled. The parameter name may change, but the
-		/// text in the key string is what the server receives.
+		/// text in the key string is what the server receives. A signed-in account's token goes along,
+		/// so that the server lists that account's private goods to it.
 		/// </summary>
 		public static void GetGoodsItems(int firstlevel, int secondevel, int thirdlevel, int curpage, int pagesize, string keyword, int styleid, int colorid, int brandid, int isprivate, int tag, System.Action<Models.GoodsItems, Http.HTTPStatus> callback)
 		{
 			helper.Post<Models.GoodsItems>(helper.GetUrl("Api/GetGoodsItems"), (data, status) => {
 				if (callback != null)
 					callback (data, status);
-			}, false, helper.ConvertToDic ("firstlevel,secondevel,thirdlevel,curpage,pagesize,keyword,styleid,colorid,brandid,isprivate,tag", firstlevel,secondevel,thirdlevel,curpage,pagesize,keyword,styleid,colorid,brandid,isprivate,tag));
+			}, true, helper.ConvertToDic ("firstlevel,secondevel,thirdlevel,curpage,pagesize,keyword,styleid,colorid,brandid,isprivate,tag", firstlevel,secondevel,thirdlevel,curpage,pagesize,keyword,styleid,colorid,brandid,isprivate,tag));
 		}
 
 		public static void GetGoodsDetail(int id, System.Action<Models.GoodsDetail, Http.HTTPStatus> callback)
