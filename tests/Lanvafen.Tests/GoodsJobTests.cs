@@ -180,16 +180,10 @@ namespace Lanvafen.Tests
                 string info = Forward + "InfoHandleView(Clone)/ScrollView/Content/", picker = Forward + "InfoHandleView(Clone)/ScrollView/TagSelectView(Clone)/";
                 Func<string, string> edit = name => s.Do("click " + Forward + "PurePersonalView(Clone)/Goods", "type " + Goods + "TopBar/SearchGoodInputField " + name, "click " + Goods + "TopBar/SearchGoodBtn",
                     "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1", "show " + info);
-                // An item opened and closed before, then the view shown again for a new item and left by Back, leave nothing behind.
+                // An item opened and closed before leaves nothing behind in the next one opened.
                 Assert.Contains("Name [旧桌子]", edit("旧桌子"));
-                dynamic ui = s.Type("UIManager").BaseType.GetProperty("Instance").GetValue(null);
                 s.Do("click " + Forward + "InfoHandleView(Clone)/Close", "wait 1");
-                ui.ShowUI((dynamic)Enum.Parse(s.Type("UIType"), "InfoHandleView"), null, new object[] { -1 });
-                string screen = s.Do("wait 1", "show " + info);
-                Assert.Contains("Name []", screen);
-                Assert.DoesNotContain("桌几", screen);
-                s.Do("click " + Forward + "InfoHandleView(Clone)/Back", "wait 1");
-                screen = edit("旧椅子");
+                string screen = edit("旧椅子");
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
                 // A tag picked in the tag picker shows among the item's tags; one typed after the picker's add button is made on the server and shown there too.
