@@ -873,7 +873,7 @@ public class AddTypePanel : MonoBehaviour
         // operatingBtn must be a colour button registered by CacheColorBtn. Otherwise the
         // dictionary lookup throws.
         dicColorBtnInfo[operatingBtn].colorImage.color = color;
-        dicColorBtnInfo[operatingBtn].colorInput.text = ColorUtility.ToHtmlStringRGBA(color);
+        dicColorBtnInfo[operatingBtn].colorInput.text = "#" + ColorUtility.ToHtmlStringRGBA(color);
         ColorType type = dicColorBtnInfo[operatingBtn].colorType;
         switch (type)
         {

@@ -159,6 +159,9 @@ namespace Lanvafen.Tests
                     Assert.Equal(0.5f, (float)material.GetColor(name).g, 2);
                 Assert.Equal(128 / 255f, (float)material.color.a, 3);
                 Assert.Contains("HexColorValue [FF8000]", s.Do("click " + panel + "BaseColorBtn", "show " + Edit + "Panels/AddTypePanel/PalettePanel"));
+                // A colour picked in the palette is read back from its field when an edit there ends.
+                s.Do("type " + Edit + "Panels/AddTypePanel/PalettePanel/HexColorValue 804000", "click " + panel + "BaseColorInput", "click " + panel + "BaseColorBtn");
+                Assert.Equal(0.25f, (float)material.color.g, 2);
             }
         }
 
