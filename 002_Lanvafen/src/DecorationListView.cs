@@ -615,6 +615,7 @@ public class DecorationListView : PersonalNextView {
 		erpInputField.interactable = false;
 		erpInputField.GetComponent<Image> ().color = new Color (1f, 1f, 1f, 0.5529412f);
 		erpInputField.text = num;
+		inventory.BindOrderNum = num;
 		updateERPbtn.SetActive (true);
 		createERPbtn.SetActive (false);
 		clearOrderNumBtn.SetActive (true);

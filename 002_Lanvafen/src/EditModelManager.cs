@@ -329,7 +329,7 @@ public class EditModelManager : MonoBehaviour {
     {
         var model = Singleton<UploadModelManager>.Instance.model;
         ClearChildCollider(model);
-        EnabelModelParentCollider(model);
+        AddParentCollider(model);
         AddModelController();
         ShowPlaneAndPoint();
     }

@@ -119,6 +119,12 @@ namespace Lanvafen.Tests
                     "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
                 Assert.Contains("Commission \"30元\"", screen);
                 Assert.Contains("MaterialPanel", s.Do("click " + Edit + "RightBar/AddType", "show " + Edit + "Panels"));
+                // Opened again after other panels, Orientation lays the clicked face (now the model's bottom) on the floor.
+                s.Do("click " + Edit + "RightBar/Orientation", "mouse 980 560 down", "mouse 980 560 up", "wait 2");
+                Assert.Equal(1f, (float)upload.model.transform.up.y, 3);
+                // A drag across it turns it, snapped to a quarter turn.
+                s.Do(new[] { "mouse 980 560 down" }.Concat(Enumerable.Range(1, 10).Select(i => "mouse " + (980 + 40 * i) + " 560 move")).Concat(new[] { "mouse 1380 560 up", "wait 1" }).ToArray());
+                Assert.Equal(180f, (float)upload.model.transform.rotation.eulerAngles.y, 1);
                 screen = s.Do("click " + Edit + "RightBar/Save", "wait 1", "show UIRoot");
                 Assert.DoesNotContain("EditModelView", screen);
                 Assert.Contains("MyGoodView(Clone)", screen);

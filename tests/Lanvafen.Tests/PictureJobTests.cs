@@ -219,6 +219,10 @@ namespace Lanvafen.Tests
             Assert.Contains("InputField [ERP-7]", Run("show " + List + "ERP"));
             Run("click " + List + "ERP/ClearNum", "type " + List + "ERP/InputField ERP-8", "click " + List + "ERP/Create");
             Assert.Equal("ERP-8", order());
+            // A category Check redraws the bill with the number just bound, and Update sends that number.
+            Assert.Contains("InputField [ERP-8]", Run("click " + List + "Furniture/Check", "show " + List + "ERP"));
+            Run("click " + List + "ERP/Update");
+            Assert.Equal("ERP-8", order());
             Run("click " + List + "ERP/ClearNum", "click " + List + "ERP/Create");
             Assert.Equal("", order());
         }
@@ -230,6 +234,9 @@ namespace Lanvafen.Tests
             string button = Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid/RoomItemOfDecorationList(Clone)/Title/DetailButton";
             // An order number bound first stays bound through the room's saves.
             Run("type " + List + "ERP/InputField ERP-9", "click " + List + "ERP/Create", "click " + button);
+            object detail = job.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { Detail.TrimEnd('/') });
+            dynamic view = detail.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(job.Type("RoomDecoDetailView")).Invoke(detail, null);
+            Assert.Equal("ERP-9", (string)view.latestDecoList.BindOrderNum);
             // Price of the first row, the second hidden, the hidden rows shown and folded again, one item added and
             // filled in, another added and deleted.
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 40", "click " + Row + "2/OpenEye", "wait 1",
