@@ -51,10 +51,12 @@ public static class AssetBundleManager
         {
             AssetBundleRef abRef = new AssetBundleRef();
             assetBundleRefs.Add(url, abRef);
-            // Unlike LoadAsset, this does not add the url to the current batch, so it is left out
-            // of overall progress.
+            // Like LoadAsset, this adds the url to the current batch, so it counts in overall
+            // progress.
             if (!toBeQueue.Contains(url))
                 toBeQueue.Add(url);
+            if (!currentBatch.Contains(url))
+                currentBatch.Add(url);
             CheckLoaderQueue();
         }
     }
@@ -152,7 +154,11 @@ public static class AssetBundleManager
                 yield return null;
             }
             if (!assetBundleRefs.ContainsKey(url))
+            {
+                if (abRequest.assetBundle)
+                    abRequest.assetBundle.Unload(true);
                 yield break;
+            }
 
             assetBundleRefs[url].isAsyncDone = true;
             AssetBundle assetBundle = abRequest.assetBundle;
