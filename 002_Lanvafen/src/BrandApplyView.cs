@@ -151,6 +151,11 @@ public class BrandApplyView : PersonalNextView {
 	/// </summary>
 	void OnSecondTagButtonClick(GameObject go){
 
+		// A brand picked under another category is let go, its name too.
+		if (secondLevelDic [go] != selectedLevelID) {
+			selectedBrandID = -1;
+			brandInput.text = string.Empty;
+		}
 		selectedLevelID = secondLevelDic [go];
 
 		categoryText.text = go.transform.parent.Find ("FirstLevelButton").GetComponentInChildren<Text> ().text + " - " + go.GetComponentInChildren<Text> ().text;
@@ -178,6 +183,8 @@ public class BrandApplyView : PersonalNextView {
 			isClickResultItem = false;
 			return;
 		}
+
+		selectedBrandID = -1;
 
 		if (brandInput.text == string.Empty) {
 			searchList.SetActive(false);

@@ -248,6 +248,11 @@ namespace Lanvafen.Tests
                     "click " + Apply + "BrandSelectView(Clone)/BrandSelectView/Grid/BrandSelectSingleItem(Clone)#1/SecondLevelButton(Clone)#1", "type " + Apply + "Brand 舒", "show " + Apply);
                 Assert.Contains("Text \"家具 - 沙发\"", screen);
                 Assert.Contains("Result \"舒居\"", screen);
+                // A brand picked under one category is not applied for under another picked after it.
+                s.Do("click " + Apply + "SearchList/Backgroud/Result", "click " + Apply + "Category/Add",
+                    "click " + Apply + "BrandSelectView(Clone)/BrandSelectView/Grid/BrandSelectSingleItem(Clone)#1/SecondLevelButton(Clone)#2", "wait 1", "click " + Apply + "Apply", "wait 1");
+                Assert.Empty(s.Call("GetOwnBrands").AsArray());
+                s.Do("click " + Apply + "Category/Add", "click " + Apply + "BrandSelectView(Clone)/BrandSelectView/Grid/BrandSelectSingleItem(Clone)#1/SecondLevelButton(Clone)#1", "wait 1", "type " + Apply + "Brand 舒");
                 screen = s.Do("click " + Apply + "SearchList/Backgroud/Result", "click " + Apply + "Apply", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("BrandApplyView", screen);
                 Assert.Contains("BrandName \"舒居\"", screen);
