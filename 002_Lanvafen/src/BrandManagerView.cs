@@ -85,13 +85,13 @@ public class BrandManagerView : PersonalNextView {
 							return m.Id == result[i].FirstLevelId;
 						});
 
-						tempParent.Find ("FirstLevel").GetComponent<Text> ().text = fistLevelCategory.Name;
+						tempParent.Find ("FirstLevel").GetComponent<Text> ().text = fistLevelCategory != null ? fistLevelCategory.Name : string.Empty;
 
-						SecondLevel secondLevelCategory = fistLevelCategory.SecondLevels.Find((SecondLevel m) => {
+						SecondLevel secondLevelCategory = fistLevelCategory == null ? null : fistLevelCategory.SecondLevels.Find((SecondLevel m) => {
 							return m.Id == result[i].SecondLevelId;
 						});
 
-						tempParent.Find ("SecondLevel").GetComponent<Text> ().text = secondLevelCategory.Name;
+						tempParent.Find ("SecondLevel").GetComponent<Text> ().text = secondLevelCategory != null ? secondLevelCategory.Name : string.Empty;
 
 						tempParent.Find ("BrandName").GetComponent<Text> ().text = result[i].Name.ToString ();
 
