@@ -9,7 +9,8 @@ public class ChatViewFriendSearch
     */
     public ChatViewFriendSearch(string userName, string id)
     {
-        HeadSpell = GetChineseSpell(userName) [0].ToString().ToUpper();
+        string spell = GetChineseSpell(userName);
+        HeadSpell = spell.Length > 0 ? spell[0].ToString().ToUpper() : string.Empty;
         FullSpell = GetChineseSpell(userName).ToString().ToUpper();
         UserID = id;
         UserName = userName;
@@ -35,7 +36,7 @@ public class ChatViewFriendSearch
     // 获取单一中文的拼音首字母
     public static string getSpell(string cnChar)
     {
-        byte[] arrCN = Encoding.UTF8.GetBytes(cnChar);
+        byte[] arrCN = Encoding.GetEncoding("gb2312").GetBytes(cnChar);
         if (arrCN.Length > 1)
         {
             int area = (short)arrCN[0];
