@@ -42,6 +42,7 @@ public class CommandManager {
     public void OnPush(Command command)
     {
         UndoCommands.Push(command);
+        RedoCommands.Clear();
     }
     //撤销操作
     internal void OnUndo()

@@ -150,6 +150,9 @@ namespace Lanvafen.Tests
             {
                 d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
                 Assert.Null(d.Item("g1"));
+                // A new action drops what was taken back: redo has nothing left to bring back.
+                d.Do("key LeftControl+Y", "wait 0.5");
+                Assert.Null(d.Item("g1"));
                 Assert.Empty(d.InRoom());
             }
         }
@@ -352,6 +355,9 @@ namespace Lanvafen.Tests
                 d.Do("key LeftControl+Z", "wait 0.5");
                 Assert.Equal(0f, (float)d.Item("g1")["Position"]["Y"], 3);
                 d.Do("mouse " + Sofa + " down", "mouse " + Sofa + " up", "key Delete", "wait 0.5");
+                Assert.Null(d.Item("g1"));
+                // A new action drops what was taken back: redo has nothing left to bring back.
+                d.Do("key LeftControl+Y", "wait 0.5");
                 Assert.Null(d.Item("g1"));
                 d.Do("key LeftControl+Z", "wait 0.5");
                 Assert.NotNull(d.Item("g1"));
