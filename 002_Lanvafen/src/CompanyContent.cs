@@ -157,8 +157,11 @@ public class CompanyContent : ViewPresenter
                 companyNameInput.TextContent = c.CompanyName;
                 nameInput.TextContent = c.Contact;
                 phoneInput.TextContent = c.ContactPhone;
-                // Only the displayed caption text is set here; year.value is left unchanged.
+                // The option matching the stored year is selected, which updates the caption and year.value.
                 year.itemText.text = c.Established.ToString();
+                int establishedIndex = year.options.FindIndex(o => o.text == c.Established.ToString());
+                if (establishedIndex >= 0)
+                    year.value = establishedIndex;
                 string[] areas = c.ServedAreas.Split('_');
                 ToggleButton[] zones = zoneContent.GetComponentsInChildren<ToggleButton>();
                 // Each stored area is re-selected by matching toggle text, and names with no match
