@@ -92,10 +92,10 @@ public class DecorateControlView : MonoBehaviour, IPointerDownHandler, IPointerC
             {
                 StartCoroutine(BehaviourHandle("switch", -1));
             }
-            else if (behaviourTarget == BehaviourTarget.Light)
+            else if (behaviourTarget == BehaviourTarget.Light && lightingPlane)
             {
-                // lightingPlane exists only when the panel opened outside VR view, so this expects
-                // a non-VR light selection.
+                // lightingPlane exists only when the panel opened outside VR view, so the switch
+                // runs only for a non-VR light selection.
                 lightingPlane.LightSwitch();
             }
         }
@@ -176,7 +176,7 @@ public class DecorateControlView : MonoBehaviour, IPointerDownHandler, IPointerC
             {
                 Rotate();
             }
-            else if (lastPress.name == "Light")
+            else if (lastPress.name == "Light" && lightingPlane)
             {
                 lightingPlane.Visible(!lightingPlane.gameObject.activeSelf);
                 if (lightingPlane.gameObject.activeSelf)
