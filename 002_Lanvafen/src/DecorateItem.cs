@@ -31,7 +31,7 @@ public class DecorateItem : DecorateBase
         this.itemobj = obj;
         if (_itemname == string.Empty || _itemname == "default")
         {
-            Common.SetID();
+            this.itemid = Common.SetID();
         }
         else
         {
