@@ -138,7 +138,7 @@ public class DecorateManager
 			}
 			// A DD texture counts only when it lands directly on a ceiling. Otherwise the hit is
 			// dropped.
-			if (arg1.Layer == "DD" && !transform.name.Contains("ceiling"))
+			if (arg1.Layer == "DD" && transform != null && !transform.name.Contains("ceiling"))
 			{
 				transform = null;
 			}
@@ -215,13 +215,13 @@ public class DecorateManager
 				return "error";
 			}
 			// With no target, layer-10 goods are dropped straight down 10 units onto layer 10.
-			// Landing on the plain "floor" returns an empty string and places nothing.
+			// Landing on the plain "floor", or on nothing, returns an empty string and places nothing.
 			if (num == 10)
 			{
 				PickerManager.RayHit(1024, this.curhitpoint, 10f * Vector3.down);
 				this.curhitpoint = PickerManager.Hitpoint;
 				transform = PickerManager.HitTram;
-				if (transform.name == "floor")
+				if (!transform || transform.name == "floor")
 				{
 					return string.Empty;
 				}
