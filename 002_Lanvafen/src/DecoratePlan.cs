@@ -256,8 +256,8 @@ public class DecoratePlan
         data.Param = ditem.itemwf;
         data.StyleId = ditem.styleid;
         data.ModelConfig = ditem.modelconfig;
-        // "write" and "save" go to different DataManager calls. Any other string, such as the
-        // empty one passed by SaveAllItems, builds the record but persists nothing.
+        // "write" and "save" go to different DataManager calls. Any other string builds the
+        // record but persists nothing.
         if (type == "write")
         {
             DataManager.WriteAItem(data);
@@ -324,12 +324,12 @@ public class DecoratePlan
         loadedcound++;
         room.RefreshProbe(room.roomname);
         // For an item loaded into a plan that is not the current one, the scene object of a
-        // door-or-later item type is shifted 1000 units along z.
+        // door-or-later item type, other than a door or window, is shifted 1000 units along z.
         if (planname != Common.CurPlan.planid)
         {
             if (item.itemtype >= ItemType.im_door)
             {
-                if(item.itemtype != ItemType.im_door || item.itemtype != ItemType.im_window)
+                if(item.itemtype != ItemType.im_door && item.itemtype != ItemType.im_window)
                  item.itemgameobj.transform.position += new Vector3(0, 0, 1000);
             }
             
@@ -370,16 +370,14 @@ public class DecoratePlan
         }
         else if (layer == (int)DecorateLayerType.it_wallpaper)
         {
-            // attach takes the last face whose wallid matches. param is overwritten on every pass,
-            // so it ends up as the facetype of the last face in the list, whether or not that face
-            // matched.
+            // attach takes the last face whose wallid matches, and param is that face's facetype.
             foreach (var item in room.WallFaces)
             {
                 if (item.wallid == frame)
                 {
                     attach = item.faceobj.transform.parent.gameObject;
+                    param = item.facetype.ToString();
                 }
-                param = item.facetype.ToString();
             }
         }
         else if (layer == (int)DecorateLayerType.it_tjskirting || layer == (int)DecorateLayerType.it_djskirting)
@@ -996,10 +994,8 @@ public class DecoratePlan
         Debug.Log(decorateitems.Count);
         foreach (DecorateItem ditem in decorateitems)
         {
-            // Each record is deleted, then WriteConfig is called with an empty type, which
-            // persists nothing.
-            DataManager.DeleteAItem(ditem.itemid);
-            WriteConfig(ditem,string.Empty);
+            // Each record is saved over its stored one through WriteConfig, which keeps its material edits.
+            WriteConfig(ditem,"save");
         }
     }
 
