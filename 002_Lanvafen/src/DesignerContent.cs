@@ -191,7 +191,7 @@ public class DesignerContent : ViewPresenter
 
         // Both ID photos must be replaced with non-placeholder images before the application can
         // be submitted.
-        if (firstInitialIDPic == pic.rawImage.texture || secondInitialIDPic == antiIndentiPic.texture)
+        if (firstInitialIDPic == pic.rawImage.texture || secondInitialIDPic == antiIndentiPic.texture || nonePic.texture == antiIndentiPic.texture)
         {
             Lanvafen.Http.HTTPEvents.ErrorHandle(-1, InfoStr.Empty_Idnumber_Pic);
             return;
