@@ -57,7 +57,7 @@ public class DragPanel
         Vector3 outVec;
         if (RectTransformUtility.ScreenPointToWorldPointInRectangle(viewTransform, eventData.position, Singleton<UIManager>.Instance.uiCamera, out outVec))
         {
-            if (!eventData.pointerEnter || eventData.pointerEnter == viewTransform)
+            if (!eventData.pointerEnter || eventData.pointerEnter == viewTransform.gameObject)
                 return;
 
             m_DraggingPlane = eventData.pointerEnter.transform as RectTransform;
