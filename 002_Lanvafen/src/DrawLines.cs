@@ -71,9 +71,9 @@ public class DrawLines : MonoBehaviour {
             lineRenderer.endColor = c2;
             lineRenderer.startWidth = 0.5f;
             lineRenderer.endWidth = 0.5f;
-            // This replaces the point count from RectPoints with the new renderer's own
-            // positionCount, so DrawRect writes only that many leading points of rects.
-            lengthOfLineRenderer = lineRenderer.positionCount;
+            // Sizes the new renderer to the point count from RectPoints, so DrawRect writes
+            // every point of rects.
+            lineRenderer.positionCount = lengthOfLineRenderer;
         }
     }
 
