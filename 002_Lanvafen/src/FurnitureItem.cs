@@ -165,7 +165,10 @@ public class FurnitureItem : BaseItemComponent
                     if (pams.Contains("coords"))
                     {
                         objtrans.ChangeObjParam<string>(pams);
-                        InsideSet("coords");
+                        if (objinside != null)
+                        {
+                            InsideSet("coords");
+                        }
                     }
                     else
                     {
@@ -181,7 +184,10 @@ public class FurnitureItem : BaseItemComponent
                                 decitem.itempos = Vector3.one;
                                 ((WalldecorItem)decitem).WallItemParam(faceobj.transform.parent.name, false, pos);
                             }
-                            InsideSet(string.Empty);
+                            if (objinside != null)
+                            {
+                                InsideSet(string.Empty);
+                            }
                         }
                         if (tem)
                         {
