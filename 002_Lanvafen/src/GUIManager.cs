@@ -34,10 +34,10 @@ public class GUIManager  {
     public static IGUIControl Load(string path, params object[] args)
     {
         IGUIControl control = null;
-        if (uiObjects.ContainsKey(path))
+        if (uiObjects.ContainsKey(path) && uiObjects[path])
         {
-            // A cached entry can be a destroyed object (Unity's overloaded bool is false), in
-            // which case null is returned and the stale key stays cached.
+            // A cached entry that is a destroyed object (Unity's overloaded bool is false) is
+            // skipped here and replaced by a fresh instance below.
             if (uiObjects[path])
             {
                 if (uiObjects[path].activeSelf == false)
@@ -76,7 +76,7 @@ public class GUIManager  {
     /// <returns>控制器</returns>
     public static IGUIControl Get(string path)
     {
-        if (uiObjects.ContainsKey(path))
+        if (uiObjects.ContainsKey(path) && uiObjects[path])
         {
             // Returns the controller without activating the panel, so a hidden panel stays hidden.
             return uiObjects[path].GetComponent<IGUIControl>();
@@ -89,7 +89,7 @@ public class GUIManager  {
     /// <param name="path">Resource中路径</param>
     public static void Hide(string path)
     {
-        if (uiObjects.ContainsKey(path))
+        if (uiObjects.ContainsKey(path) && uiObjects[path])
             uiObjects[path].SetActive(false);
     }
     /// <summary>
@@ -98,7 +98,7 @@ public class GUIManager  {
     /// <param name="path">gui在Assets/Resources中的完整路径</param>
     public static void Show(string path)
     {
-        if (uiObjects.ContainsKey(path))
+        if (uiObjects.ContainsKey(path) && uiObjects[path])
             uiObjects[path].SetActive(true);
     }
     /// <summary>
