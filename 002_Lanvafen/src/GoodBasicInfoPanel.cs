@@ -377,8 +377,8 @@ public class GoodBasicInfoPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the first list.Count pooled rows and hides the rest. The list must not be longer than
-    /// the pool, because GetChild is out of range beyond it.
+    /// Shows the first list.Count pooled rows and hides the rest. Brands beyond the size of the
+    /// pool are not shown.
     /// </summary>
     private void RefreshBrands(List<OwnBrand> list)
     {
@@ -391,7 +391,7 @@ public class GoodBasicInfoPanel : MonoBehaviour
         }
         else
         {
-            num = list.Count;
+            num = Mathf.Min(list.Count, brandList.transform.childCount);
         }
         for (var i = num; i < brandList.transform.childCount; i++)
         {
