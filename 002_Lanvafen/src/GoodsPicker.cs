@@ -63,7 +63,9 @@ public class GoodsPicker : MonoBehaviour
                     // deselects it.
                     if (target != hitTarget)
                     {
+                        GameObject newTarget = hitTarget;
                         Release();
+                        hitTarget = newTarget;
                         if (hitTarget && hitTarget.layer != LayerMask.NameToLayer("DM"))
                             PickUp(hitTarget);
                     }
