@@ -214,6 +214,8 @@ public class NewSingleDesignView : ViewPresenter
                 houseStyle.TextContent = "无";
             }
         }
+        openImage.gameObject.SetActive(false);
+        closeImage.gameObject.SetActive(false);
         // AccessLevel 0 is handled here without looking at the configured levels.
         if (info.AccessLevel == 0)
         {
@@ -230,11 +232,10 @@ public class NewSingleDesignView : ViewPresenter
                     {
                         openImage.gameObject.SetActive(true);
                     }
-                }
-                else
-                {
-                    // This runs once for every configured level whose id differs from the plan's.
-                    closeImage.gameObject.SetActive(true);
+                    else
+                    {
+                        closeImage.gameObject.SetActive(true);
+                    }
                 }
             }
         }
@@ -368,12 +369,12 @@ public class NewSingleDesignView : ViewPresenter
                     }
                     itemComponentInstance.SetSiblingIndex(index);
                 }
-                // The clone grows from 0 to 369 in height over 0.5 s. It is filled with the source
-                // plan's data only after the animation ends, with "副本" added to the shown name.
+                // The clone grows from 0 to 369 in height over 0.5 s. It is filled with the copy's
+                // data only after the animation ends, and shows the source's name with "副本" added.
                 DOTween.To(x => layout.preferredHeight = x, 0f, 369f, 0.5f).OnComplete(delegate
                 {
-                    itemComponentInstance.GetComponent<NewSingleDesignView>().FillData(info);
-                    itemComponentInstance.GetComponent<NewSingleDesignView>().planName.TextContent += "副本";
+                    itemComponentInstance.GetComponent<NewSingleDesignView>().FillData(copyInfo);
+                    itemComponentInstance.GetComponent<NewSingleDesignView>().planName.TextContent = info.Name + "副本";
                 }).Play();
                 // The cloned menu is closed and the source's loaded picture reused, so the card
                 // does not show a stale menu or wait for a download.
@@ -456,14 +457,18 @@ public class NewSingleDesignView : ViewPresenter
         // index is the first unpinned entry and temp is this plan's position. Both are found
         // before anything is changed.
         int index = Singleton<PersonalModel>.Instance.designList.FindIndex(x => x.Topped == 0);
+        if (index < 0)
+        {
+            index = Singleton<PersonalModel>.Instance.designList.Count;
+        }
         int temp = Singleton<PersonalModel>.Instance.designList.FindIndex(x => x.Id == info.Id);
         Singleton<PersonalModel>.Instance.designList[temp].Topped = 0;
-        // The entries from index up to, but not including, the last one are gathered with this
-        // plan. They are sorted newest CreateTime first, then put back at the end of the list.
-        List<HousePlanInfo> list = Singleton<PersonalModel>.Instance.designList.GetRange(index, (Singleton<PersonalModel>.Instance.designList.Count - index-1));
+        // The entries from index to the end of the list are gathered with this plan. They are
+        // sorted newest CreateTime first, then put back at the end of the list.
+        List<HousePlanInfo> list = Singleton<PersonalModel>.Instance.designList.GetRange(index, (Singleton<PersonalModel>.Instance.designList.Count - index));
         list.Add(Singleton<PersonalModel>.Instance.designList[temp]);
         list.Sort((x, y) => y.CreateTime.CompareTo(x.CreateTime));
-        Singleton<PersonalModel>.Instance.designList.RemoveRange(index, (Singleton<PersonalModel>.Instance.designList.Count - index-1));
+        Singleton<PersonalModel>.Instance.designList.RemoveRange(index, (Singleton<PersonalModel>.Instance.designList.Count - index));
         Singleton<PersonalModel>.Instance.designList.RemoveAt(temp);
         Singleton<PersonalModel>.Instance.designList.AddRange(list);
         StickUp(Singleton<PersonalModel>.Instance.designList);

@@ -179,7 +179,11 @@ namespace Lanvafen.Tests
                 Assert.Contains("Sunny Loft副本", s.Do("click " + Centre + "Design", "click " + card + "More", "click " + card + "MoreIcon/Copy", "wait 1", "show " + Designs + "DesignList/Grid"));
                 JsonArray plans = s.Call("GetHousePlans", "includeremoved", "1").AsArray();
                 Assert.Equal(2, plans.Count);
-                Assert.Contains(plans, p => (string)p["Name"] == "Sunny Loft-副本");
+                string copy = (string)plans.First(p => (string)p["Name"] == "Sunny Loft-副本")["Id"];
+                // The new card is the copy's: deleting through it removes the copy, not its source.
+                s.Do("click " + Designs + "DesignList/Grid/" + copy + "/More", "click " + Designs + "DesignList/Grid/" + copy + "/MoreIcon/Delete", "wait 1");
+                Assert.True((bool)Info(s, copy)["Removed"]);
+                Assert.False((bool)Info(s, "p1")["Removed"]);
             }
         }
 
@@ -198,6 +202,9 @@ namespace Lanvafen.Tests
                 Assert.Contains("Cancel", pinned);
                 Assert.Equal(1, (int)Info(s, "p1")["Topped"]);
                 Assert.DoesNotContain("Cancel", s.Do("click " + grid + "/p1/Cancel", "show " + grid));
+                Assert.Equal(0, (int)Info(s, "p1")["Topped"]);
+                // With every design pinned, one is unpinned all the same.
+                Assert.DoesNotContain("Cancel", s.Do("click " + grid + "/p1/Stick", "click " + grid + "/p2/Stick", "click " + grid + "/p1/Cancel", "show " + grid + "/p1"));
                 Assert.Equal(0, (int)Info(s, "p1")["Topped"]);
             }
         }
