@@ -240,11 +240,13 @@ public class LightManager : ISingleton<LightManager>
     /// <param name="enable"></param>
     internal void SwitchFilllights(bool enable)
     {
-        // GameObject.Find only finds active objects, so once deactivated the fill light is not
-        // found here again.
-        if (GameObject.Find("Homes/"+curplan+"/Lights/FilllightSFX"))
+        // GameObject.Find only finds active objects, so the fill light is looked up as a child
+        // of the Lights object, which also finds it while inactive.
+        GameObject lights = GameObject.Find("Homes/" + curplan + "/Lights");
+        Transform filllight = lights != null ? lights.transform.Find("FilllightSFX") : null;
+        if (filllight != null)
         {
-            GameObject.Find("Homes/"+curplan+ "/Lights/FilllightSFX").SetActive(enable);
+            filllight.gameObject.SetActive(enable);
         }
     }
     /// <summary>
