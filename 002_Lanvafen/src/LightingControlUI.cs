@@ -224,7 +224,10 @@ public class LightingControlUI : MonoBehaviour, IPointerDownHandler, IPointerCli
             if (lastPress != colorPlaneProxy)
             {
                 colorEditor = true; //不要重复刷一次颜色
-                hubSlider.value = color.Hue;
+                if (hubSlider.value != color.Hue)
+                    hubSlider.value = color.Hue;
+                else
+                    HubChanged(color.Hue);
                 colorEditor = false;
             }
             colorPicker.anchoredPosition = new Vector2(color.Saturation * 330, color.Brightness * 246);
