@@ -439,7 +439,7 @@ public partial class LineDraw : MonoBehaviour
         // doorway and ends the drag.
         if (Input.GetMouseButtonDown(1) && showInfoObj && showInfoObj == go)
         {
-            if (State == DrawState.dragwidget)
+            if (showInfoObj.transform.parent == Singleton<DataController>.Instance.DoorwayParent)
             {
                 Doorway d = HousePlanHelper.Plan.Doorways.Find(r => r.Id == showInfoObj.name);
                 Singleton<DoorwayManager>.Instance.DeleteDoorway(d);
@@ -449,6 +449,8 @@ public partial class LineDraw : MonoBehaviour
                 Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == showInfoObj.name);
                 Singleton<RoomManager>.Instance.DeleteRoom(room);
             }
+            dragDraw = false;
+            go = null;
             Singleton<DataController>.Instance.MoveInfoClear();
             State = DrawState.none;
             return;
@@ -800,7 +802,7 @@ public partial class LineDraw : MonoBehaviour
                 if (startPos != endPos)
                 {
                     // Lengths above 25 are rejected with an error tip, and the input is cleared.
-                    float f = float.Parse(inputString);
+                    float f = float.Parse(inputString, System.Globalization.CultureInfo.InvariantCulture);
                     if (f > 25)
                     {
                         inputString = string.Empty;

@@ -65,7 +65,7 @@ public class PlottingScaleController : UIController
     private void Confirm()
     {
         float millimetre;
-        float.TryParse((view as PlottingScaleView).length.TextContent, out millimetre);
+        float.TryParse((view as PlottingScaleView).length.TextContent, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out millimetre);
         Camera camera = Camera.main;
         Vector3 a = camera.ScreenToWorldPoint(new Vector3(startPoint.x, startPoint.y, camera.transform.position.y));
         Vector3 b = camera.ScreenToWorldPoint(new Vector3(endPoint.x, endPoint.y, camera.transform.position.y));

@@ -20,7 +20,7 @@ public class SetFloorHeightView : ViewPresenter
                 return;
             }
             // float.Parse throws on input that is not a number.
-            float height = float.Parse(value);
+            float height = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             if (height != HousePlanHelper.FloorHeight)
             {
                 if (height > 6f || height < 2.5f)

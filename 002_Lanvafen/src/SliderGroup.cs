@@ -70,7 +70,7 @@ public class SliderGroup
         {
             float result;
             // Text that does not parse gives 0, which the clamp then pulls into range.
-            float.TryParse(value, out result);
+            float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
             result = Mathf.Clamp(result, slider.minValue, slider.maxValue);
             // When the value is unchanged the slider sends no change event, so the input text is
             // reset here to show the current value.
