@@ -83,6 +83,7 @@ public class MenuBarSub : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
         if (show)
         {
+            group.DOKill();
             gameObject.SetActive(true);
             group.DOFade(1, 0.5f).Play();
         }

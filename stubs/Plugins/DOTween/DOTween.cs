@@ -49,6 +49,12 @@ namespace DG.Tweening
             Engine.FrameUpdate += update;
         }
 
+        internal static void KillTarget(object target, bool complete)
+        {
+            foreach (Tween t in playing.ToArray())
+                if (t.target == target) t.Kill(complete);
+        }
+
         internal static void Remove(Tween t)
         {
             playing.Remove(t);

@@ -10,6 +10,11 @@ namespace DG.Tweening
         static readonly Func<float, float, float, float> LerpFloat = (a, b, t) => a + (b - a) * t;
         static readonly Func<Vector2, Vector2, float, Vector2> LerpVector2 = (a, b, t) => a + (b - a) * t;
 
+        public static void DOKill(this Component target, bool complete = false)
+        {
+            DOTween.KillTarget(target, complete);
+        }
+
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return new TweenerCore<float>(target, () => target.alpha, x => target.alpha = x, endValue, duration, LerpFloat);
