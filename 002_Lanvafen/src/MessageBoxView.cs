@@ -105,6 +105,7 @@ public class MessageBoxView : ViewPresenter
         // Enabling here runs OnEnable, which adds the Close listeners after the callbacks added
         // above.
         Instance.gameObject.SetActive(true);
+        Instance.canvas.interactable = true;
         Instance.canvas.DOFade(1, 0.2f).Play();
     }
 
@@ -138,10 +139,12 @@ public class MessageBoxView : ViewPresenter
 
     void Close()
     {
-        // Closing is done only once the fade-in has finished; a click during the fade-in does
-        // nothing.
-        if (canvas.alpha == 1)
+        // The first click closes the box, also during the fade-in; the box is then no longer
+        // interactable, so later clicks run no callback.
+        if (canvas.interactable)
         {
+            canvas.interactable = false;
+            canvas.DOKill();
             canvas.DOFade(0, 0.2f).Play().OnComplete(() =>
             {
                 context.TextContent = string.Empty;
