@@ -82,7 +82,12 @@ public class MiniModel
                     return GlobalValue.initVec2;
                 }
 
-                renders.Add(goodT.GetComponent<Renderer>());
+                var goodR = goodT.GetComponent<Renderer>();
+                if (goodR == null)
+                {
+                    return GlobalValue.initVec2;
+                }
+                renders.Add(goodR);
             }
         }
         Renderer[] rs = renders.ToArray();
@@ -288,7 +293,7 @@ public class MiniModel
     /// </summary>
     private Texture2D CaptureCamera(Camera camera, Rect rect)
     {
-        RenderTexture rt = new RenderTexture((int)rect.width, (int)rect.height, 0);
+        RenderTexture rt = new RenderTexture((int)rect.width, (int)rect.height, 24);
         // targetTexture must be cleared after Render, or the camera keeps drawing into the
         // destroyed render texture instead of the screen.
         camera.targetTexture = rt;
