@@ -162,7 +162,7 @@ public class ModelController : MonoBehaviour
     /// <summary>
     /// Turns the clicked face toward the plane, then sets the centre half the box size away from
     /// it. For example, box height 2 gives a centre 1 above the floor or 1 below the ceiling. Any
-    /// other plane type is treated as a Z-facing wall.
+    /// other plane type is treated as a wall facing along X.
     /// </summary>
     private void OnClickFace(FaceDirection faceDir)
     {
@@ -226,22 +226,22 @@ public class ModelController : MonoBehaviour
             switch (faceDir)
             {
                 case FaceDirection.Left:
-                    RotateAndMoveZ(Quaternion.Euler(0, 90, 0), cubeSize.z / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, 90, 0), cubeSize.z / 2);
                     break;
                 case FaceDirection.Right:
-                    RotateAndMoveZ(Quaternion.Euler(0, -90, 0), cubeSize.z / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, -90, 0), cubeSize.z / 2);
                     break;
                 case FaceDirection.Up:
-                    RotateAndMoveZ(Quaternion.Euler(0, 0, -90), cubeSize.y / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, 0, -90), cubeSize.y / 2);
                     break;
                 case FaceDirection.Forward:
-                    RotateAndMoveZ(Quaternion.Euler(0, 0, -180), cubeSize.x / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, 0, -180), cubeSize.x / 2);
                     break;
                 case FaceDirection.Down:
-                    RotateAndMoveZ(Quaternion.Euler(0, 0, 90), cubeSize.y / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, 0, 90), cubeSize.y / 2);
                     break;
                 case FaceDirection.Back:
-                    RotateAndMoveZ(Quaternion.Euler(0, 0, 0), cubeSize.x / 2);
+                    RotateAndMoveX(Quaternion.Euler(0, 0, 0), cubeSize.x / 2);
                     break;
                 default:
                     break;
@@ -270,18 +270,18 @@ public class ModelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Same order as RotateAndMoveY, but moves along world Z onto a wall plane.
+    /// Same order as RotateAndMoveY, but moves along world X onto a wall plane.
     /// </summary>
-    void RotateAndMoveZ(Quaternion rotation, float offset)
+    void RotateAndMoveX(Quaternion rotation, float offset)
     {
         //旋转
         transform.DOLocalRotateQuaternion(rotation, 1).Play().OnComplete(() =>
           {
-              float zPos = attachPlane.transform.position.z;
-              float targetZPos = zPos + offset;
+              float xPos = attachPlane.transform.position.x;
+              float targetXPos = xPos - offset;
 
               //对齐平面
-              transform.DOMoveZ(targetZPos, 1).Play().OnComplete(() =>
+              transform.DOMoveX(targetXPos, 1).Play().OnComplete(() =>
               {
                   EditModelManager.instance.attachPoint.transform.SetParent(EditModelManager.instance.AiderRoot, true);
               });

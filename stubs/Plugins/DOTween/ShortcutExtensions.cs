@@ -60,22 +60,22 @@ namespace DG.Tweening
             return new TweenerCore<Quaternion>(target, () => target.localRotation, x => target.localRotation = x, endValue, duration, Quaternion.Lerp);
         }
 
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        {
+            return new TweenerCore<float>(target, () => target.position.x, x =>
+            {
+                Vector3 p = target.position;
+                p.x = x;
+                target.position = p;
+            }, endValue, duration, LerpFloat);
+        }
+
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             return new TweenerCore<float>(target, () => target.position.y, y =>
             {
                 Vector3 p = target.position;
                 p.y = y;
-                target.position = p;
-            }, endValue, duration, LerpFloat);
-        }
-
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration)
-        {
-            return new TweenerCore<float>(target, () => target.position.z, z =>
-            {
-                Vector3 p = target.position;
-                p.z = z;
                 target.position = p;
             }, endValue, duration, LerpFloat);
         }
