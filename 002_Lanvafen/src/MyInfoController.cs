@@ -101,7 +101,7 @@ public class MyInfoController : UIController
             Singleton<PersonalModel>.Instance.ActionDic["SetPwd"] -= SetPwd;
             Singleton<PersonalModel>.Instance.ActionDic["BrandManager"] -= BrandManager;
             Singleton<PersonalModel>.Instance.ActionDic["PersonalHomePage"] -= ShowPersonalHomeView;
-            base.DestroyView();
+            base.DestroyView(callback);
         }
     }
 
