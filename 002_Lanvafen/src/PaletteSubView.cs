@@ -73,6 +73,11 @@ public class PaletteSubView : MonoBehaviour, IPointerDownHandler, IDragHandler, 
                 color = resultColor;
                 colorPicker.anchoredPosition = new Vector2(color.Hue / 359 * width, color.Saturation * height);
                 brightnessSlider.value = color.Brightness;
+                if (hexColorChange)
+                {
+                    hueSaturationGraphic.color = color;
+                    ColorChanged();
+                }
                 brightnessGraphic.color = color;
             }
         });
@@ -178,14 +183,17 @@ public class PaletteSubView : MonoBehaviour, IPointerDownHandler, IDragHandler, 
         lastPress = null;
     }
     /// <summary>
-    /// Needs Start to have run first. It does not assign color itself; a changed slider value runs
-    /// the slider listener, which updates only color.Brightness.
+    /// Needs Start to have run first. It assigns color; a changed slider value also runs the slider
+    /// listener, which re-tints the plane and raises OnValueChange.
     /// </summary>
     public void InitByColor(Color _color)
     {
 
         HSBColor c = _color;
+        color = c;
+        brightnessGraphic.color = color;
         brightnessSlider.value = c.Brightness;
+        colorValue.color = color;
         colorPicker.anchoredPosition = new Vector2(c.Hue / 359 * width, c.Saturation * height);
         hexColor.text = ColorUtility.ToHtmlStringRGB(c);
         Color32 tempColor = _color;
