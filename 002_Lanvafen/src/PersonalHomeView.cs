@@ -118,9 +118,10 @@ public class PersonalHomeView : PersonalNextView
                             expertStyle.text += (i == 0 ? styles[i] : ("、" + styles[i]));
                             continue;
                         }
-                        // Find returns null for an id missing from the config, and data.Name would
-                        // then throw.
+                        // Find returns null for an id missing from the config, and such an id is
+                        // skipped.
                         Style data = ConfigHelper.Category.Styles.Find(x => x.Id == int.Parse(styles[i]));
+                        if (data == null) continue;
                         expertStyle.text += (i == 0 ? data.Name : ("、" + data.Name));
                     }
                 }
@@ -165,9 +166,9 @@ public class PersonalHomeView : PersonalNextView
                                 for (int i = 0; i < designArray.Length; i++)
                                 {
                                     HousePlanInfo designInfo = myHousePlans.Find(x => x.Id == designArray[i]);
-                                    // An id not found among the plans stops the loop, so no later
-                                    // ids are shown either.
-                                    if (designInfo == null) break;
+                                    // An id not found among the plans is skipped, and the later
+                                    // ids are still shown.
+                                    if (designInfo == null) continue;
                                     // Removed plans are skipped here, but the cached-list branch
                                     // below does not check Removed.
                                     if (designInfo.Removed) continue;
@@ -187,9 +188,9 @@ public class PersonalHomeView : PersonalNextView
                                     }
                                     if (ConfigHelper.WebConfig != null)
                                     {
-                                        // Find returns null for an unknown CityId, and .Name would
-                                        // then throw; CityId of 0 or less shows the unknown label.
-                                        string city = designInfo.CityId > 0 ? ConfigHelper.Citys.Find(x => x.Id == designInfo.CityId).Name : "未知";
+                                        // An unknown CityId gives a null name, shown as the unknown
+                                        // label; CityId of 0 or less shows the unknown label too.
+                                        string city = designInfo.CityId > 0 ? ConfigHelper.Citys.Where(x => x.Id == designInfo.CityId).Select(x => x.Name).FirstOrDefault() : "未知";
                                         template.Find("Title").GetComponent<Text>().text = designInfo.Name;
                                         template.Find("Location").GetComponent<Text>().text = string.IsNullOrEmpty(city) ? "未知" : (city + designInfo.Name);
                                         template.Find("HouseType").GetComponent<Text>().text = designInfo.HouseLayoutName;
@@ -216,7 +217,7 @@ public class PersonalHomeView : PersonalNextView
                         for (int i = 0; i < designArray.Length; i++)
                         {
                             HousePlanInfo designInfo = myHousePlans.Find(x => x.Id == designArray[i]);
-                            if (designInfo == null) break;
+                            if (designInfo == null) continue;
                             Transform template = InstantiateTemplate(recommendWorkTemplate, recommendWorksGrid);
                             UIClickListener.Get(template.Find("Delete").gameObject).ClickHandler = OnDeleteRecommendWorkBtnClick;
                             template.GetComponent<Button>().enabled = false;
@@ -230,7 +231,7 @@ public class PersonalHomeView : PersonalNextView
                             }
                             if (ConfigHelper.WebConfig != null)
                             {
-                                string city = designInfo.CityId > 0 ? ConfigHelper.Citys.Find(x => x.Id == designInfo.CityId).Name : "未知";
+                                string city = designInfo.CityId > 0 ? ConfigHelper.Citys.Where(x => x.Id == designInfo.CityId).Select(x => x.Name).FirstOrDefault() : "未知";
                                 template.Find("Title").GetComponent<Text>().text = designInfo.Name;
                                 template.Find("Location").GetComponent<Text>().text = string.IsNullOrEmpty(city) ? "未知" : (city + designInfo.Name);
                                 template.Find("HouseType").GetComponent<Text>().text = designInfo.HouseLayoutName;

@@ -320,6 +320,10 @@ namespace Lanvafen.Tests
                 string page = s.Http.GetStringAsync((string)saved["Link"]).Result;
                 Assert.Contains("Sunny Loft", page);
                 Assert.DoesNotContain("Grey Flat", page);
+                // A chosen design that is no longer among the plans is passed over, and the ones after it still show.
+                s.Call("ModifyDesignerHome", "name", "Ann Studio", "designsorder", "gone_p1");
+                works = s.Do("click " + home + "Back", "wait 0.5", "click " + Centre + "Avatar", "wait 0.5", "click " + Forward + "MyInfoView(Clone)/Content/Grid/PersonalHomePage", "wait 0.5", "show " + home + "Content/Works");
+                Assert.Contains("Title \"Sunny Loft\"", works);
             }
         }
 
