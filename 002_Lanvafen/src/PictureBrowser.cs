@@ -82,7 +82,7 @@ public class PictureBrowser : MonoBehaviour
 
             // Page indices are 1-based; deleting the last page leaves an index one past the end,
             // so it wraps to the first, matching the model's modulo.
-            if (scrollViewPage.curPageIndex == texPath.Length)
+            if (scrollViewPage.curPageIndex > texPath.Length)
             {
                 scrollViewPage.curPageIndex = 1;
             }
