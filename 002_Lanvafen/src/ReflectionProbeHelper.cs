@@ -112,8 +112,8 @@ public static class ReflectionProbeHelper
 
         if (!probe)
         {
-            // New probes render in real time but only on demand, so a freshly created probe is not
-            // rendered here; only an existing one gets RenderProbe below.
+            // New probes render in real time but only on demand, so each probe is rendered
+            // explicitly with RenderProbe once it is placed and sized.
             var reflectionProbe = new GameObject(room.Id).AddComponent<ReflectionProbe>();
             reflectionProbe.boxProjection = true;
             reflectionProbe.mode = UnityEngine.Rendering.ReflectionProbeMode.Realtime;
@@ -124,6 +124,7 @@ public static class ReflectionProbeHelper
             reflectionProbe.transform.position = new UnityEngine.Vector3(room.MidVert.X, HousePlanHelper.FloorHeight / 2,
                 room.MidVert.Y);
             reflectionProbe.size = new UnityEngine.Vector3(room.Size.X, HousePlanHelper.FloorHeight, room.Size.Y);
+            reflectionProbe.RenderProbe();
 
         }
         else
