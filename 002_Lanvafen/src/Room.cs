@@ -1047,7 +1047,7 @@ class HungCeiling : TextureItem, IReplaceable
     public override void RenewDecorate()
     {
         base.RenewDecorate();
-        this.decorateplan.room.mceiling.SetFloorTexture(itemtex, itemsize, decorateplan.room.roomsize);
+        this.decorateplan.room.mceiling.SetFloorTexture(itemtex, itemsize.Mul(itemscale), decorateplan.room.roomsize);
     }
 
     public override void CopyItem()
