@@ -114,7 +114,7 @@ public class DoorwayControlView : MonoBehaviour, IControlView
     }
     void Update()
     {
-        if (Input.GetKeyUp(KeyCode.Delete))
+        if (Input.GetKeyUp(KeyCode.Delete) && !System.Array.Exists(GetComponentsInChildren<InputField>(), f => f.isFocused))
             ViewHelper.Execute("Delete");
     }
     public void Close()

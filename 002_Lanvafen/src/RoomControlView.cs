@@ -91,7 +91,7 @@ public class RoomControlView : MonoBehaviour, IControlView
 
     private void Update()
     {
-        if (Input.GetKeyUp(KeyCode.Delete))
+        if (Input.GetKeyUp(KeyCode.Delete) && !transform.Find("Type/Custom").GetComponent<InputField>().isFocused)
         {
             ViewHelper.Execute("Delete");
         }

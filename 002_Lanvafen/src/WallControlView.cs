@@ -31,7 +31,7 @@ public class WallControlView : MonoBehaviour, IControlView
     }
     void Update()
     {
-        if (Input.GetKeyUp(KeyCode.Delete))
+        if (Input.GetKeyUp(KeyCode.Delete) && !System.Array.Exists(GetComponentsInChildren<InputField>(), f => f.isFocused))
             ViewHelper.Execute("Delete");
     }
     public void Close()

@@ -205,6 +205,9 @@ namespace Lanvafen.Tests
                 editor.Click(0, 0);
                 editor.Do("click " + panel + "Template(Clone)#2");
                 Assert.Equal("卧室", (string)editor.Plan["Rooms"][0]["Name"]);
+                // Delete pressed while the name is being edited stays in the field.
+                editor.Do("click " + panel + "Custom", "key Delete");
+                Assert.Single(editor.Plan["Rooms"].AsArray());
                 editor.Do("type " + panel + "Custom 儿童房");
                 Assert.Equal("儿童房", (string)editor.Plan["Rooms"][0]["Name"]);
                 editor.Do("key Delete");
