@@ -786,7 +786,7 @@ public class MyGoodView : PersonalNextView, IScrollView {
         // The number of active slots modulo the row length tells whether the last row is partly
         // filled. Example: 4 per row with endRowIndex 2 and full rows gives index 3 * 4 - 1 = 11,
         // the child index of the last shown item.
-        int remain = (scrollViewEx.grid.childCount - scrollViewEx.childPool.Count) % scrollViewEx.perRowChildCount;
+        int remain = scrollViewEx.ActiveChildCount() % scrollViewEx.perRowChildCount;
         if (remain == 0) {
             index = (scrollViewEx.endRowIndex + 1) * scrollViewEx.perRowChildCount - 1;
         } else {

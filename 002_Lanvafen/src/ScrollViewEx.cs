@@ -320,9 +320,9 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         int childIndex = child.transform.GetSiblingIndex();
 
         // Children moved by MoveChildToPool stay under grid as the last siblings, so the active
-        // ones are the first grid.childCount - childPool.Count. This reads the last active child's
+        // ones are the first ActiveChildCount(). This reads the last active child's
         // x before the shift.
-        float oldEndChildPosX = grid.GetChild(grid.childCount - childPool.Count - 1).GetComponent<RectTransform>().anchoredPosition.x;
+        float oldEndChildPosX = grid.GetChild(ActiveChildCount() - 1).GetComponent<RectTransform>().anchoredPosition.x;
 
         MoveChildToPool(child);
 
@@ -333,7 +333,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         float tempY;
         // Each following child takes its predecessor's slot, and the slot freed at the tail
         // becomes the next append slot.
-        for (int i = childIndex; i < grid.childCount - childPool.Count; i++)
+        for (int i = childIndex; i < ActiveChildCount(); i++)
         {
             tempX = grid.GetChild(i).GetComponent<RectTransform>().anchoredPosition.x;
             tempY = grid.GetChild(i).GetComponent<RectTransform>().anchoredPosition.y;
@@ -369,7 +369,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
         ResetParams();
 
-        int currentChildCount = grid.childCount - childPool.Count;
+        int currentChildCount = ActiveChildCount();
 
         if (currentChildCount > loadCount)
         {
@@ -437,7 +437,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     void RemoveEndRow()
     {
-        int temp = grid.childCount;
+        int temp = ActiveChildCount();
         // The last row may be partial. With 4 per row, 10 children remove 2 and 12 children remove
         // 4.
         int removeCount = temp % perRowChildCount > 0 ? temp % perRowChildCount : perRowChildCount;
@@ -478,7 +478,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         int lastChildIndex = 0;
         // The remainder is how full the last row is, because only whole rows leave the front. With
         // 4 per row, endRowIndex 5 and remainder 2, the last index is 21.
-        int temp = grid.childCount % perRowChildCount;
+        int temp = ActiveChildCount() % perRowChildCount;
         if (temp == 0)
         {
             lastChildIndex = (endRowIndex + 1) * perRowChildCount - 1;
@@ -611,6 +611,19 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         upSpaceWhenAutoPreloadTop = 0;
     }
 
+    public int ActiveChildCount()
+    {
+        int count = grid.childCount;
+        foreach (GameObject pooled in childPool)
+        {
+            if (pooled.transform.parent == grid)
+            {
+                count--;
+            }
+        }
+        return count;
+    }
+
     void MoveChildToPool(GameObject child)
     {
         child.SetActive(false);
@@ -673,6 +686,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         {
             newChild = Instantiate(child);
         }
+        newChild.SetActive(true);
         return newChild;
     }
 
