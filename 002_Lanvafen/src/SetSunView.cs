@@ -69,6 +69,10 @@ public class SetSunView : ViewPresenter, IPointerDownHandler
             OnBeginDrag();
             down = false;
         }
+        if (down && !Input.GetMouseButton(0))
+        {
+            down = false;
+        }
         if (drag)
         {
             SetPostion(Input.mousePosition);

@@ -234,7 +234,7 @@ namespace Lanvafen.Tests
                 dynamic sun = view.Find("Homes").transform.GetChild(0).Find("Lights/Sun/Light");
                 Assert.Equal(270f, (float)sun.eulerAngles.y, 1);
                 // Dragged from its place on the ellipse to the top of the screen.
-                view.Do("click UIRoot/UIBack/SetSunView(Clone)", "mouse 960 1000 down", "mouse 960 1000 up", "wait 1");
+                view.Do("drag UIRoot/UIBack/SetSunView(Clone) 960 1000", "mouse 960 1000 down", "mouse 960 1000 up", "wait 1");
                 Assert.Equal(180f, (float)sun.eulerAngles.y, 1);
                 Assert.Equal(1f, (float)view.Plan["SunLight"]["Position"]["Y"], 2);
             }
