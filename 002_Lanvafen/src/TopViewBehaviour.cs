@@ -43,8 +43,8 @@ public class TopViewBehaviour : CameraBehaviour
     {
         targetPositon = targetPositon - (transform.right * offset.x + transform.up * offset.y);
         orthographicSize = myCamera.orthographicSize;
-        targetPositon.x = Mathf.Clamp(targetPositon.x, -orthographicSize * myCamera.aspect, orthographicSize * myCamera.aspect);
-        targetPositon.z = Mathf.Clamp(targetPositon.z, -orthographicSize, orthographicSize);
+        targetPositon.x = Mathf.Clamp(targetPositon.x, -orthographicSize * myCamera.aspect + centerPt.x, orthographicSize * myCamera.aspect + centerPt.x);
+        targetPositon.z = Mathf.Clamp(targetPositon.z, -orthographicSize + centerPt.z, orthographicSize + centerPt.z);
         transform.position = targetPositon;
     }
 
