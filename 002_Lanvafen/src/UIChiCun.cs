@@ -56,6 +56,7 @@ public class UIChiCun : MonoBehaviour {
         if (!m_Camera) Awake();
 
         Vector2 pt;
+        Vector3 startPt = start, endPt = end;
         if (
              RectTransformUtility.ScreenPointToLocalPointInRectangle(Singleton<UIManager>.Instance.uiRoot,
                 (Vector2)m_Camera.WorldToScreenPoint(midVec), Singleton<UIManager>.Instance.uiCamera, out pt)
@@ -67,21 +68,20 @@ public class UIChiCun : MonoBehaviour {
             RectTransformUtility.ScreenPointToLocalPointInRectangle(Singleton<UIManager>.Instance.uiRoot,
                 (Vector2)m_Camera.WorldToScreenPoint(start), Singleton<UIManager>.Instance.uiCamera, out pt)
             ) {
-            // start and end are overwritten with UI-local points here, so later calls project
-            // these UI points as if they were world positions.
-            start = (Vector3)pt;
+            // The UI-local points are kept in locals so start and end stay world positions.
+            startPt = (Vector3)pt;
         }
 
         if (
             RectTransformUtility.ScreenPointToLocalPointInRectangle(Singleton<UIManager>.Instance.uiRoot,
                 (Vector2)m_Camera.WorldToScreenPoint(end), Singleton<UIManager>.Instance.uiCamera, out pt)
             ) {
-            end = (Vector3)pt;
+            endPt = (Vector3)pt;
         }
 
         // The width is the on-screen pixel span, while the label shows the world length passed to
         // UpdateInfo, e.g. 3.5 prints "3.50".
-        float length = Vector3.Distance(start, end);
+        float length = Vector3.Distance(startPt, endPt);
         m_Transform.sizeDelta = new Vector2(length, height);
         m_Transform.rotation = Quaternion.Euler(0f, 0f, angle);
         label.text = this.length.ToString("F2");
