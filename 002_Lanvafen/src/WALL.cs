@@ -400,11 +400,17 @@ public class WallFace
     }
 
     /// <summary>
-    /// The argument is ignored. The normal is taken from the first mesh normal, and it is left
+    /// Without faceobj, the normal points from the given centre towards this face's centre.
+    /// Otherwise the argument is ignored. The normal is taken from the first mesh normal, and it is left
     /// unchanged when faceobj has no mesh normals.
     /// </summary>
     public void GetNormal(Vector3 _center)
     {
+        if (faceobj == null)
+        {
+            normal = (facecenter - _center).normalized;
+            return;
+        }
         MeshFilter f = faceobj.GetComponent<MeshFilter>();
         if (f && f.mesh.normals.Length != 0)
         {
