@@ -184,7 +184,7 @@ public class Player
     public string Plan()
     {
         if (plan != null) return plan();
-        return HousePlanHelper.Plan == null ? null : GarreLia.JsonMapper.ToJson(HousePlanHelper.Plan);
+        return HousePlanHelper.Plan == null ? null : LitJson.JsonMapper.ToJson(HousePlanHelper.Plan);
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
-using GarreLia;
+using LitJson;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -31,6 +31,6 @@ public static class Helper
         {
             return default(T);
         }
-        return GarreLia.JsonMapper.ToObject<T>(GarreLia.JsonMapper.ToJson(source));
+        return LitJson.JsonMapper.ToObject<T>(LitJson.JsonMapper.ToJson(source));
     }
 }

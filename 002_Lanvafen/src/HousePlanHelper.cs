@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using GarreLia;
+using LitJson;
 using Lanvafen.Http;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;

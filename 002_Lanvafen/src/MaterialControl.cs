@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
-using GarreLia;
+using LitJson;
 
 /// <summary>
 /// 材质编辑器

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Http;
-using GarreLia;
+using LitJson;
 using System.Collections.Generic;
 
 public class RoomDecoDetailController : UIController

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Lanvafen.MelvoVio.Models;
 using System.Collections.Generic;
-using GarreLia;
+using LitJson;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Lanvafen.Http;

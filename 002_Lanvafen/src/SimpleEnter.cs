@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
 using System.IO;
-using GarreLia;
+using LitJson;
 using Lanvafen.Http;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using GarreLia;
+using LitJson;
 using Lanvafen.Http;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;

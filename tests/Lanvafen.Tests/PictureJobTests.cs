@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
-using GarreLia;
+using LitJson;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using Xunit;

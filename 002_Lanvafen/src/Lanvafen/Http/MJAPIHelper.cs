@@ -78,7 +78,7 @@ namespace Lanvafen.Http
                 else if (field.Value is string || field.Value.GetType().IsPrimitive)
                     form.AddField(field.Key, Convert.ToString(field.Value, CultureInfo.InvariantCulture));
                 else
-                    form.AddField(field.Key, GarreLia.JsonMapper.ToJson(field.Value));
+                    form.AddField(field.Key, LitJson.JsonMapper.ToJson(field.Value));
             }
 
             Dictionary<string, string> headers = form.headers;
@@ -102,7 +102,7 @@ namespace Lanvafen.Http
                 code = (int)json["code"];
                 message = json["message"] == null ? null : json["message"].ToString();
                 if (code == 0 && json.ContainsKey("data") && json["data"] != null)
-                    data = GarreLia.JsonMapper.ToObject<T>(json["data"].ToJson());
+                    data = LitJson.JsonMapper.ToObject<T>(json["data"].ToJson());
             }
             catch (Exception e)
             {

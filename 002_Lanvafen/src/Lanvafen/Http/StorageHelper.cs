@@ -39,12 +39,12 @@ namespace Lanvafen.Http
 
         public static T ReadBinary<T>(string filePath)
         {
-            return GarreLia.JsonMapper.ToObject<T>(File.ReadAllText(filePath));
+            return LitJson.JsonMapper.ToObject<T>(File.ReadAllText(filePath));
         }
 
         public static void SaveBinary<T>(T obj, string filePath)
         {
-            File.WriteAllText(filePath, GarreLia.JsonMapper.ToJson(obj));
+            File.WriteAllText(filePath, LitJson.JsonMapper.ToJson(obj));
         }
 
         static string GetPath(string name)

@@ -1,9 +1,9 @@
 using System;
 using System.Reflection;
-using LitJson;
 
 
-namespace GarreLia
+
+namespace LitJson
 {
     /// <summary>
     /// Converts a parsed JSON value into the target type, given as object.
@@ -24,21 +24,5 @@ namespace GarreLia
         public MemberInfo Info;
         public bool       IsField;
         public Type       Type;
-    }
-
-    /// <summary>
-    /// Reads and writes the models as JSON through LitJson.
-    /// </summary>
-    public static class JsonMapper
-    {
-        public static string ToJson (object obj)
-        {
-            return LitJson.JsonMapper.ToJson (obj);
-        }
-
-        public static T ToObject<T> (string json)
-        {
-            return LitJson.JsonMapper.ToObject<T> (json);
-        }
     }
 }

@@ -1,4 +1,4 @@
-namespace GarreLia
+namespace LitJson
 {
     /// <summary>
     /// None is the default zero value, used while no JSON type is set.

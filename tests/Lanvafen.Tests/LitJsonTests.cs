@@ -4,9 +4,9 @@ using Xunit;
 
 namespace Lanvafen.Tests
 {
-    public class GarreLiaTests
+    public class LitJsonTests
     {
-        // A plan goes to the server and to disk as GarreLia JSON and must come back whole, floats included.
+        // A plan goes to the server and to disk as LitJson JSON and must come back whole, floats included.
         [Fact]
         public void HousePlanRoundTripsThroughJson()
         {
@@ -35,7 +35,7 @@ namespace Lanvafen.Tests
                 },
             };
 
-            HousePlan back = GarreLia.JsonMapper.ToObject<HousePlan>(GarreLia.JsonMapper.ToJson(plan));
+            HousePlan back = LitJson.JsonMapper.ToObject<HousePlan>(LitJson.JsonMapper.ToJson(plan));
 
             Assert.Equal("plan-1", back.Id);
             Assert.Equal("2", back.Version);

@@ -1,4 +1,4 @@
-namespace GarreLia
+namespace LitJson
 {
     /// <summary>
     /// Identifies the kind of position a writer step is checked against.
