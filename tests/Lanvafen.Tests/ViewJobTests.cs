@@ -256,6 +256,8 @@ namespace Lanvafen.Tests
                 Assert.Equal(9, (int)view.Plan["SunLight"]["Time"]);
                 Assert.Equal(0.6f, (float)view.Static("UnityEngine.RenderSettings", "ambientLight").r, 2);
                 Assert.True((bool)sun.enabled);
+                // The fill light, off at night, is found and lit again.
+                Assert.True((bool)view.Find("Homes").transform.GetChild(0).Find("Lights/FilllightSFX").gameObject.activeSelf);
             }
         }
 
