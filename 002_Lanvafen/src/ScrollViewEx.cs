@@ -331,9 +331,10 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         float nextY = childRecTrans.anchoredPosition.y;
         float tempX;
         float tempY;
+        int activeChildCount = ActiveChildCount();
         // Each following child takes its predecessor's slot, and the slot freed at the tail
         // becomes the next append slot.
-        for (int i = childIndex; i < ActiveChildCount(); i++)
+        for (int i = childIndex; i < activeChildCount; i++)
         {
             tempX = grid.GetChild(i).GetComponent<RectTransform>().anchoredPosition.x;
             tempY = grid.GetChild(i).GetComponent<RectTransform>().anchoredPosition.y;
