@@ -148,11 +148,12 @@ public class AddLightingPanel : MonoBehaviour {
         }
         if(lightType == LightType.Spot)
         {
+            // The slider's angle is read first, because SetType copies the zero spotAngle from
+            // the fresh LightInfo onto the light and the slider; it is applied after SetType.
+            float spotAngle = spotAngleSlider.value;
             SetType(lightObject, LightType.Spot);
             ShowSpotAngleBar();
-            // The angle is applied after SetType because SetType copies the zero spotAngle from
-            // the fresh LightInfo onto the light and the slider.
-            SetAngle(lightObject, spotAngleSlider.value);
+            SetAngle(lightObject, spotAngle);
         }
         // Colour, intensity and range come from the current controls, so a new light copies
         // whatever the panel shows.

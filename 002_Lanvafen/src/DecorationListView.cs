@@ -205,6 +205,8 @@ public class DecorationListView : PersonalNextView {
 	private void OnRoomDetailBtnClick (GameObject go, PublicDeco publicDeco)
 	{
 		enterPublicDeco = publicDeco;
+		// A room opened before without a change leaves its deco here, and RefreshRoom prefers it.
+		enterRoomDeco = null;
 		enterRoomIndex = go.transform.parent.parent.GetSiblingIndex ();
 		Singleton<UIManager>.Instance.ShowUI (UIType.RoomDecoDetailView, delegate() {
 			Singleton<UIManager>.Instance.HideUI (UIType.DecorationListView, null);
@@ -564,13 +566,14 @@ public class DecorationListView : PersonalNextView {
 	{
 		erpInputField.GetComponent<Image> ().color = new Color (1f, 1f, 1f, 1f);
 		erpInputField.text = string.Empty;
+		erpInputField.interactable = true;
 		updateERPbtn.SetActive (false);
 		createERPbtn.SetActive (true);
 		clearOrderNumBtn.SetActive (false);
 	}
 
 	/// <summary>
-	/// Unlike UnBindERPStatus, this also makes the input editable again and focuses it.
+	/// Unlike UnBindERPStatus, this also focuses the input.
 	/// </summary>
 	private void OnClearERPNumBtnClick (GameObject go)
 	{

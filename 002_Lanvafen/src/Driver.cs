@@ -172,7 +172,14 @@ public class Driver : MonoBehaviour
         if (!string.IsNullOrEmpty(file.Password))
         {
             MessageBoxView.DisplayWithInput("访问验证", "请输入访问密码", "验证", "退出", string.Empty,
-                action, () =>
+                () =>
+                {
+                    // Only the stored password opens the plan; any other input quits as 退出 does.
+                    if (MessageBoxView.Instance.input.TextContent == file.Password)
+                        action();
+                    else
+                        Application.Quit();
+                }, () =>
                 {
                     Application.Quit();
                 }, null);

@@ -162,6 +162,9 @@ public class EditModelManager : MonoBehaviour {
         var allMeshRenderers = modelParent.transform.GetComponentsInChildren<MeshRenderer>();
         for (int i = 0; i < allMeshRenderers.Length; i++)
         {
+            // A part under another part has already moved with that part.
+            if (allMeshRenderers[i].transform != modelParent.transform && allMeshRenderers[i].transform.parent.GetComponentInParent<MeshRenderer>() != null)
+                continue;
             allMeshRenderers[i].transform.position -= center;
         }
 
@@ -170,21 +173,22 @@ public class EditModelManager : MonoBehaviour {
     //计算边界框的中心
     public Vector3 GetCenter(GameObject modelParent)
     {
-        Vector3 center = Vector3.zero;
+        Bounds bounds = new Bounds();
 
         //获取该父物体下的所有模型渲染器
         var renderers = modelParent.GetComponentsInChildren<Renderer>();
 
-        //累加所有的边界框中心
+        //合并所有的边界框
         for (int i = 0; i < renderers.Length; i++)
         {
-            center += renderers[i].bounds.center;
+            if (i == 0)
+                bounds = renderers[i].bounds;
+            else
+                bounds.Encapsulate(renderers[i].bounds);
         }
 
-        //求出平均的中心，得到该父物体下模型的中心
-        center /= renderers.Length;
-
-        return center;
+        //合并后边界框的中心，即该父物体下模型的中心
+        return bounds.center;
     }
 
 

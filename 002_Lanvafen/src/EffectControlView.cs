@@ -33,9 +33,9 @@ public class EffectControlView : MonoBehaviour, IGUIControl
             configQuality = (Quality)System.Enum.Parse(typeof(Quality), configValue);
         else
             configQuality = Quality.Medium;
-        // Start-up always picks the "Fantastic" level, even when Low is configured; only
-        // SetQuality switches to "Beautiful". A missing name leaves the level unchanged.
-        string targetQualityName = "Fantastic";
+        // Start-up picks the level SetQuality gives the configured quality: "Beautiful" for Low,
+        // "Fantastic" otherwise. A missing name leaves the level unchanged.
+        string targetQualityName = configQuality == Quality.Low ? "Beautiful" : "Fantastic";
         for (int i = 0; i < QualitySettings.names.Length; i++)
         {
             if (QualitySettings.names[i] == targetQualityName)

@@ -269,8 +269,8 @@ public class InfoHandleView : PersonalNextView
             HTTPEvents.ErrorHandle(-1, "请填写有效尺寸！");
             return;
         }
-        // modelLink is set from the server only in edit mode. No line in this view sets it after a
-        // model is picked.
+        // modelLink comes from the server in edit mode, and from the upload once a model is
+        // picked.
         if (string.IsNullOrEmpty(modelLink) == true)
         {
             HTTPEvents.ErrorHandle(-1, "模型文件未上传！");
@@ -498,24 +498,29 @@ public class InfoHandleView : PersonalNextView
 
     private void OnConfirmButtonClickOfTagView(GameObject go)
     {
-        // The loop runs one step past the end of addTagList to add a new trailing "add" slot. Step
-        // 0 fills the current "add" slot, so addTagList must hold at least one entry, or the index
-        // read throws.
-        for (int i = 0; i < addTagList.Count + 1; i++)
+        // Only picked tags not yet in the grid get a slot; with none, the grid stays as it is.
+        List<string> newTags = addTagList.FindAll(t => Array.Find(tagGrid.GetComponentsInChildren<Text>(), x => x.text == t) == null);
+        if (newTags.Count == 0)
+        {
+            return;
+        }
+        // The loop runs one step past the end of newTags to add a new trailing "add" slot. Step
+        // 0 fills the current "add" slot.
+        for (int i = 0; i < newTags.Count + 1; i++)
         {
             if (i == 0)
             {
                 var current = tagGrid.transform.GetChild(tagGrid.transform.childCount - 1);
                 current.Find("Add").gameObject.SetActive(false);
                 current.Find("Remove").gameObject.SetActive(true);
-                current.Find("SelectText").GetComponent<Text>().text = addTagList[i];
+                current.Find("SelectText").GetComponent<Text>().text = newTags[i];
                 UIClickListener.Get(current.Find("Remove").gameObject).ClickHandler = OnRemoveTagButtonClick;
             }
             else
             {
                 var go2 = Instantiate(Resources.Load("UI/Prefabs/TagItemOfInfoHandleView")) as GameObject;
                 go2.transform.SetParent(tagGrid.transform, false);
-                if (i == addTagList.Count)
+                if (i == newTags.Count)
                 {
                     go2.transform.Find("Add").gameObject.SetActive(true);
                     go2.transform.Find("Remove").gameObject.SetActive(false);
@@ -526,7 +531,7 @@ public class InfoHandleView : PersonalNextView
                 {
                     go2.transform.Find("Add").gameObject.SetActive(false);
                     go2.transform.Find("Remove").gameObject.SetActive(true);
-                    go2.transform.Find("SelectText").GetComponent<Text>().text = addTagList[i];
+                    go2.transform.Find("SelectText").GetComponent<Text>().text = newTags[i];
                     UIClickListener.Get(go2.transform.Find("Remove").gameObject).ClickHandler = OnRemoveTagButtonClick;
                 }
             }
@@ -546,8 +551,10 @@ public class InfoHandleView : PersonalNextView
         var currentInputField = go.transform.parent.GetComponent<InputField>();
         currentInputField.interactable = true;
         currentInputField.ActivateInputField();
-        // A new listener is added each time the add button is pressed, so these handlers stack up
-        // on the same field.
+        // The add button shows again after each new tag; the previous press's handlers are
+        // removed so that one end of edit sends one request.
+        currentInputField.onValueChanged.RemoveAllListeners();
+        currentInputField.onEndEdit.RemoveAllListeners();
         currentInputField.onValueChanged.AddListener((currentStr) =>
         {
             if (currentInputField.text.Length > tagCharLimit)
@@ -927,6 +934,14 @@ public class InfoHandleView : PersonalNextView
                 {
                     uploadProgress = up;
                     isUploadingModel = true;
+                });
+                // The uploaded file's link is what submit sends as the model.
+                APIHelper.UploadGoodsFile(ConfigHelper.Address, modelFileByte, modelSuffix, (url, status) =>
+                {
+                    if (status == HTTPStatus.OK)
+                    {
+                        modelLink = url.Link;
+                    }
                 });
             }
             #endregion

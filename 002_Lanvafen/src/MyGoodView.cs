@@ -498,6 +498,21 @@ public class MyGoodView : PersonalNextView, IScrollView {
             int pageSize = (oldEndChildIndex + 1) % 12 + 12;
 
             APIHelper.GetGoodsItems(curClassify, -1, -1, pageIndex, pageSize, lastSearchKeyWords, -1, -1, -1, 0, curTag, (result, status) => {
+                // A reply to a view left by a search or filter meanwhile belongs to no queue now.
+                if (curViewID != this.curViewID) {
+                    return;
+                }
+
+                // A failed reply, or one with no item past the start, releases the head request
+                // here, as no item below will.
+                if (status != HTTPStatus.OK || result.Items.Count <= (oldEndChildIndex + 1) % 12) {
+                    loadRequestQueue.RemoveAt(0);
+
+                    if (loadRequestQueue.Count > 0) {
+                        loadRequestQueue[0].previousRequest = null;
+                    }
+                }
+
                 if (status == HTTPStatus.OK) {
 
                     int index = 0;
@@ -594,6 +609,7 @@ public class MyGoodView : PersonalNextView, IScrollView {
     }
 
     private void LoadBottomTexture(GoodsItems result, List<Transform> list, RawImage tempRawImage, int index, int oldEndChildIndex, int i) {
+        int viewID = curViewID;
         Texture texture = loader[ConfigHelper.WebConfig.PicturePath + result.Items[i].Thumb, (t) => {
 
             if (list[index].gameObject.activeSelf) {
@@ -607,8 +623,8 @@ public class MyGoodView : PersonalNextView, IScrollView {
             }
 
             // This is the release point for a page whose last item needed a download, and it runs
-            // in the loader callback.
-            if (i == result.Items.Count - 1) {
+            // in the loader callback, unless a search or filter has reset the queue meanwhile.
+            if (i == result.Items.Count - 1 && viewID == curViewID) {
                 loadRequestQueue.RemoveAt(0);
 
                 if (loadRequestQueue.Count > 0) {

@@ -262,10 +262,10 @@ public class NewRecycleBinController : UIController
                              var tempIndex = Singleton<PersonalModel>.Instance.designList.FindIndex(x => x == temop);
                              Singleton<PersonalModel>.Instance.designList.RemoveAt(tempIndex);
                          }
-                         Refresh();
-                         // Called after Refresh has redrawn the grid, so every cell still shown is
-                         // cleared along with houseList.
+                         // Called before Refresh redraws the grid, while the cells still hold
+                         // the deleted plans, so unticking them takes those plans out of houseList.
                          AallS(false);
+                         Refresh();
                      }
                  });
              }

@@ -306,6 +306,7 @@ public class RoomDecoDetailView : PersonalNextView
 				categoryInputField.onEndEdit.AddListener ((string s) => {
 						itemCom.btnCategoryMask.SetActive (true);
 						newPublicDecoItem.Category = categoryInputField.text;
+						OnDataChanged ();
 				});
 
 				countInputField.text = "0";
@@ -320,6 +321,7 @@ public class RoomDecoDetailView : PersonalNextView
 						itemCom.btnCountMask.SetActive (true);
 				
 						newPublicDecoItem.Amount = countToFloat;
+						OnDataChanged ();
 				});
 				//count改变时，改变totalPrice的值
 				countInputField.onValueChanged.AddListener ((string s) => {
@@ -341,7 +343,9 @@ public class RoomDecoDetailView : PersonalNextView
 				
 						long totalPriceTemp = 0;
 						for (int i = 0; i < gridTransform.childCount - 1; i++) {
-								totalPriceTemp += long.Parse (gridTransform.GetChild (i).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+								// Hidden rows are left out, as the eye took them off the total.
+								if (!hidedsIndexList.Contains (i))
+										totalPriceTemp += long.Parse (gridTransform.GetChild (i).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 								roomTotalPrice.text = "¥" + totalPriceTemp;
 						}
 				});
@@ -350,6 +354,7 @@ public class RoomDecoDetailView : PersonalNextView
 				nameInputField.onEndEdit.AddListener ((string s) => {
 						itemCom.btnNameMask.SetActive (true);
 						newPublicDecoItem.Name = nameInputField.text;
+						OnDataChanged ();
 				});
 
 				unitPriceInputField.text = "0";
@@ -362,6 +367,7 @@ public class RoomDecoDetailView : PersonalNextView
 						itemCom.btnUnitPriceMask.SetActive (true);
 				
 						newPublicDecoItem.Price = unitPrice;
+						OnDataChanged ();
 				});
 				//单价改变时，改变totalPrice的值
 				unitPriceInputField.onValueChanged.AddListener ((string s) => {
@@ -378,7 +384,8 @@ public class RoomDecoDetailView : PersonalNextView
 				
 						long totalPriceTemp = 0;
 						for (int i = 0; i < gridTransform.childCount - 1; i++) {
-								totalPriceTemp += long.Parse (gridTransform.GetChild (i).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+								if (!hidedsIndexList.Contains (i))
+										totalPriceTemp += long.Parse (gridTransform.GetChild (i).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 								roomTotalPrice.text = "¥" + totalPriceTemp;
 						}
 				});
@@ -387,6 +394,7 @@ public class RoomDecoDetailView : PersonalNextView
 				remarkInputField.onEndEdit.AddListener ((string s) => {
 						itemCom.btnRemarkMask.SetActive (true);
 						newPublicDecoItem.Remark = remarkInputField.text;
+						OnDataChanged ();
 				});
 		
 				//当前状态为收缩的
@@ -766,7 +774,8 @@ public class RoomDecoDetailView : PersonalNextView
 		
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -803,7 +812,8 @@ public class RoomDecoDetailView : PersonalNextView
 		
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -921,7 +931,8 @@ public class RoomDecoDetailView : PersonalNextView
 		
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -961,7 +972,8 @@ public class RoomDecoDetailView : PersonalNextView
 		
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -1072,7 +1084,8 @@ public class RoomDecoDetailView : PersonalNextView
 
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -1109,7 +1122,8 @@ public class RoomDecoDetailView : PersonalNextView
 
 												long totalPriceTemp = 0;
 												for (int j = 0; j < gridTransform.childCount - 1; j++) {
-														totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+														if (!hidedsIndexList.Contains (j))
+																totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 														roomTotalPrice.text = "¥" + totalPriceTemp;
 												}
 										});
@@ -1240,7 +1254,8 @@ public class RoomDecoDetailView : PersonalNextView
 				
 								long totalPriceTemp = 0;
 								for (int j = 0; j < gridTransform.childCount - 1; j++) {
-										totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+										if (!hidedsIndexList.Contains (j))
+												totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 								}
 								// This sum is written once, after the loop.
 								roomTotalPrice.text = "¥" + totalPriceTemp;
@@ -1276,7 +1291,8 @@ public class RoomDecoDetailView : PersonalNextView
 		
 								long totalPriceTemp = 0;
 								for (int j = 0; j < gridTransform.childCount - 1; j++) {
-										totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
+										if (!hidedsIndexList.Contains (j))
+												totalPriceTemp += long.Parse (gridTransform.GetChild (j).GetComponent<DecoDetailItem> ().totalPrice.text.Substring (1));
 								}
 								roomTotalPrice.text = "¥" + totalPriceTemp;
 						});

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 using Session = Lanvafen.Tests.JobSession;
 
@@ -259,6 +260,15 @@ namespace Lanvafen.Tests
                 string list = s.Do("click " + bin + "Back", "wait 0.5", "show " + Designs + "DesignList/Grid");
                 Assert.Contains("Sunny Loft", list);
                 Assert.DoesNotContain("Grey Flat", list);
+                // Of two in the bin, the first is deleted, then the other (redrawn in its place) is restored.
+                string grid = Designs + "DesignList/Grid/";
+                s.Do("click " + grid + "p1/More", "click " + grid + "p1/MoreIcon/Delete", "wait 1", "click " + grid + "p3/More", "click " + grid + "p3/MoreIcon/Delete", "wait 1",
+                    "click " + Designs + "RecycleBin");
+                string first = Regex.Match(s.Do("show " + bin + "ImageList/ImageGrid"), "p[13]").Value, other = first == "p1" ? "p3" : "p1";
+                s.Do("click " + bin + "ImageList/ImageGrid/" + first + "/Background", "click " + bin + "Delete", "click UIRoot/MessageBox/Action/True/Button", "wait 0.5",
+                    "click " + bin + "ImageList/ImageGrid/" + other + "/Background", "click " + bin + "Restore", "wait 0.5");
+                Assert.Null(Info(s, first));
+                Assert.False((bool)Info(s, other)["Removed"]);
             }
         }
 
@@ -289,6 +299,8 @@ namespace Lanvafen.Tests
                 string file = Path.Combine(s.Data, "design.m3d");
                 File.WriteAllText(file, new JsonObject { ["DesignerId"] = "", ["Password"] = "pw1", ["Info"] = s.Call("GetDesignWorkPlanInfo", "id", "1").DeepClone(),
                     ["Plan"] = s.Call("GetDesignWorkPlan", "id", "work-1").DeepClone() }.ToJsonString());
+                // Another password does not open it.
+                Assert.DoesNotContain("Name \"简约客厅\"", s.Start("/o", file).Do("type UIRoot/MessageBox/Input pw2", "click UIRoot/MessageBox/Action/True/Button", "wait 1", "show UIRoot"));
                 string screen = s.Start("/o", file).Do("show UIRoot/MessageBox", "type UIRoot/MessageBox/Input pw1", "click UIRoot/MessageBox/Action/True/Button", "wait 1", "show UIRoot");
                 Assert.Contains("Title \"访问验证\"", screen);
                 Assert.Contains("Name \"简约客厅\"", screen);

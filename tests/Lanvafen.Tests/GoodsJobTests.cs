@@ -115,6 +115,11 @@ namespace Lanvafen.Tests
                 Assert.Equal(3f, (float)lamp.range);
                 Assert.Equal(60f, (float)lamp.spotAngle);
                 Assert.Equal(1f, (float)manager.lightsList[0].transform.position.x, 1);
+                // A second spot light takes the angle shown, and the selected one keeps it.
+                s.Do("click " + lighting + "CreateLight");
+                object second = manager.lightsList[1].transform.Find("Light").gameObject;
+                Assert.Equal(60f, (float)((dynamic)second.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(second, null)).spotAngle);
+                Assert.Equal(60f, (float)lamp.spotAngle);
                 screen = s.Do("click " + Edit + "RightBar/ProductInfo", "type " + Edit + "Panels/ProductInfoPanel/ProductPriceInputField 200",
                     "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
                 Assert.Contains("Commission \"30元\"", screen);
@@ -204,19 +209,30 @@ namespace Lanvafen.Tests
                 string screen = edit("旧椅子");
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
-                // A tag picked in the tag picker shows among the item's tags; one typed after the picker's add button is made on the server and shown there too.
-                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton",
-                    "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适", "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)",
-                    "click " + picker + "ConfirmButton", "click " + picker + "CancelButton", "show " + info + "Tags");
-                Assert.Contains("SelectText \"北欧风\"", screen);
-                Assert.Contains("Content \"舒适\"", screen);
-                Assert.Equal(new[] { "北欧风", "舒适" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
+                // A tag picked in the tag picker shows among the item's tags, once however often it is confirmed (and a confirm with
+                // none picked adds nothing); each one typed after the picker's add button is made on the server once and shown there too.
+                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ConfirmButton",
+                    "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适",
+                    "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 温馨",
+                    "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)", "click " + picker + "ConfirmButton", "click " + picker + "ConfirmButton",
+                    "click " + picker + "CancelButton", "show " + info + "Tags");
+                Assert.Single(Regex.Matches(screen, "SelectText \"北欧风\""));
+                Assert.Contains("SelectText \"选择\"", screen);
+                Assert.Contains("Content \"温馨\"", screen);
+                Assert.DoesNotContain("标签已存在", s.Do("show UIRoot/Tips"));
+                Assert.Equal(new[] { "北欧风", "舒适", "温馨" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
                 screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("InfoHandleView", screen);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
                 Assert.Equal(new[] { 50, 50, 95 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
                 Assert.Equal("北欧风", (string)good["Tags"]);
                 Assert.Equal("model/chair.lanvafen", (string)good["Model"]);
+                // A model picked there is uploaded, and its file is the item's model from then on.
+                s.Do("type " + Goods + "TopBar/SearchGoodInputField 新椅子", "click " + Goods + "TopBar/SearchGoodBtn", "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1",
+                    "click " + info + "SelectFile");
+                s.Pick("models", "armchair.fbx", new byte[] { 1, 2, 3 });
+                s.Do("click " + info + "Submit", "wait 1");
+                Assert.NotEqual("model/chair.lanvafen", (string)s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString())["Model"]);
             }
         }
 

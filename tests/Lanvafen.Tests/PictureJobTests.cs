@@ -225,6 +225,9 @@ namespace Lanvafen.Tests
             Assert.Equal("ERP-8", order());
             Run("click " + List + "ERP/ClearNum", "click " + List + "ERP/Create");
             Assert.Equal("", order());
+            // A bill regenerated with no number bound takes a new one.
+            Run("click " + List + "Price/SyncListButton", "click UIRoot/MessageBox/Action/True/Button", "type " + List + "ERP/InputField ERP-10", "click " + List + "ERP/Create");
+            Assert.Equal("ERP-10", order());
         }
 
         [Fact]
@@ -239,12 +242,17 @@ namespace Lanvafen.Tests
             Assert.Equal("ERP-9", (string)view.latestDecoList.BindOrderNum);
             // Price of the first row, the second hidden, the hidden rows shown and folded again, one item added and
             // filled in, another added and deleted.
-            Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 40", "click " + Row + "2/OpenEye", "wait 1",
-                "click " + Detail + "Room/WithUncheck", "wait 1.5", "click " + Detail + "Room/WithCheck", "wait 1.5",
+            Run("click " + Row + "2/OpenEye", "wait 1", "click " + Row + "1/PriceMask", "type " + Row + "1/Price 40");
+            // The hidden row stays off the room's total.
+            Assert.Contains("TotalPrice \"¥480\"", Run("show " + Detail + "Room"));
+            Run("click " + Detail + "Room/WithUncheck", "wait 1.5", "click " + Detail + "Room/WithCheck", "wait 1.5",
                 "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "2/NameMask",
                 "type " + Row + "2/Name 吊顶", "type " + Row + "2/Count 2", "type " + Row + "2/Price 150",
                 "click " + Detail + "ScrollView/Grid/DecoEmptyItem(Clone)/BtnAddItem", "click " + Row + "3/Delete", "wait 1");
             Run("click " + Detail + "Room/Save");
+            // The item added, changed after the save, is saved again.
+            Run("click " + Row + "2/RemarkMask", "type " + Row + "2/Remark 石膏板", "click " + Detail + "Room/Save");
+            Assert.Equal("石膏板", (string)job.Call("GetDecoList", "id", planId, "rebuild", "0")["RoomDecos"][0]["PublicDecoItems"][2]["Remark"]);
             // A second change is saved too; a third is given up on the way back.
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 50", "click " + Detail + "Room/Save");
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 60", "click " + Detail + "Back", "click UIRoot/MessageBox/Action/False/Button", "wait 1");
@@ -264,6 +272,12 @@ namespace Lanvafen.Tests
             Assert.Contains("Price [50]", Run("click " + button, "show " + Detail + "ScrollView"));
             Run("click " + Row + "1/PriceMask", "type " + Row + "1/Price 70", "click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
             Assert.Contains("TotalPrice \"¥5950\"", Run("show " + List + "Price"));
+            // A room opened and left unchanged, then the shared area changed: the shared column is redrawn with its own items.
+            Run("click " + button, "click " + Detail + "Back", "wait 1", "click " + button.Replace("List(Clone)/", "List(Clone)#3/"), "click " + Row + "1/PriceMask",
+                "type " + Row + "1/Price 9", "click " + Detail + "Room/Save", "click " + Detail + "Back", "wait 1");
+            string shared = Run("show " + Forward + "DecorationListView(Clone)/ScrollView/Content/BottomBar/Scrollview/Grid").Split("\n  RoomItemOfDecorationList(Clone)\n")[3];
+            Assert.Contains("Classify \"公共部分\"", shared);
+            Assert.DoesNotContain("地面找平", shared);
         }
     }
 }

@@ -189,6 +189,9 @@ namespace Lanvafen.Tests
                 view.Do("click UIRoot/UIMiddle/EffectsControl/QualitySetting/Confirm");
                 Assert.Contains("{\"Key\":\"Quality\",\"Value\":\"Low\"}", view.Config);
                 Assert.Null(view.Find("UIRoot/UIMiddle/EffectsControl"));
+                // The next start runs at the level of Low ("Beautiful", the fifth).
+                view.Start("/o", view.PlanFile(furnished: false)).Do("wait 2");
+                Assert.Equal(4, (int)view.Type("UnityEngine.QualitySettings").GetField("m_Level", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             }
         }
 

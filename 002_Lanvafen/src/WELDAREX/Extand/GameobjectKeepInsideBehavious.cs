@@ -114,6 +114,7 @@ namespace WELDAREX.Extand
 		/// </summary>
 		internal void DrawLine()
 		{
+			if(db==null)db=transform.gameObject.AddComponent<DrawBoundBox>();
 			db.DrawLine(vxy(encircle.boxsides[0].vertex1),vxy(encircle.boxsides[0].vertex2));
 			db.DrawLine(vxy(encircle.boxsides[1].vertex1),vxy(encircle.boxsides[1].vertex2));
 		}

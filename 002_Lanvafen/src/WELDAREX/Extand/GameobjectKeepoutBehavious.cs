@@ -160,8 +160,6 @@ namespace WELDAREX.Extand
 				if(IsProjectionOverlap(bound,itembound,transform.position+temv))
 				{
 					bounds.Add(bound);
-					// Stops at the first overlap, so the list holds at most one bound.
-					break;
 				}
 			}
 			if(bounds.Count==0)
