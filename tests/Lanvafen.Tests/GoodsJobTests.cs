@@ -209,15 +209,14 @@ namespace Lanvafen.Tests
                 string screen = edit("旧椅子");
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
-                // A tag picked in the tag picker shows among the item's tags, once however often it is confirmed (and a confirm with
-                // none picked adds nothing); each one typed after the picker's add button is made on the server once and shown there too.
-                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ConfirmButton",
-                    "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适",
+                // A confirm with no tag picked leaves the picker to be opened again. A tag picked there shows among the item's tags, once
+                // however often it is confirmed; each one typed after the picker's add button is made on the server once and shown there too.
+                s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ConfirmButton", "click " + picker + "CancelButton");
+                screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适",
                     "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 温馨",
                     "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)", "click " + picker + "ConfirmButton", "click " + picker + "ConfirmButton",
                     "click " + picker + "CancelButton", "show " + info + "Tags");
                 Assert.Single(Regex.Matches(screen, "SelectText \"北欧风\""));
-                Assert.Contains("SelectText \"选择\"", screen);
                 Assert.Contains("Content \"温馨\"", screen);
                 Assert.DoesNotContain("标签已存在", s.Do("show UIRoot/Tips"));
                 Assert.Equal(new[] { "北欧风", "舒适", "温馨" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
