@@ -499,7 +499,8 @@ public class InfoHandleView : PersonalNextView
     private void OnConfirmButtonClickOfTagView(GameObject go)
     {
         // Only picked tags not yet in the grid get a slot; with none, the grid stays as it is.
-        List<string> newTags = addTagList.FindAll(t => Array.Find(tagGrid.GetComponentsInChildren<Text>(), x => x.text == t) == null);
+        Text[] shown = tagGrid.GetComponentsInChildren<Text>();
+        List<string> newTags = addTagList.FindAll(t => Array.Find(shown, x => x.text == t) == null);
         if (newTags.Count == 0)
         {
             return;

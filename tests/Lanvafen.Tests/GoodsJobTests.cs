@@ -110,15 +110,18 @@ namespace Lanvafen.Tests
                 s.Do("mouse 966 540 down", "mouse 966 540 up", "type " + lighting + "Bg/Range/InputField 3", "type " + lighting + "Bg/Angle/InputField 60",
                     "mouse 1043 540 down", "mouse 1126 540 move", "mouse 1126 540 up");
                 dynamic manager = s.Type("EditModelManager").GetField("instance").GetValue(null);
-                object light = manager.lightsList[0].transform.Find("Light").gameObject;
-                dynamic lamp = light.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(light, null);
+                Func<int, dynamic> lightOf = i =>
+                {
+                    object light = manager.lightsList[i].transform.Find("Light").gameObject;
+                    return light.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(light, null);
+                };
+                dynamic lamp = lightOf(0);
                 Assert.Equal(3f, (float)lamp.range);
                 Assert.Equal(60f, (float)lamp.spotAngle);
                 Assert.Equal(1f, (float)manager.lightsList[0].transform.position.x, 1);
                 // A second spot light takes the angle shown, and the selected one keeps it.
                 s.Do("click " + lighting + "CreateLight");
-                object second = manager.lightsList[1].transform.Find("Light").gameObject;
-                Assert.Equal(60f, (float)((dynamic)second.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(s.Type("UnityEngine.Light")).Invoke(second, null)).spotAngle);
+                Assert.Equal(60f, (float)lightOf(1).spotAngle);
                 Assert.Equal(60f, (float)lamp.spotAngle);
                 screen = s.Do("click " + Edit + "RightBar/ProductInfo", "type " + Edit + "Panels/ProductInfoPanel/ProductPriceInputField 200",
                     "type " + Edit + "Panels/ProductInfoPanel/CommissionRate 15", "show " + Edit + "Panels");
