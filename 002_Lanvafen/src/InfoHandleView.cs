@@ -586,15 +586,15 @@ public class InfoHandleView : PersonalNextView
                 {
                     currentInputField.interactable = false;
                     var tagItemObj = Instantiate(Resources.Load("UI/Prefabs/TagOfTagSelectView")) as GameObject;
-                    tagItemObj.transform.SetParent(tagGrid.transform, false);
-                    // Places the new tag just before the last child.
-                    tagItemObj.transform.SetSiblingIndex(tagGrid.transform.childCount - 2);
+                    tagItemObj.transform.SetParent(go.transform.parent.parent, false);
+                    // Places the new tag just before the last child, the picker's add slot.
+                    tagItemObj.transform.SetSiblingIndex(go.transform.parent.parent.childCount - 2);
                     tagItemObj.GetComponent<ToggleButton>().ClickAction += OnTagClickOfSelectTagView;
                     tagItemObj.transform.Find("Content").GetComponent<Text>().text = currentInputField.text;
                     currentInputField.text = string.Empty;
                     currentInputField.interactable = false;
                     currentInputField.gameObject.transform.Find("AddTagButton").gameObject.SetActive(true);
-                    AdjustHomeTagView();
+                    AdjustTagSelectView(go.transform.parent.parent.gameObject);
                 }
             });
         });

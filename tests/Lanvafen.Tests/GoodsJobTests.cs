@@ -213,21 +213,22 @@ namespace Lanvafen.Tests
                 Assert.Contains("Name [旧椅子]", screen);
                 Assert.Contains("Height [90]", screen);
                 // A confirm with no tag picked leaves the picker to be opened again. A tag picked there shows among the item's tags, once
-                // however often it is confirmed; each one typed after the picker's add button is made on the server once and shown there too.
+                // however often it is confirmed; each one typed after the picker's add button is made on the server once and can be picked there too.
                 s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ConfirmButton", "click " + picker + "CancelButton");
                 screen = s.Do("click " + info + "Tags/Grid/TagItemOfInfoHandleView(Clone)/Add", "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 舒适",
-                    "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 温馨",
-                    "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)", "click " + picker + "ConfirmButton", "click " + picker + "ConfirmButton",
-                    "click " + picker + "CancelButton", "show " + info + "Tags");
+                    "click " + picker + "ScrollView/Grid/TagItem(Clone)/AddTagButton", "type " + picker + "ScrollView/Grid/TagItem(Clone) 温馨", "show " + info + "Tags");
+                Assert.DoesNotContain("温馨", screen);
+                screen = s.Do("click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)", "click " + picker + "ScrollView/Grid/TagOfTagSelectView(Clone)#3", "click " + picker + "ConfirmButton",
+                    "click " + picker + "ConfirmButton", "click " + picker + "CancelButton", "show " + info + "Tags");
                 Assert.Single(Regex.Matches(screen, "SelectText \"北欧风\""));
-                Assert.Contains("Content \"温馨\"", screen);
+                Assert.Contains("SelectText \"温馨\"", screen);
                 Assert.DoesNotContain("标签已存在", s.Do("show UIRoot/Tips"));
                 Assert.Equal(new[] { "北欧风", "舒适", "温馨" }, s.Call("GetTags").AsArray().Select(t => (string)t["Name"]));
                 screen = s.Do("type " + info + "Name 新椅子", "type " + info + "Height 95", "click " + info + "Submit", "wait 1", "show " + Forward);
                 Assert.DoesNotContain("InfoHandleView", screen);
                 JsonNode good = s.Call("GetOwnGoodsDetail", "id", s.Call("GetGoodsItems", "keyword", "新椅子")["Items"].AsArray().Single()["Id"].ToString());
                 Assert.Equal(new[] { 50, 50, 95 }, new[] { (int)good["Length"], (int)good["Width"], (int)good["Height"] });
-                Assert.Equal("北欧风", (string)good["Tags"]);
+                Assert.Equal("北欧风_温馨", (string)good["Tags"]);
                 Assert.Equal("model/chair.lanvafen", (string)good["Model"]);
                 // A model picked there is uploaded, and its file is the item's model from then on.
                 s.Do("type " + Goods + "TopBar/SearchGoodInputField 新椅子", "click " + Goods + "TopBar/SearchGoodBtn", "click " + Goods + "ScrollView/Content/Grid/GoodTemplate(Clone)/EditBtn", "wait 1",
